@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+
+namespace Zennelix.Models
+{
+    /// <summary>
+    /// Telemetry sent to the home page, made of named on/off indicators and gauge readings.
+    /// </summary>
+    public class telemetriaJsonTransfer
+    {
+        public DateTime dateTelemetria { get; set; }
+        public DateTime dateNow { get; set; }
+        //chiave stringa --> appKey presente nei viewModel della homePage
+        public IDictionary<string,bool> listaSemafori { get; set; }
+        public List<telemetriaModelLancette> listaRegistrazione { get; set; }
+
+        //passando la lista delle configurazioni flag e l'array di numeri del byte in arrivo ritorno un dizionario <chiave, valore:bool>
+        public static IDictionary<string, bool> getListTelemetriaModel(List<TLF_TelemetriaFlag> listFlag, byte[] listByte)
+        {
+            IDictionary<string, bool> tmp = new Dictionary<string, bool>();
+            foreach (var flag in listFlag)
+            {
+                bool result1 = false;
+                // Parsed as base 16, so "0A" becomes 10 and a text that is not hex throws
+                // FormatException.
+                byte byteToCheckByte = Convert.ToByte(flag.TLF_Byte_To_Check, 16);
+                // A flag name outside F1 to F7 leaves the result false. For F7, listByte must hold
+                // at least 7 bytes or the lookup throws.
+                switch (flag.TLF_Flag)
+                {
+                    case "F1":
+                        // Example: a byte of 0x12 with a mask of 0x02 gives 0x02, so true; with a
+                        // mask of 0x04 it gives 0, so false.
+                        result1 = Convert.ToBoolean(listByte[0] & byteToCheckByte);
+                        break;
+                    case "F2":
+                        result1 = Convert.ToBoolean(listByte[1] & byteToCheckByte);
+                        break;
+                    case "F3":
+                        result1 = Convert.ToBoolean(listByte[2] & byteToCheckByte);
+                        break;
+                    case "F4":
+                        result1 = Convert.ToBoolean(listByte[3] & byteToCheckByte);
+                        break;
+                    case "F5":
+                        result1 = Convert.ToBoolean(listByte[4] & byteToCheckByte);
+                        break;
+                    case "F6":
+                        result1 = Convert.ToBoolean(listByte[5] & byteToCheckByte);
+                        break;
+                    case "F7":
+                        result1 = Convert.ToBoolean(listByte[6] & byteToCheckByte);
+                        break;
+                }
+                // When two flags share an app key, the one that comes later wins instead of
+                // throwing on a duplicate key.
+                if (tmp.ContainsKey(flag.TLF_App_Key))
+                {
+                    tmp[flag.TLF_App_Key] = result1;
+                }else
+                {
+                    tmp.Add(flag.TLF_App_Key, result1);
+                }
+            }
+            return tmp;
+        }
+    }
+}
