@@ -11,7 +11,6 @@ using Plugin.BLE.Abstractions.EventArgs;
 using Plugin.BLE.Abstractions.Exceptions;
 using Plugin.Permissions.Abstractions;
 using Xamarin.Forms;
-using Zennelix.Validators;
 using Zennelix.XamarinModBus;
 using Zennelix.Interface;
 

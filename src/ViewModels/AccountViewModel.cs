@@ -123,7 +123,7 @@ namespace Zennelix.ViewModels
             {
                 // Read once per binding evaluation; nothing here raises a change for it when
                 // connectivity changes.
-                return (App.connectionType != ConnectionType.NoConnection);
+                return (App.connectionType != Constants.ConnectionType.NONE);
             } 
         }
 

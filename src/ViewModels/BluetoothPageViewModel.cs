@@ -52,7 +52,7 @@ namespace Zennelix.ViewModels
             WaitScanAsync();
             App.modbus = new BleModBus();
             // A "StartSensing" message from the black-box menu starts a new scan.
-            MessagingCenter.Subscribe<MenuBlackBoxViewModel>(this, "StartSensing", (sender) => WaitScanAsync());
+            MessagingCenter.Subscribe<MenuBlackBoxLiteViewModel>(this, "StartSensing", (sender) => WaitScanAsync());
         }
 
         public async void WaitScanAsync()

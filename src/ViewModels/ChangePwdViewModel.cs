@@ -54,6 +54,15 @@ namespace Zennelix.ViewModels
             }
         }
 
+        /// <summary>
+        /// The page is reached from the account page of a logged user, so the top bar shows
+        /// while someone is logged.
+        /// </summary>
+        public bool LoggedIn
+        {
+            get { return DataFile.Instance.userLogged != null; }
+        }
+
         Regex rgx = new Regex("^(?=.*[a-z])(?=.*[A-Z])(?=.*\\d).{8,100}$");
 
         public ChangePwdViewModel() : base()

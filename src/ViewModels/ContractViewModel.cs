@@ -124,7 +124,7 @@ namespace Zennelix.ViewModels
                 if (accept3String != value)
                 {
                     accept3String = value;
-                    OnPropertyChanged(nameof(Accept2String));
+                    OnPropertyChanged(nameof(Accept3String));
                 }
             }
         }

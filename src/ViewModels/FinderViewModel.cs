@@ -105,7 +105,7 @@ namespace Zennelix.ViewModels
                                         user => user.AUS_Id,                       // Chiave della tabella AUS_Users
                                         userRealtions => userRealtions.URE_AUS_Id2,   // Chiave della tabella URE_UserRelations
                                         (user, userRealtions) => new { user, userRealtions })                                         // Seleziona entrambi gli oggetti
-                                        .Where(a => a.user.AUS_Role == "Customer" && a.userRealtions.URE_AUS_Id1 == DataFile.Instance.settings.UserID && a.userRealtions.URE_Type == (int)MDL_Modelli.RelationTypeEnum.Customer)
+                                        .Where(a => a.user.AUS_Role == "Customer" && a.userRealtions.URE_AUS_Id1 == DataFile.Instance.settings.UserID && a.userRealtions.URE_Type == (int)Constants.UserRelation.DealerToCustomer)
                                         .Select(a => a.user)
                                         .Select(X => X)
                                         .OrderBy(x => x?.AUS_Company?.ToUpper())

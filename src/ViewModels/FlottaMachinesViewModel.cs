@@ -471,6 +471,36 @@ namespace Zennelix.ViewModels
 
             }
         }
+        /// <summary>
+        /// Fills what the fleet cell shows after construction: the model picture saved as a file,
+        /// the washed surface in the unit of the settings and the battery health icon.
+        /// </summary>
+        public async System.Threading.Tasks.Task caricaDati()
+        {
+            try
+            {
+                Immagine = DependencyService.Get<Interface.IFileManager>().SaveImage("Modelli", model.MDL_Id + ".png", Convert.FromBase64String(model.MDI_ModelImage.MDI_Image));
+            }
+            catch { }
+            IsLoadingImageVisible = false;
+
+            double superficie;
+            if (double.TryParse(machine.superficieTotale, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out superficie))
+                Metriquadri = DataFile.Instance.settings.unitaDiMisura ? System.Math.Round(superficie, 1) + " m²" : System.Math.Round(superficie * 10.7639, 1) + " ft²";
+            IsLoadingVisible = false;
+
+            try
+            {
+                caricaBatterieView result = await API.Instance.GetBatteryRecharges(Convert.ToInt32(NumeroSerieMS));
+                // Summed Ah scaled by 100, as the battery card of the detail page passes it.
+                double sommaAH = Convert.ToInt32(result.batteriaGrid.Sum(x => Convert.ToDouble(x.ampereOra))) / 100;
+                if (MCC_Cicli_Stimati_Batteria > 0 && MCC_Battery_Capacity_C5 != null)
+                    PercBattery = GenericCalc.getBatteryStatus(result.ricaricheTotali, result.ricaricheComplete, MCC_Cicli_Stimati_Batteria.Value, sommaAH, MCC_Battery_Capacity_C5.Value);
+            }
+            catch { }
+            IsLoadingBatteryStatusVisible = false;
+        }
+
          protected async void ExecuteOpenSettingsCmd(object obj)
         {
             try

@@ -41,6 +41,11 @@ namespace Zennelix.ViewModels
 
         MainteinanceViewModel mVM;
 
+        /// <summary>
+        /// A photo of a stored intervention: PhotoPage shows it without the delete button.
+        /// </summary>
+        public PhotoSourceViewModel(string photoPath) : this(photoPath, null) { }
+
         public PhotoSourceViewModel(string photoPath, MainteinanceViewModel _mVM)
         {
             PhotoSource = photoPath;

@@ -52,6 +52,7 @@ namespace Zennelix.ViewModels
             IndexForSavingData = tmp.PMC_Id;
             PCM_UM = tmp.PMC_UM;
             PMC_PMD_Id = tmp.PMC_PMD_Id;
+            EditLevel = tmp.PMC_EditLevel;
 
             EditParamsCommand = new Command(
                execute: () =>
@@ -163,5 +164,181 @@ namespace Zennelix.ViewModels
         public CustomCell(Object val) {
             value = val;
         }
+    }
+
+    /// <summary>
+    /// The parameters of one group (type and, when given, sub-type) of the machine's board, with
+    /// the values the machine last uploaded; changed values are sent with PostMachineRegParameters.
+    /// </summary>
+    public class SetParametriPageViewModel : GenericViewModel
+    {
+        #region Variabili classe
+        private MCC_RGL_Machines machine;
+
+        /// <summary>
+        /// Changed values by parameter name, waiting to be sent.
+        /// </summary>
+        private Dictionary<string, int> valoriModificati = new Dictionary<string, int>();
+
+        private string label;
+        public string Label { get { return label; } set { if (label != value) { label = value; OnPropertyChanged("Label"); } } }
+
+        private string modelName;
+        public string ModelName { get { return modelName; } set { if (modelName != value) { modelName = value; OnPropertyChanged("ModelName"); } } }
+
+        private string numeroMatricola;
+        public string NumeroMatricola { get { return numeroMatricola; } set { if (numeroMatricola != value) { numeroMatricola = value; OnPropertyChanged("NumeroMatricola"); } } }
+
+        private List<ParameterCell> listParameter = new List<ParameterCell>();
+        public List<ParameterCell> ListParameter { get { return listParameter; } set { if (listParameter != value) { listParameter = value; OnPropertyChanged("ListParameter"); } } }
+
+        public ParameterCell SelectedParam { get; set; }
+
+        private bool pickerVisible;
+        public bool PickerVisible { get { return pickerVisible; } set { if (pickerVisible != value) { pickerVisible = value; OnPropertyChanged("PickerVisible"); } } }
+
+        private bool alsoLeft;
+        /// <summary>
+        /// The decimal column is shown beside the integer one; otherwise the integer column alone.
+        /// </summary>
+        public bool AlsoLeft { get { return alsoLeft; } set { if (alsoLeft != value) { alsoLeft = value; OnPropertyChanged("AlsoLeft"); OnPropertyChanged("OnlyRight"); } } }
+        public bool OnlyRight { get { return !alsoLeft; } }
+
+        private List<CustomCell> rightList = new List<CustomCell>();
+        public List<CustomCell> RightList { get { return rightList; } set { rightList = value; SelectedRight = null; OnPropertyChanged("RightList"); } }
+
+        private List<CustomCell> leftList = new List<CustomCell>();
+        public List<CustomCell> LeftList { get { return leftList; } set { leftList = value; SelectedLeft = null; OnPropertyChanged("LeftList"); } }
+
+        private CustomCell selectedRight;
+        public CustomCell SelectedRight { get { return selectedRight; } set { if (selectedRight != value) { selectedRight = value; OnPropertyChanged("SelectedRight"); } } }
+
+        private CustomCell selectedLeft;
+        public CustomCell SelectedLeft { get { return selectedLeft; } set { if (selectedLeft != value) { selectedLeft = value; OnPropertyChanged("SelectedLeft"); } } }
+
+        private bool showSaveData;
+        public bool ShowSaveData { get { return showSaveData; } set { if (showSaveData != value) { showSaveData = value; OnPropertyChanged("ShowSaveData"); } } }
+        #endregion
+
+        #region Costruttori
+        public SetParametriPageViewModel(MCC_RGL_Machines machine, MDL_Modelli modello, int tipo, int? subTipo, string label)
+        {
+            this.machine = machine;
+            Label = label;
+            ModelName = modello.Alias;
+            NumeroMatricola = machine.NumeroSerieAlias;
+
+            ChangeParamsCommand = new Command(() => ExecuteChangeParamsCmd());
+            ClosePickerCommand = new Command(() => ExecuteClosePickerCmd());
+            SaveCommand = new Command(() => ExecuteSaveCmd());
+
+            int mcbId = ParametriPageViewModel.getBoard(machine, modello).MCB_Id;
+            List<ParameterCell> tmp = new List<ParameterCell>();
+            foreach (PMC_ParametriMacchina par in App.database.Table<PMC_ParametriMacchina>().Where(x => x.PMC_MCB_Id == mcbId && x.PMC_Tipo == tipo).OrderBy(x => x.PMC_Index).ToList())
+            {
+                // A group without a sub-type shows every parameter of its type.
+                if (subTipo != null && par.PMC_Tipo_Sub != subTipo)
+                    continue;
+                ParameterCell cell = new ParameterCell(par, ColorTesto, ColorTestoGrey, this);
+                cell.ValoreSettatoOra = valoreDaMostrare(cell, valoreRegistrato(par.PMC_Index));
+                tmp.Add(cell);
+            }
+            ListParameter = tmp;
+        }
+        #endregion
+
+        /// <summary>
+        /// The value the machine uploaded for register n: 1-500 from the first record, 501-700
+        /// from the second (null there when not recorded).
+        /// </summary>
+        private int? valoreRegistrato(int n)
+        {
+            if (n <= 500)
+                return (int?)typeof(RGP_RegistrazioneParametri).GetProperty("RGP_IDREG_" + n).GetValue(DataFile.Instance.registrazioneParametriFrom1To500Click);
+            return (int?)typeof(RGP_RegistrazioneParametri2).GetProperty("RGP2_IDREG_" + n).GetValue(DataFile.Instance.registrazioneParametriFrom501To700Click);
+        }
+
+        /// <summary>
+        /// A dictionary parameter shows the label of its key; a precision of 10 keeps one decimal
+        /// digit in the units (125 shows 12.5). Users who may not edit see the value only when the
+        /// parameter allows it.
+        /// </summary>
+        private string valoreDaMostrare(ParameterCell cell, int? valore)
+        {
+            if (valore == null || (cell.Disbled && cell.IFNotEditShowVisible == 0))
+                return "-";
+            if (String.IsNullOrEmpty(cell.PCM_UM))
+            {
+                int pmdId = cell.PMC_PMD_Id ?? 0;
+                int key = valore.Value;
+                PMV_ParametriDizionariValori pmv = App.database.Table<PMV_ParametriDizionariValori>().Where(x => x.PMV_PMD_Id == pmdId && x.PMV_Key == key).FirstOrDefault();
+                return pmv != null ? pmv.PMV_Value : valore.ToString();
+            }
+            if (cell.Precisione == 10)
+                return (valore.Value / 10) + "." + (valore.Value % 10);
+            return valore.ToString();
+        }
+
+        #region ChangeParamsCommand
+        public ICommand ChangeParamsCommand { get; protected set; }
+        protected async void ExecuteChangeParamsCmd()
+        {
+            if (SelectedParam.Disbled)
+            {
+                await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("soloPerTecniciString"), LOC_Localizations.getLabel("OK"));
+                return;
+            }
+            if (SelectedRight == null || (AlsoLeft && SelectedLeft == null))
+            {
+                await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("pleaseEnterOnePar"), LOC_Localizations.getLabel("OK"));
+                return;
+            }
+
+            int valore;
+            if (String.IsNullOrEmpty(SelectedParam.PCM_UM))
+            {
+                // The dictionary list shows labels; the machine takes the label's key.
+                int pmdId = SelectedParam.PMC_PMD_Id.Value;
+                string scelto = (string)SelectedRight.value;
+                valore = App.database.Table<PMV_ParametriDizionariValori>().Where(x => x.PMV_PMD_Id == pmdId && x.PMV_Value == scelto).First().PMV_Key;
+            }
+            else
+                valore = AlsoLeft ? (int)SelectedRight.value * 10 + (int)SelectedLeft.value : (int)SelectedRight.value;
+
+            valoriModificati[SelectedParam.IdParametroString] = valore;
+            SelectedParam.ValoreSettatoOra = valoreDaMostrare(SelectedParam, valore);
+            // The rows do not notify, so a new list redraws the changed value.
+            ListParameter = new List<ParameterCell>(listParameter);
+            PickerVisible = false;
+            ShowSaveData = true;
+        }
+        #endregion
+
+        #region ClosePickerCommand
+        public ICommand ClosePickerCommand { get; protected set; }
+        protected void ExecuteClosePickerCmd()
+        {
+            PickerVisible = false;
+        }
+        #endregion
+
+        #region SaveCommand
+        public ICommand SaveCommand { get; protected set; }
+        protected async void ExecuteSaveCmd()
+        {
+            int numeroSerieMs = machine.MCC_Numero_Serie_MS.Value;
+            if (await API.Instance.PostMachineRegParameters(numeroSerieMs, valoriModificati))
+            {
+                valoriModificati.Clear();
+                ShowSaveData = false;
+                // The menu's copy is read again, so reopening a group shows what the server holds.
+                DataFile.Instance.registrazioneParametriFrom1To500Click = await API.Instance.GetMachineRegParameters(numeroSerieMs);
+                DataFile.Instance.registrazioneParametriFrom501To700Click = await API.Instance.GetMachineRegParameters2(numeroSerieMs);
+                await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("parametersSuccessfullySaved"), LOC_Localizations.getLabel("OK"));
+            }
+            else
+                await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("parametersCouldNotBeSaved"), LOC_Localizations.getLabel("OK"));
+        }
+        #endregion
     }
 }

@@ -44,6 +44,7 @@ namespace Zennelix.ViewModels
                         UnitOfMeasure = LOC_Localizations.getLabel("imperialeLabel");
                         DataFile.Instance.settings.unitaDiMisura = false;
                     }
+                    App.database.Update(DataFile.Instance.settings);
                     OnPropertyChanged("Toogle");
                 }
             }

@@ -147,12 +147,12 @@ namespace Zennelix.ViewModels {
                 Logout();
             });
 
-            MessagingCenter.Subscribe<TelemetriaPage>(this, "StopTelemetry", (sender) =>
+            MessagingCenter.Subscribe<object>(this, "StopTelemetry", (sender) =>
             {
                 stopTelemetria();
             });
 
-            MessagingCenter.Subscribe<TelemetriaPage>(this, "StartTelemetry", (sender) =>
+            MessagingCenter.Subscribe<object>(this, "StartTelemetry", (sender) =>
             {
                 restartTelemetria();
             });

@@ -32,6 +32,7 @@ namespace Zennelix.ViewModels
                 {
                     loading = value;
                     OnPropertyChanged(nameof(Loading));
+                    ((Command)ZoomCommand)?.ChangeCanExecute();
                 }
             }
         }

@@ -113,6 +113,7 @@ namespace Zennelix.ViewModels
                 {
                     blackBoxStatoConnessione = value;
                     OnPropertyChanged("BlackBoxStatoConnessione");
+                    OnPropertyChanged("BlackBoxStatoConn");
                 }
             }
         }

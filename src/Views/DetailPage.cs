@@ -4,6 +4,10 @@ using Xamarin.Forms.Internals;
 namespace Zennelix.Views {
     public partial class DetailPage {
         private sealed partial class fe {
+            internal object[] parentValues;
+
+            internal DetailPage root;
+
             /// <summary>
             /// Builds one detail entry: a header row with previous/next buttons, picture,
             /// description, value and status icon, then a response list and a label/value grid, of
@@ -89,7 +93,7 @@ namespace Zennelix.Views {
                 };
                 // Registered in the entry's own name scope so each list entry resolves its own
                 // icon instead of one shared by every entry.
-                nameScope.RegisterName("emoticonBattery", emoticonBattery);
+                ((INameScope)nameScope).RegisterName("emoticonBattery", emoticonBattery);
                 if (emoticonBattery.StyleId == null)
                     emoticonBattery.StyleId = "emoticonBattery";
                 emoticonBattery.SetBinding(View.MarginProperty, "MargineImmagine");
@@ -130,14 +134,14 @@ namespace Zennelix.Views {
                 // visible at a time.
                 lstView_RispostaAttivita.SetBinding(VisualElement.IsVisibleProperty, "StackLayout");
 
-                var headerLoader = new ff { root = root };
+                var headerLoader = new TemplateFactory.SummaryRowTemplate { root = root };
                 var headerTemplate = new DataTemplate(headerLoader.LoadDataTemplate);
                 // The nested loaders receive this template and list prepended to the inherited
                 // parent chain, so their lookups see the nearest parent first.
                 headerLoader.parentValues = WithParents(headerTemplate, lstView_RispostaAttivita, layout);
                 lstView_RispostaAttivita.HeaderTemplate = headerTemplate;
 
-                var itemLoader = new fg { root = root };
+                var itemLoader = new TemplateFactory.DetailCellTemplate { root = root };
                 var itemTemplate = new DataTemplate(itemLoader.LoadDataTemplate);
                 itemLoader.parentValues = WithParents(itemTemplate, lstView_RispostaAttivita, layout);
                 lstView_RispostaAttivita.ItemTemplate = itemTemplate;

@@ -1,4 +1,3 @@
-using Zennelix.Helpers;
 using Zennelix.Models;
 using Zennelix.ViewModels;
 using System;

@@ -1,5 +1,4 @@
 using Zennelix.Models;
-using Zennelix.Tools;
 using Zennelix.ViewModels;
 using System;
 using System.Linq;

@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Plugin.Connectivity;
 using Zennelix.Models;
 using Xamarin.Essentials;
-using Zennelix.Helpers;
 
 namespace Zennelix.Views
 {

@@ -1,4 +1,3 @@
-using Zennelix.Services;
 using Zennelix.ViewModels;
 using System;
 using Xamarin.Forms;

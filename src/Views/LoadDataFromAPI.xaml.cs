@@ -8,7 +8,7 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Zennelix.Models;
-using Constants = Zennelix.Models.Constants;
+using Constants = Zennelix.Constants;
 using Xamarin.Forms.Internals;
 using System.Diagnostics.CodeAnalysis;
 
@@ -307,11 +307,11 @@ namespace Zennelix.Views
             // no relation is found the id is 0.
             int dealerId = DataFile.Instance.userLogged.AUS_Id;
             if (DataFile.Instance.userLogged.AUS_Role == "Customer")
-                dealerId = App.database.Table<URE_UserRelations>().Where(userRealtions => userRealtions.URE_AUS_Id2 == DataFile.Instance.settings.UserID && userRealtions.URE_Type == (int)Enums.UserRelations.DealerCustomer).Select(userRealtions => userRealtions.URE_AUS_Id1).FirstOrDefault();
+                dealerId = App.database.Table<URE_UserRelations>().Where(userRealtions => userRealtions.URE_AUS_Id2 == DataFile.Instance.settings.UserID && userRealtions.URE_Type == (int)Constants.UserRelation.DealerToCustomer).Select(userRealtions => userRealtions.URE_AUS_Id1).FirstOrDefault();
             else if (DataFile.Instance.userLogged.AUS_Role == "SiteResponsible")
             {
-                int customerId = App.database.Table<URE_UserRelations>().Where(userRealtions => userRealtions.URE_AUS_Id2 == DataFile.Instance.settings.UserID && userRealtions.URE_Type == (int)Enums.UserRelations.CustomerSiteResponsible).Select(userRealtions => userRealtions.URE_AUS_Id1).FirstOrDefault();
-                dealerId = App.database.Table<URE_UserRelations>().Where(userRealtions => userRealtions.URE_AUS_Id2 == customerId && userRealtions.URE_Type == (int)Enums.UserRelations.DealerCustomer).Select(userRealtions => userRealtions.URE_AUS_Id1).FirstOrDefault();
+                int customerId = App.database.Table<URE_UserRelations>().Where(userRealtions => userRealtions.URE_AUS_Id2 == DataFile.Instance.settings.UserID && userRealtions.URE_Type == (int)Constants.UserRelation.CustomerToSiteResp).Select(userRealtions => userRealtions.URE_AUS_Id1).FirstOrDefault();
+                dealerId = App.database.Table<URE_UserRelations>().Where(userRealtions => userRealtions.URE_AUS_Id2 == customerId && userRealtions.URE_Type == (int)Constants.UserRelation.DealerToCustomer).Select(userRealtions => userRealtions.URE_AUS_Id1).FirstOrDefault();
             }
 
             localList = App.database.Table<MDA_ModelliAlias>().Where(x => x.MDA_AUS_Id == dealerId).ToList();

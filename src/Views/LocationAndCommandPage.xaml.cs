@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.CommunityToolkit.Extensions;
 using Zennelix.Models;
-using Zennelix.Services;
 
 namespace Zennelix.Views
 {

@@ -216,7 +216,7 @@ namespace Zennelix.Views
 		{
 			if (App.IsCommercial)
 			{
-				if (user.AUS_Role == AUROLE_Role.Customer.ToString())
+				if (user.AUS_Role == IdentityRoles.Customer)
 				{
 					if (!user.AUS_Contract)
 					{
@@ -244,7 +244,7 @@ namespace Zennelix.Views
 						}
 					}
 				}
-				if (user.AUS_Role == AUROLE_Role.SiteResponsible.ToString())
+				if (user.AUS_Role == IdentityRoles.SiteResponsible)
 				{
 					var hs = await API.Instance.CheckContract();
 					if (!hs)
@@ -258,7 +258,7 @@ namespace Zennelix.Views
 			}
 			else
 			{
-				if (user.AUS_Role == AUROLE_Role.Dealer.ToString() || user.AUS_Role == AUROLE_Role.ServiceCenter.ToString())
+				if (user.AUS_Role == IdentityRoles.Dealer || user.AUS_Role == IdentityRoles.ServiceCenter)
 				{
 					var rm = await API.Instance.GetContractRentList();
 					if (rm != null && rm.Count() > 0)
@@ -385,7 +385,7 @@ namespace Zennelix.Views
 								List<MDA_ModelliAlias> listaAlias = new List<MDA_ModelliAlias>();
 								try
 								{
-									listaAlias = App.database.Table<MDA_ModelliAlias>().Where(x => x.MDA_AUS_Id == DataFile.Instance.userLogged.AUS_Id).ToList();
+									listaAlias = App.database.Table<MDA_ModelliAlias>().Where(x => x.MDA_AUS_Id == user.AUS_Id).ToList();
 								}
 								catch
 								{

@@ -27,7 +27,7 @@ namespace Zennelix.Views {
                         MinimumHeightRequest = 0d,
                         HorizontalOptions = LayoutOptions.FillAndExpand
                     };
-                    row.SetBinding(Layout.PaddingProperty, "Padding");
+                    row.SetBinding(Xamarin.Forms.Layout.PaddingProperty, "Padding");
 
                     var grid = new Grid
                     {

@@ -1,7 +1,4 @@
 using Zennelix.BLEUtil;
-using Zennelix.Model;
-using Zennelix.Model.Util;
-using Zennelix.Util;
 using Zennelix.ViewModels;
 using Zennelix.Views;
 using Plugin.BLE;

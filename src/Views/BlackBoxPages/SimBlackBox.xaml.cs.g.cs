@@ -7,6 +7,32 @@ namespace Zennelix.Views.BlackBoxPages {
 
     public partial class SimBlackBox : global::Zennelix.Views.GenericPage {
 
+        private Grid griglia;
+        private Image loading;
+        private ImageButton logoutIcon;
+        private Label logoutLabel;
+        private ImageButton backArrow;
+        private Label backToText;
+        private Label titlePage;
+        private Grid apnGRID;
+        private Label urlAPNLabel;
+        private Grid usernameGRID;
+        private Label usernameTraduzione;
+        private Label usernameAPNLabel;
+        private Grid passwordGRID;
+        private Label passwordTraduzione;
+        private Label passwordAPNLabel;
+        private Grid statosimGRID;
+        private Label statoSIMCardTraduzione;
+        private Label statoSIMLabel;
+        private Grid ICCIDsimGRID;
+        private Label ICCIDLabel;
+        private Button bottoneInvia;
+        private Grid CustomPicker;
+        private Button modificaButton;
+        private Button chiudiButton;
+        private Editor customEntry;
+
         private void InitializeComponent() {
             var langConverter = new global::Zennelix.Converter.LanguageConverter();
             Resources = new ResourceDictionary();

@@ -14,14 +14,14 @@ namespace Zennelix.Views.BlackBoxPages
         {
             InitializeComponent();
 
-            // App lifecycle events arrive as App messages and are re-sent as StopTelemetry and
-            // StartTelemetry from this page. Whoever handles the stream listens for those.
-            MessagingCenter.Subscribe<App>(this, "SleepingApp", (sender) =>
+            // App sends its sleep and resume as StopTelemetry and StartTelemetry from an Object;
+            // this page re-sends them as TelemetriaBlackBox messages, which the view model hears.
+            MessagingCenter.Subscribe<Object>(this, "StopTelemetry", (sender) =>
             {
                 sleep();
             });
 
-            MessagingCenter.Subscribe<App>(this, "ResumeApp", (sender) =>
+            MessagingCenter.Subscribe<Object>(this, "StartTelemetry", (sender) =>
             {
                 resume();
             });

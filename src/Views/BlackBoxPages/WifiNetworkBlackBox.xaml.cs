@@ -1,5 +1,4 @@
 using System;
-using Zennelix.Model;
 using Zennelix.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

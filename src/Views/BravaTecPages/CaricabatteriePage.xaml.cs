@@ -1,6 +1,5 @@
 using Zennelix.Converter;
 using Zennelix.Models;
-using Zennelix.Services;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,3 @@
-using Zennelix.Others;
 using Zennelix.ViewModels;
 using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.CommunityToolkit.ObjectModel;

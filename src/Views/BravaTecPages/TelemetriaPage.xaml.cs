@@ -15,5 +15,15 @@ namespace Zennelix.Views.BravaTecPages
             // buttons, resolves against this view model.
             BindingContext = new TelemetriaPageViewModel(machine,modello);
         }
+
+        protected override void OnDisappearing()
+        {
+            base.OnDisappearing();
+            // Once the page is left its telemetry is stopped and its timer disposed, so App's
+            // sleep/resume and a later logout must no longer reach its view model.
+            MessagingCenter.Unsubscribe<object>(BindingContext, "StopTelemetry");
+            MessagingCenter.Unsubscribe<object>(BindingContext, "StartTelemetry");
+            MessagingCenter.Unsubscribe<LogoutCommandViewModel>(BindingContext, "Logout");
+        }
     }
 }
