@@ -31,6 +31,10 @@ namespace Zennelix.Views
             {
                 Move();
             });
+
+            // The view model sends "AddPins" only when the beacons differ from the ones it was
+            // given, so the markers shown on the previous page are drawn here once at the start.
+            AddMaps(vm);
         }
 
         /// <summary>

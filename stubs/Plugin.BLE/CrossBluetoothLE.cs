@@ -142,15 +142,15 @@ namespace Plugin.BLE
                 using (var client = new TcpClient())
                 {
                     await client.ConnectAsync(Environment.GetEnvironmentVariable("ZENNELIX_BOARD_IP") ?? "127.0.0.1",
-                        int.Parse(Environment.GetEnvironmentVariable("ZENNELIX_BOARD_PORT") ?? "5555"));
+                        int.Parse(Environment.GetEnvironmentVariable("ZENNELIX_BOARD_PORT") ?? "5555")).ConfigureAwait(false);
                     var stream = client.GetStream();
                     stream.ReadTimeout = 2000;
-                    await stream.WriteAsync(frame, 0, frame.Length);
+                    await stream.WriteAsync(frame, 0, frame.Length).ConfigureAwait(false);
                     var reply = new List<byte>();
                     var buffer = new byte[256];
                     while (reply.Count < 3 || reply.Count < ReplyLength(reply))
                     {
-                        var read = await Task.Run(() => stream.Read(buffer, 0, buffer.Length));
+                        var read = await Task.Run(() => stream.Read(buffer, 0, buffer.Length)).ConfigureAwait(false);
                         if (read == 0)
                             return null;
                         reply.AddRange(buffer.Take(read));

@@ -71,7 +71,7 @@ namespace Plugin.Connectivity
                 try
                 {
                     var connect = client.ConnectAsync(host, port);
-                    return await Task.WhenAny(connect, Task.Delay(msTimeout)) == connect && !connect.IsFaulted && client.Connected;
+                    return await Task.WhenAny(connect, Task.Delay(msTimeout)).ConfigureAwait(false) == connect && !connect.IsFaulted && client.Connected;
                 }
                 catch (SocketException)
                 {

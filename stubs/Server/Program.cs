@@ -37,7 +37,8 @@ app.Use(async (c, next) =>
 
 JsonObject Me(HttpContext c) => (JsonObject)c.Items["me"]!;
 string Q(HttpContext c, string key) => c.Request.Query[key].ToString();
-IResult J(JsonNode? n) => Results.Text(n?.ToJsonString() ?? "null", "application/json");
+var relaxed = new System.Text.Json.JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+IResult J(JsonNode? n) => Results.Text(n?.ToJsonString(relaxed) ?? "null", "application/json");
 IResult Text(string t) => Results.Text(t, "text/plain");
 async Task<JsonNode?> Body(HttpContext c) { try { return await JsonNode.ParseAsync(c.Request.Body); } catch { return null; } }
 // The machine named by ?serialNumberMs=, if the user sees it.
@@ -249,8 +250,11 @@ app.MapGet("/api/interventions/userInt", (HttpContext c) => BySerial(c, m =>
     return J(new JsonArray(all.GroupBy(i => i.Int("cardReader")).Select(g => (JsonNode)new JsonObject
         { ["cardReader"] = g.Key, ["percentage"] = Math.Round(100.0 * g.Count() / all.Count, 1), ["nInt"] = g.Count() }).ToArray()));
 }));
-app.MapGet("/api/machines/counters", (HttpContext c) => BySerial(c, m => s.Data(m)?["counters"] is { } t ? J(t.DeepClone()) : Results.NotFound()));
-app.MapGet("/api/machines/countersMelritra", (HttpContext c) => BySerial(c, m => s.Data(m)?["countersMelritra"] is { } t ? J(t.DeepClone()) : Results.NotFound()));
+// A machine that never sent its counters reads zero.
+app.MapGet("/api/machines/counters", (HttpContext c) => BySerial(c, m => J(s.Data(m)?["counters"]?.DeepClone() ?? new JsonObject(new[] { "Id", "MCC_Id", "Code0", "Code1", "Code2", "Code3", "Code4", "Code5", "Code6", "Code7",
+    "KD_Inattivo", "KD_DisPar", "KD_DisPav", "KD_DisParPav", "KD_LavDisPar", "KD_LavDisPav", "KD_LavDisParPav" }.Select(k => KeyValuePair.Create("TWT_" + k, (JsonNode?)(k == "MCC_Id" ? m.Int("MCC_Id") : 0)))))));
+app.MapGet("/api/machines/countersMelritra", (HttpContext c) => BySerial(c, m => J(s.Data(m)?["countersMelritra"]?.DeepClone()
+    ?? new JsonObject { ["ContatoreChiave"] = "0:00", ["ContatoreTrazione"] = "0:00", ["ContatoreSpazzole"] = "0:00", ["ContatoreAspirazione"] = "0:00" })));
 #endregion
 
 #region Zones and commands
@@ -291,8 +295,8 @@ async Task<IResult> SaveWsc(HttpContext c, bool isNew)
     s.T("WSC_WeeklyScheduledCommands").Add(b);
     return J(true);
 }
-app.MapPost("/api/weeklyScheduledCommand/new", async (HttpContext c) => await SaveWsc(c, true));
-app.MapPost("/api/weeklyScheduledCommand", async (HttpContext c) => await SaveWsc(c, false));
+app.MapPost("/api/weeklyScheduledCommand/new", async (HttpContext c) => { return await SaveWsc(c, true); });
+app.MapPost("/api/weeklyScheduledCommand", async (HttpContext c) => { return await SaveWsc(c, false); });
 app.MapDelete("/api/weeklyScheduledCommand", (HttpContext c) =>
 {
     var w = s.Rows("WSC_WeeklyScheduledCommands").FirstOrDefault(x => x.Int("WSC_Id").ToString() == Q(c, "wscId") && MineMcc(c, x.Int("WSC_MCC_Id")));
@@ -345,7 +349,7 @@ JsonObject? Map(int? cmaId) => s.Rows("CMA_CantiereMappe").FirstOrDefault(x => x
 List<JsonObject> BeaconsOn(int? cmaId) => s.Rows("BEA_Beacon").Where(b => b.Int("BEA_CMA_Id") == cmaId).ToList();
 (int w, int h) Size(HttpContext c) => (int.TryParse(Q(c, "width"), out var w) && w is > 0 and <= 2000 ? w : 400, int.TryParse(Q(c, "height"), out var h) && h is > 0 and <= 2000 ? h : 400);
 
-app.MapPost("/api/beacon/beaconmaps", async (HttpContext c) => J(new JsonArray(s.LastBeacons(await MachinesOfBody(c)).Select(x => (JsonNode)BeaconMap(x.bea, x.machines)).ToArray())));
+app.MapPost("/api/beacon/beaconmaps", async (HttpContext c) => { return J(new JsonArray(s.LastBeacons(await MachinesOfBody(c)).Select(x => (JsonNode)BeaconMap(x.bea, x.machines)).ToArray())); });
 app.MapGet("/api/machines/beaconLast", (HttpContext c) => BySerial(c, m => s.LastBeacons(new[] { m }).Select(x => LastBeacon(x.bea, x.machines)).FirstOrDefault() is { } b ? J(b) : Results.NotFound()));
 app.MapGet("/api/workspaces/{id:int}/beaconLast", (HttpContext c, int id) =>
     J(new JsonArray(s.LastBeacons(s.Machines(Me(c)).Where(m => m.Int("MCC_CAN_Id") == id)).Select(x => (JsonNode)LastBeacon(x.bea, x.machines)).ToArray())));
@@ -392,4 +396,6 @@ app.MapPost("/api/Beacon/interventionjourney", (HttpContext c) =>
 });
 #endregion
 
+// Printed once bound, with the real port (ZENNELIX_SERVER_PORT=0 picks a free one).
+app.Lifetime.ApplicationStarted.Register(() => Console.WriteLine("Listening on " + string.Join(" ", app.Urls)));
 app.Run();
