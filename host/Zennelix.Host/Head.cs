@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using Headless;
 using Xamarin.Forms;
+using Zennelix.CustomControls;
 using Zennelix.Interface;
 
 namespace Zennelix.Host
@@ -24,6 +25,8 @@ namespace Zennelix.Host
             App.IP = Environment.GetEnvironmentVariable("ZENNELIX_BOARD_IP") ?? "127.0.0.1";
             App.PORT = int.Parse(Environment.GetEnvironmentVariable("ZENNELIX_BOARD_PORT") ?? "5555");
             App.initializeApp();
+            // What the platform's tooltip effect shows next to a view.
+            Phone.Tooltip = element => TooltipEffect.GetHasTooltip(element) ? TooltipEffect.GetText(element) : null;
             phone.Start(() =>
             {
                 var serverUrl = Environment.GetEnvironmentVariable("ZENNELIX_SERVER_URL");

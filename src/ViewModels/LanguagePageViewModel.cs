@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using Xamarin.Forms;
@@ -91,7 +90,7 @@ namespace Zennelix.ViewModels
 
         /// <summary>
         /// An empty table gets the first labels too; the chosen language's labels are always
-        /// downloaded. Without an answer from the server the choice is not kept.
+        /// downloaded.
         /// </summary>
         private async void SelezionaLingua(LanguageItem lingua)
         {
@@ -99,23 +98,11 @@ namespace Zennelix.ViewModels
             AppResources.Culture = new CultureInfo(lingua.Value);
 
             App.database.CreateTable<LOC_Localizations>();
-            List<LOC_Localizations> labelsFirst = new List<LOC_Localizations>();
             if (App.database.Table<LOC_Localizations>().Count() == 0)
             {
-                labelsFirst = await API.Instance.GetLabelsFirst();
+                App.database.InsertAll(await API.Instance.GetLabelsFirst(), "OR REPLACE");
             }
-            List<LOC_Localizations> labelsCulture = await API.Instance.GetLabelsCulture(null);
-
-            if (labelsFirst == null || labelsCulture == null)
-            {
-                await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"),
-                    LOC_Localizations.getLabel("nonRiescoACollegarmiConIlserverString"), LOC_Localizations.getLabel("OK"));
-                SelectedLang = null;
-                return;
-            }
-
-            App.database.InsertAll(labelsFirst, "OR REPLACE");
-            App.database.InsertAll(labelsCulture, "OR REPLACE");
+            App.database.InsertAll(await API.Instance.GetLabelsCulture(null), "OR REPLACE");
 
             DataFile.Instance.settings.FirstLoginFatto = true;
             App.database.Update(DataFile.Instance.settings);

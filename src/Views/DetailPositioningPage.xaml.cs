@@ -19,7 +19,7 @@ namespace Zennelix.Views
             InitializeComponent();
             vm = new DetailPositioningViewModel(machine, modello);
             BindingContext = vm;
-            // Every "AddPins" message from the view model adds one more marker.
+            // Every "AddPins" message from the view model redraws the marker.
             MessagingCenter.Subscribe<DetailPositioningViewModel>(this, "AddPins", (s) => AddMaps(s));
         }
 
@@ -53,6 +53,9 @@ namespace Zennelix.Views
                 // MessagingCenter.
                 Device.BeginInvokeOnMainThread(() =>
                 {
+                    // The marker of the previous message goes, so only the machine's current place shows.
+                    while (relLayout.Children.Count() > 1)
+                        relLayout.Children.RemoveAt(relLayout.Children.Count() - 1);
                     relLayout.Children.Add(img,
                         Constraint.RelativeToView(photoWorkspace, (parent, view) =>
                         {

@@ -45,16 +45,12 @@ namespace Zennelix.XamarinModBus
         }
 
         /// <summary>
-        /// As in WifiModBus, an exchange in progress is dropped, but the device stays connected:
-        /// the pages opened from the menu keep using this link.
+        /// Unlike WifiModBus nothing is dropped: the pages opened from the menu keep using this
+        /// link, and the page being left calls this while the next page's first exchange may
+        /// already be waiting for its reply, which clearing the buffer would lose.
         /// </summary>
         public override void forceDisconnection()
         {
-            if (conn)
-            {
-                bluetoothConnect.response.Clear();
-                conn = false;
-            }
         }
 
         public override bool checkConnection(bool disconnect = true)

@@ -22,6 +22,8 @@ namespace Board
 
         public ushort[] Registers { get; } = new ushort[300];
         public TextWriter Log { get; set; }
+        /// <summary>How many reads have covered the telemetry block so far.</summary>
+        public int TelemetryReads => lettureTelemetria;
 
         readonly object bankLock = new object();
         readonly DateTime avvio = DateTime.Now;

@@ -8,8 +8,10 @@ using Stopwatch = System.Diagnostics.Stopwatch;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Runtime.CompilerServices;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 using Plugin.Connectivity;
@@ -29,10 +31,11 @@ namespace Headless
         public PhoneException(string message) : base(message) { }
     }
 
-    /// <summary>An alert, action sheet or prompt waiting for the user.</summary>
+    /// <summary>An alert, action sheet, prompt or a picker's item list waiting for the user.</summary>
     public sealed class Dialog
     {
         public string Kind, Title, Message;
+        public Element Owner;
         public List<string> Buttons;
         public Action<string> Answer;
         public bool Answered;
@@ -43,7 +46,10 @@ namespace Headless
     {
         static readonly object subscriber = new object();
         static readonly ConditionalWeakTable<object, View> itemViews = new ConditionalWeakTable<object, View>();
-        static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(300), Most = TimeSpan.FromSeconds(6);
+        static readonly ConditionalWeakTable<Element, object> rendered = new ConditionalWeakTable<Element, object>();
+        /// <summary>The tooltip text the head's tooltip effect shows on an element, or null.</summary>
+        public static Func<Element, string> Tooltip = element => null;
+        static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(300), Busy = TimeSpan.FromSeconds(1), Most = TimeSpan.FromSeconds(6);
         readonly TextWriter output;
         readonly UiSynchronizationContext context;
         readonly object printLock = new object();
@@ -258,21 +264,65 @@ namespace Headless
                 Print("PAGE " + chain.Last().GetType().Name);
                 work++;
             }
+            if (work > 0) Render();
             return work;
         }
 
-        /// <summary>Pumps until nothing has happened for a while, no HTTP request is in flight and no async handler is still running
-        /// (unless it waits on an alert), at most <paramref name="most"/>.</summary>
+        /// <summary>Pumps until nothing has happened for a while (or, on a page that updates itself without end, such as the
+        /// telemetry, for <see cref="Busy"/>), no HTTP request is in flight and no async handler is still running (unless it
+        /// waits on an alert), at most <paramref name="most"/>.</summary>
         void Settle(TimeSpan most)
         {
             var watch = Stopwatch.StartNew();
             var lastWork = TimeSpan.Zero;
+            if (App?.MainPage != null) Render();
             while (watch.Elapsed < most)
             {
                 if (Pump() > 0) { lastWork = watch.Elapsed; continue; }
-                if (watch.Elapsed - lastWork >= Quiet && Volatile.Read(ref HttpWatch.InFlight) <= 0 && (Volatile.Read(ref Dispatcher.Outstanding) <= 0 || OpenDialogs.Any())) return;
+                if ((watch.Elapsed - lastWork >= Quiet || watch.Elapsed >= Busy) && Volatile.Read(ref HttpWatch.InFlight) <= 0 && (Volatile.Read(ref Dispatcher.Outstanding) <= 0 || OpenDialogs.Any())) return;
                 Dispatcher.WaitForWork(TimeSpan.FromMilliseconds(50));
             }
+        }
+
+        /// <summary>What the native renderers do for every element, shown or hidden: answer focus and scroll requests, and
+        /// give a carousel the view of its item at Position.</summary>
+        void Render()
+        {
+            foreach (var element in new[] { App.MainPage }.Concat(App.MainPage.Navigation.ModalStack).SelectMany(p => Visible(p, true)).ToList())
+            {
+                if (element is CarouselView carousel && Items(carousel).ElementAtOrDefault(carousel.Position) is View shown && !carousel.VisibleViews.SequenceEqual(new[] { shown }))
+                {
+                    carousel.VisibleViews.Clear();
+                    carousel.VisibleViews.Add(shown);
+                }
+                if (rendered.TryGetValue(element, out _)) continue;
+                rendered.Add(element, null);
+                if (element is VisualElement visual) visual.FocusChangeRequested += (sender, e) => FocusRequested(visual, e);
+                if (element is ScrollView scroll) scroll.ScrollToRequested += (sender, e) => Dispatcher.Post(() =>
+                {
+                    var point = e.Mode == ScrollToMode.Element ? scroll.GetScrollPositionForElement((VisualElement)e.Element, e.Position) : new Point(e.ScrollX, e.ScrollY);
+                    scroll.SetScrolledPosition(point.X, point.Y);
+                    scroll.SendScrollFinished();
+                });
+            }
+        }
+
+        /// <summary>Focus asked for by code: the element takes it, and a picker opens its item list; unfocus closes the list.</summary>
+        void FocusRequested(VisualElement element, VisualElement.FocusRequestArgs e)
+        {
+            e.Result = true;
+            Focus(element, e.Focus);
+            foreach (var open in OpenDialogs.Where(d => d.Owner == element)) open.Answered = true;
+            if (e.Focus && element is Picker picker)
+                Open(new Dialog
+                {
+                    Kind = "PICKER", Title = picker.Title, Owner = picker, Buttons = picker.Items.Concat(new[] { "Cancel" }).ToList(),
+                    Answer = item =>
+                    {
+                        if (picker.Items.Contains(item)) picker.SelectedIndex = picker.Items.IndexOf(item);
+                        Focus(picker, false);
+                    },
+                });
         }
 
         static IEnumerable<Page> AllPages(Page root) => new[] { root }.Concat(root.LogicalChildren.OfType<Page>().SelectMany(AllPages));
@@ -291,14 +341,14 @@ namespace Headless
 
         #region What is on screen
         /// <summary>Everything shown, in screen order: pages, toolbar items, views, list rows, carousel items, map pins.</summary>
-        static IEnumerable<Element> Visible(Element element)
+        static IEnumerable<Element> Visible(Element element, bool hidden = false)
         {
-            if (element == null || element is VisualElement v && !v.IsVisible) yield break;
+            if (element == null || element is VisualElement v && !v.IsVisible && !hidden) yield break;
             yield return element;
             if (element is Page page && !(element is NavigationPage))
                 foreach (var item in page.ToolbarItems) yield return item;
             foreach (var child in Children(element))
-                foreach (var e in Visible(child)) yield return e;
+                foreach (var e in Visible(child, hidden)) yield return e;
         }
 
         static IEnumerable<Element> Children(Element element)
@@ -355,7 +405,7 @@ namespace Headless
         static IEnumerable<string> Texts(Element element) => new[]
         {
             (element as Label)?.Text ?? (element as Label)?.FormattedText?.ToString(), (element as Button)?.Text, (element as MenuItem)?.Text,
-            ((element as ImageButton)?.Source as FileImageSource)?.File, ((element as Button)?.ImageSource as FileImageSource)?.File, (element as Pin)?.Label, (element as Entry)?.Placeholder, (element as Editor)?.Placeholder, (element as Picker)?.Title, (element as TextCell)?.Text,
+            ((element as ImageButton)?.Source as FileImageSource)?.File, ((element as Image)?.Source as FileImageSource)?.File, ((element as Button)?.ImageSource as FileImageSource)?.File, (element as Pin)?.Label, (element as Entry)?.Placeholder, (element as Editor)?.Placeholder, (element as Picker)?.Title, (element as TextCell)?.Text,
         }.Where(t => !string.IsNullOrEmpty(t));
 
         string Dump()
@@ -405,7 +455,7 @@ namespace Headless
                 case Entry e: line = $"Entry {quoted(e.IsPassword ? new string('*', e.Text?.Length ?? 0) : e.Text)} placeholder={quoted(e.Placeholder)}"; break;
                 case Editor e: line = $"Editor {quoted(e.Text)} placeholder={quoted(e.Placeholder)}"; break;
                 case Button b: line = "Button " + (string.IsNullOrEmpty(b.Text) ? (b.ImageSource as FileImageSource)?.File : quoted(b.Text)); break;
-                case ImageButton b: line = "ImageButton " + (b.Source as FileImageSource)?.File; break;
+                case ImageButton b: line = "ImageButton " + Source(b.Source); break;
                 case Switch s: line = "Switch " + (s.IsToggled ? "on" : "off"); break;
                 case Picker p: line = $"Picker {quoted(p.Title)} = {quoted(p.SelectedIndex >= 0 && p.SelectedIndex < p.Items.Count ? p.Items[p.SelectedIndex] : "")} items: {string.Join(" | ", p.Items)}"; break;
                 case TimePicker t: line = $"TimePicker {t.Time:hh\\:mm}"; break;
@@ -418,15 +468,20 @@ namespace Headless
                 case Pin p: line = $"Pin {quoted(p.Label)} {p.Address}"; break;
                 case ZXingScannerView z: line = "Scanner " + (z.IsScanning ? "scanning" : "off"); break;
                 case Map _: line = "Map"; break;
-                case View v when v.GestureRecognizers.OfType<TapGestureRecognizer>().Any(): line = "Tappable " + v.GetType().Name; break;
+                case WebView w: line = "WebView " + quoted(w.Source is HtmlWebViewSource h ? Regex.Replace(WebUtility.HtmlDecode(Regex.Replace(h.Html ?? "", "<(script|style|head)[^>]*>.*?</\\1>|<[^>]*>", " ", RegexOptions.Singleline | RegexOptions.IgnoreCase)), "\\s+", " ").Trim() : (w.Source as UrlWebViewSource)?.Url); break;
+                case View v when v.GestureRecognizers.OfType<TapGestureRecognizer>().Any(): line = "Tappable " + v.GetType().Name + (v is Image tapped ? " " + Source(tapped.Source) : ""); break;
+                case Image i when !string.IsNullOrEmpty(Source(i.Source)): line = "Image " + Source(i.Source); break;
                 default: return null;
             }
+            if (Tooltip(element) is string tip && tip != "") line += " tooltip=" + quoted(tip);
             if (element is VisualElement ve && !ve.IsEnabled) line += " (disabled)";
             var names = new[] { element.StyleId, (element as VisualElement)?.AutomationId }.Where(n => !string.IsNullOrEmpty(n)).Distinct().ToList();
             if (names.Count == 0 && !Texts(element).Any() && !(element is Page))
                 names.Add(element.GetType().Name + ":" + all.Where(e => e.GetType() == element.GetType()).ToList().IndexOf(element));
             return line + string.Concat(names.Select(n => " #" + n));
         }
+
+        static string Source(ImageSource source) => source is FileImageSource f ? f.File : source is UriImageSource u ? u.Uri?.ToString() : source == null ? null : "(picture)";
 
         /// <summary>A shown element by x:Name/StyleId/AutomationId, visible text, or Type:N (the N-th shown of that type).</summary>
         Element Find(string target, Func<Element, bool> fits)
@@ -520,14 +575,31 @@ namespace Headless
             Focus(input, false);
         }
 
-        /// <summary>Opens the picker, chooses the item by its text or index, closes it.</summary>
+        /// <summary>Opens the picker (or takes the item list the app opened), chooses the item by its text or index, closes it;
+        /// a time picker takes the time as HH:MM.</summary>
         void Pick(string name, string item)
         {
-            var picker = (Picker)Find(name, e => e is Picker);
-            Enabled(picker);
+            var open = OpenDialogs.FirstOrDefault(d => d.Owner != null && (d.Owner.StyleId == name || ((VisualElement)d.Owner).AutomationId == name));
+            var element = open?.Owner ?? Find(name, e => e is Picker || e is TimePicker);
+            Enabled(element);
+            if (element is TimePicker time)
+            {
+                Focus(time, true);
+                time.Time = TimeSpan.Parse(item, CultureInfo.InvariantCulture);
+                Focus(time, false);
+                return;
+            }
+            var picker = (Picker)element;
             var index = picker.Items.IndexOf(item);
             if (index < 0 && (!int.TryParse(item, out index) || index < 0 || index >= picker.Items.Count))
                 throw new PhoneException($"the picker has no item \"{item}\"");
+            open = OpenDialogs.FirstOrDefault(d => d.Owner == picker);
+            if (open != null)
+            {
+                open.Answered = true;
+                open.Answer(picker.Items[index]);
+                return;
+            }
             Focus(picker, true);
             picker.SelectedIndex = index;
             Focus(picker, false);

@@ -1,12 +1,16 @@
 // Stand-in for the company's server that src/API.cs calls. It binds to 127.0.0.1 on
-// ZENNELIX_SERVER_PORT (default 5080), serves the seed data in seed.json (or the file named by
-// ZENNELIX_SERVER_SEED) and keeps in memory what the app sends, so later reads show it.
+// ZENNELIX_SERVER_PORT (default 5080), serves the seed data in seed.json (the file named by
+// ZENNELIX_SERVER_SEED replaces the tables it lists) and keeps in memory what the app sends, so later reads show it.
 // Every request is printed as "VERB path?query -> status"; the mails it would send as "MAIL ...".
 using System.Globalization;
 using System.Text.Json.Nodes;
 using Server;
 
-var s = new Store(JsonNode.Parse(File.ReadAllText(Environment.GetEnvironmentVariable("ZENNELIX_SERVER_SEED") ?? Path.Combine(AppContext.BaseDirectory, "seed.json")))!.AsObject());
+var seed = JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "seed.json")))!.AsObject();
+// A seed named by ZENNELIX_SERVER_SEED replaces the tables it lists; the others stay as in seed.json.
+if (Environment.GetEnvironmentVariable("ZENNELIX_SERVER_SEED") is { } variant)
+    foreach (var (key, table) in JsonNode.Parse(File.ReadAllText(variant))!.AsObject()) seed[key] = table?.DeepClone();
+var s = new Store(seed);
 var builder = WebApplication.CreateBuilder(args);
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
 builder.WebHost.UseUrls("http://127.0.0.1:" + (Environment.GetEnvironmentVariable("ZENNELIX_SERVER_PORT") ?? "5080"));

@@ -1,16 +1,141 @@
+using System;
+using System.IO;
 using Xunit;
 
 namespace Zennelix.Tests
 {
+    /// <summary>Issue 2: the start path from first launch to the main menu.</summary>
     public class StartPathTests
     {
         [Fact]
-        public void FirstLaunchShowsLanguagePageThenLoginReachesMainMenu()
+        public void FirstLaunchShowsLanguagePageThenLaterLaunchSyncsLabelsAndShowsLogin()
         {
             using var rig = new Rig();
-            Assert.Contains("LanguagePage", rig.Screen());
-            var login = rig.FirstLogin();
-            Assert.Contains("PAGE MainMenu", login);
+            Assert.Contains("[LanguagePage]", rig.Screen());
+            using (var db = rig.Db())
+                foreach (var table in new[] { "LOCAL_Settings", "AUS_Users", "MDL_Modelli", "MCC_RGL_Machines", "URE_UserRelations", "CAN_Cantiere", "WFC_WiFiCantiere", "RIM_Registrazione_Intervento_Manutenzione" })
+                    Assert.NotEmpty(db.GetTableInfo(table));
+            Assert.Contains("PAGE LoginUser", rig.Run("row LanguageList 1"));
+            // A label older than the server's: the next start fetches what changed since the newest one stored.
+            using (var db = rig.Db())
+                db.Execute("UPDATE LOC_Localizations SET Updated = Updated - ?, Value = CASE ResourceId WHEN 'Login' THEN 'stale' ELSE Value END", TimeSpan.FromDays(30).Ticks);
+            rig.Restart();
+            Assert.Contains("GET /api/labels?datelastUpd=2024-12-16T09:00:00.000 -> 200", rig.ServerLog);
+            var screen = rig.Screen();
+            Assert.Contains("[LoginUser]", screen);
+            Assert.Contains("Label \"LOGIN\" #loginLabel", screen);
+        }
+
+        [Fact]
+        public void PickingALanguageSavesItAndShowsLoginInIt()
+        {
+            using var rig = new Rig();
+            Assert.Contains("PAGE LoginUser", rig.Run("row LanguageList 0"));
+            Assert.Contains("GET /api/labels/culture=it -> 200", rig.ServerLog);
+            var screen = rig.Screen();
+            Assert.Contains("Label \"ACCEDI\" #loginLabel", screen);
+            Assert.Contains("Label \"Password dimenticata?\"", screen);
+            using var db = rig.Db();
+            Assert.Equal("it", db.ExecuteScalar<string>("SELECT Language FROM LOCAL_Settings"));
+            Assert.Equal(1, db.ExecuteScalar<int>("SELECT FirstLoginFatto FROM LOCAL_Settings"));
+        }
+
+        [Fact]
+        public void TechnicianLoginSyncsDataAndReachesMainMenu()
+        {
+            using var rig = new Rig();
+            Assert.Contains("PAGE MainMenu", rig.FirstLogin());
+            var log = rig.ServerLog;
+            int at = 0;
+            foreach (var call in new[] { "POST /api/login -> 200", "GET /api/users -> 200", "POST /api/pushNotification -> 200", "GET /api/users/claims -> 200", "GET /api/versions/current -> 200" })
+                Assert.True((at = log.IndexOf(call, at)) >= 0, call + " missing or out of order:\n" + log);
+            using var db = rig.Db();
+            Assert.Equal("tech", db.ExecuteScalar<string>("SELECT Username FROM LOCAL_Settings"));
+            foreach (var table in new[] { "AUS_Users", "URE_UserRelations", "MDL_Modelli", "MDI_ModelImage", "MCM_MacroModelli", "MCB_MacroModelBoard", "MDA_ModelliAlias", "TLF_TelemetriaFlag", "TLD_TelemetriaData",
+                "PMD_ParametriDizionari", "PMV_ParametriDizionariValori", "PGR_ParametriGruppi", "PGV_ParametriGruppiValori", "PMC_ParametriMacchina", "MCC_RGL_Machines", "CAN_Cantiere", "WFC_WiFiCantiere" })
+                Assert.True(db.ExecuteScalar<int>($"SELECT COUNT(*) FROM {table}") > 0, table + " is empty");
+            Assert.Equal(1, db.ExecuteScalar<int>("SELECT COUNT(*) FROM MCC_RGL_Machines WHERE MCC_Numero_Serie_MS = 123456"));
+        }
+
+        [Fact]
+        public void LoginErrorsAreShownAndStopTheLogin()
+        {
+            using (var rig = new Rig())
+            {
+                rig.Run("row LanguageList 1");
+                Assert.Contains("Please enter username and password.", rig.Do("type UsernameEntry tech", "tap loginBtn"));
+                rig.Run("answer OK");
+                Assert.Contains("Wrong username or password.", rig.Login("tech", "Wrong1234!"));
+                rig.Run("answer OK");
+                // A customer account is refused by the technician app.
+                var customer = rig.Login("customer", "Cust1234!");
+                Assert.Contains("Wrong username or password.", customer);
+                Assert.DoesNotContain("PAGE", customer);
+            }
+            using (var rig = new Rig(seed: Path.Combine(AppContext.BaseDirectory, "../../../Data/newer-version.json")))
+            {
+                var login = rig.FirstLogin();
+                Assert.Contains("A new version is available: please update the app.", login);
+                Assert.DoesNotContain("PAGE", login);
+            }
+        }
+
+        [Fact]
+        public void LoginPickerChangesLanguageKeepingTypedCredentials()
+        {
+            using var rig = new Rig();
+            rig.Do("row LanguageList 0", "type UsernameEntry tech", "type PasswordEntry Tech1234!");
+            Assert.Contains("PICKER", rig.Run("tap languageGRID"));
+            Assert.Contains("PAGE LoginUser", rig.Run("answer English (UK)"));
+            var screen = rig.Screen();
+            Assert.Contains("Label \"LOGIN\" #loginLabel", screen);
+            Assert.Contains("Label \"English (UK)\" #labelLingua", screen);
+            Assert.Contains("Entry \"tech\"", screen);
+            Assert.Contains("Entry \"Tech1234!\"", screen);
+            using var db = rig.Db();
+            Assert.Equal("en-GB", db.ExecuteScalar<string>("SELECT Language FROM LOCAL_Settings"));
+        }
+
+        [Fact]
+        public void RememberedCredentialsFillTheNextStart()
+        {
+            using var rig = new Rig();
+            rig.Run("row LanguageList 1");
+            rig.Run("toggle switchRememberPassword");
+            Assert.Contains("PAGE MainMenu", rig.Login("tech", "Tech1234!"));
+            rig.Restart();
+            var screen = rig.Screen();
+            Assert.Contains("Entry \"tech\"", screen);
+            Assert.Contains("Entry \"Tech1234!\"", screen);
+            Assert.Contains("Switch on #switchRememberPassword", screen);
+        }
+
+        [Fact]
+        public void ForgottenPasswordOpensTheServerPage()
+        {
+            using var rig = new Rig();
+            rig.Run("row LanguageList 1");
+            Assert.Contains($"OPEN http://127.0.0.1:{rig.ServerPort}/", rig.Run("tap recuperaPassword"));
+        }
+
+        [Fact]
+        public void TopBarHomeReturnsToMainMenuAndLogoutToLogin()
+        {
+            using var rig = new Rig();
+            rig.FirstLogin();
+            rig.Run("tap accountBtn");
+            Assert.Contains("PAGE MainMenu", rig.Run("tap homeBtn"));
+            rig.Run("tap accountBtn");
+            Assert.Contains("Do you really want to log out?", rig.Run("tap logoutBtn"));
+            Assert.Contains("PAGE LoginUser", rig.Run("answer Yes"));
+        }
+
+        [Fact]
+        public void PushMessageReachesTheNotificationManager()
+        {
+            using var rig = new Rig();
+            rig.Run("row LanguageList 1");
+            Assert.Contains("\nNOTIFY", rig.Run("push Service due on 123456"));
         }
     }
 }

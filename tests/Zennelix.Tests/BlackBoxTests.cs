@@ -1,0 +1,336 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using Board;
+using Xunit;
+using Zennelix.BlackBoxPages;
+using Zennelix.XamarinModBus;
+
+namespace Zennelix.Tests
+{
+    /// <summary>
+    /// Issue 8: the black-box board, found over BLE (the scan also finds "BLE 999999", a board of no known machine)
+    /// or reached over the machine's Wi-Fi. Board replies arrive on the app's own threads, so steps wait with Until.
+    /// </summary>
+    public sealed class BlackBoxTests : IDisposable
+    {
+        const string Boards = "ZENNELIX_BLE_BOARDS";
+
+        public BlackBoxTests() => Environment.SetEnvironmentVariable(Boards, "BLE 123456;Ble light 123456;Ble lite 123456;BLE 999999");
+
+        public void Dispose() => Environment.SetEnvironmentVariable(Boards, null);
+
+        /// <summary>Lets the app work ("wait 1") until done holds, for at most about 15 s.</summary>
+        static bool Until(Rig rig, Func<bool> done)
+        {
+            for (int i = 0; i < 15; i++, rig.Run("wait 1"))
+                if (done()) return true;
+            return done();
+        }
+
+        /// <summary>Main menu → BLE search → the board on list row n.</summary>
+        static string OpenBoard(Rig rig, int row) => rig.Do("tap bBoxBtn", $"row ListView:0 {row}", "wait 1");
+
+        /// <summary>Logged in online before, then the server is gone: the next start logs in over the machine's Wi-Fi.</summary>
+        static Rig OfflineTechnician()
+        {
+            var rig = new Rig();
+            rig.FirstLogin();
+            rig.StopServer();
+            rig.Restart();
+            Assert.Contains("PAGE MainMenu", rig.Login("tech", "Tech1234!"));
+            return rig;
+        }
+
+        [Fact]
+        public void SearchFindsBoardsWithTheirMachinesAndRescansOnTheButton()
+        {
+            using var rig = new Rig();
+            rig.FirstLogin();
+            Assert.Contains("PAGE BluetoothPage", rig.Run("tap bBoxBtn"));
+            var list = rig.Screen();
+            Assert.Contains("ListView (4 rows)", list);
+            Assert.Contains("row 0: Image backgroundListView.png | Label \"BLE 123456\" | Label \"ZX 50\" | Label \"Scrubber A1\"", list);
+            Assert.Contains("Label \"Ble light 123456\" | Label \"ZX 50\" | Label \"Scrubber A1\"", list);
+            Assert.Contains("Label \"Ble lite 123456\" | Label \"ZX 50\" | Label \"Scrubber A1\"", list);
+            Assert.Contains("Label \"BLE 999999\" | Label \"\"", list);
+            // Opening a board empties the list; the phone's back key leaves it empty until the search button rescans.
+            Assert.Contains("PAGE MenuBlackBox", rig.Run("row ListView:0 0"));
+            rig.Run("back");
+            Assert.Contains("ListView (0 rows)", rig.Screen());
+            rig.Run("tap Search devices");
+            Assert.Contains("ListView (4 rows)", rig.Screen());
+        }
+
+        [Fact]
+        public void LiteBoardOpensLiteMenuFullBoardFullMenuUnknownBoardDebugAfterPin()
+        {
+            using var rig = new Rig();
+            rig.FirstLogin();
+            Assert.Contains("PAGE MenuBlackBoxLite", OpenBoard(rig, 1));
+            rig.Run("tap backBtn");
+            Assert.Contains("PAGE MenuBlackBox\n", rig.Do("row ListView:0 0", "wait 1") + "\n");
+            Assert.Contains("Label \"987654\"", rig.Screen());
+            rig.Run("tap backBtn");
+            Assert.Contains("PROMPT PIN", rig.Run("row ListView:0 3"));
+            Assert.Contains("PAGE DebugBlackBox", rig.Run("answer 3222"));
+        }
+
+        [Fact]
+        public void RfidMenuShowsBoardKeyAndStateAndToggleWritesTheBoard()
+        {
+            using var rig = new Rig();
+            rig.Board.SetWords(BlackBoxBoard.KeyRFID, 0, 4321);
+            rig.FirstLogin();
+            OpenBoard(rig, 0);
+            Assert.True(Until(rig, () => rig.Screen().Contains("Label \"4321\"")));
+            Assert.Contains("Switch on #switchRFID", rig.Screen());
+            rig.Run("toggle RFIDSwitch");
+            Assert.True(Until(rig, () => rig.Board.Registers[BlackBoxBoard.StatoRFID] == 0));
+            Assert.Contains("Switch off #switchRFID", rig.Screen());
+        }
+
+        [Fact]
+        public void AccelerometerShowsFourSensitivitiesAndSavesTheOneSet()
+        {
+            using var rig = new Rig();
+            rig.FirstLogin();
+            OpenBoard(rig, 0);
+            Assert.True(Until(rig, () => rig.Run("tap accelerometerBtn").Contains("PAGE AccelerometroBlackBox")));
+            Assert.True(Until(rig, () => rig.Screen().Contains("Label \"7\" #accelerometroAsseZ")));
+            var page = rig.Screen();
+            Assert.Contains("Label \"5\" #accelerometroGenerale", page);
+            Assert.Contains("Label \"3\" #accelerometroAsseX", page);
+            Assert.Contains("Label \"3\" #accelerometroAsseY", page);
+            rig.Do("tap xGrid", "row accelerometerList 9");
+            Assert.Contains("Label \"10\" #accelerometroAsseX", rig.Screen());
+            rig.Run("tap saveBtn");
+            Assert.True(Until(rig, () => rig.Board.Registers[BlackBoxBoard.Accelerometro + 1] == 10));
+            Assert.Equal(new ushort[] { 5, 10, 3, 7 }, rig.Board.Registers.Skip(BlackBoxBoard.Accelerometro).Take(4));
+        }
+
+        [Fact]
+        public void TelemetryDecodesValuesAndLampsAndRefreshesUntilSleepOrClose()
+        {
+            using var rig = new Rig();
+            rig.FirstLogin();
+            OpenBoard(rig, 0);
+            Assert.True(Until(rig, () => rig.Run("tap telemetryBtn").Contains("PAGE TelemetriaBlackBox")));
+            Assert.True(Until(rig, () => rig.Screen().Contains("Label \"Battery voltage\" | Label \"24.5 V\"")));
+            var page = rig.Screen();
+            Assert.Contains("Label \"Pedal position\" | Label \"60 %\"", page);
+            Assert.Contains("Label \"Seat switch\" | Image greenLight.png", page);
+            Assert.Contains("Label \"Brake switch\" | Image redLight.png", page);
+            Assert.Contains("Label \"Recovery tank full\" | Image redLight.png", page);
+            int reads = rig.Board.TelemetryReads;
+            Assert.True(Until(rig, () => rig.Board.TelemetryReads > reads + 2));
+            rig.Do("sleep", "wait 1");
+            reads = rig.Board.TelemetryReads;
+            rig.Do("wait 1", "wait 1");
+            Assert.Equal(reads, rig.Board.TelemetryReads);
+            rig.Run("resume");
+            Assert.True(Until(rig, () => rig.Board.TelemetryReads > reads + 2));
+            Assert.Contains("PAGE MenuBlackBox", rig.Do("tap backArrow", "wait 1"));
+            reads = rig.Board.TelemetryReads;
+            rig.Do("wait 1", "wait 1");
+            Assert.Equal(reads, rig.Board.TelemetryReads);
+        }
+
+        [Fact]
+        public void SiteWifiNetworksAreWrittenToTheBoardSlots()
+        {
+            using var rig = new Rig();
+            rig.FirstLogin();
+            OpenBoard(rig, 0);
+            Assert.True(Until(rig, () => rig.Run("tap wifiNetworkBtn").Contains("PAGE WifiNetworkBlackBox")));
+            Assert.Contains("Label \"ZNX-Milano-1\" | Label \"milano2025\"", rig.Screen());
+            rig.Run("tap Send networks to the board");
+            Assert.True(Until(rig, () => rig.Screen().Contains("ALERT Warning: Wi-Fi networks configured successfully.")));
+            var slot1 = rig.Board.Registers.Skip(BlackBoxBoard.WifiSSID1).Take(31).SelectMany(r => new[] { (byte)(r >> 8), (byte)r }).ToArray();
+            Assert.Equal("ZNX-Milano-1", Encoding.ASCII.GetString(slot1, 0, 41).TrimEnd('\0'));
+            Assert.Equal("milano2025", Encoding.ASCII.GetString(slot1, 41, 21).TrimEnd('\0'));
+            Assert.Equal("ZNX-Milano-2", rig.Board.ReadAscii(BlackBoxBoard.WifiSSID1 + BlackBoxBoard.WifiSSIDStep, 41));
+        }
+
+        [Fact]
+        public void BoardWifiPasswordIsReadEditedAndSavedOverTheMachineWifi()
+        {
+            using var rig = OfflineTechnician();
+            OpenBoard(rig, 0);
+            Assert.True(Until(rig, () => rig.Run("tap wifiBtn").Contains("PAGE WiFiBlackBox")));
+            Assert.True(Until(rig, () => rig.Screen().Contains("Label \"board1234\" #passwordWIFI")));
+            rig.Do("tap wifiGrid", "type editField newpass123", "tap modifyBtn");
+            Assert.Contains("ALERT Warning: Password saved on the board.", rig.Run("tap saveBtn"));
+            rig.Run("answer OK");
+            Assert.True(Until(rig, () => rig.Board.ReadAscii(BlackBoxBoard.PasswordWIFI, 10) == "newpass123"));
+        }
+
+        [Fact]
+        public void SimApnAndIccidAreReadAndTheEditedApnSaved()
+        {
+            using var rig = new Rig();
+            rig.FirstLogin();
+            OpenBoard(rig, 0);
+            Assert.True(Until(rig, () => rig.Run("tap simBtn").Contains("PAGE SimBlackBox")));
+            Assert.True(Until(rig, () => rig.Screen().Contains("Label \"8939010000123456789\" #ICCIDLabel")));
+            var page = rig.Screen();
+            Assert.Contains("Label \"web.example.com\" #urlAPNLabel", page);
+            Assert.Contains("Label \"zennelix\" #usernameAPNLabel", page);
+            Assert.Contains("Label \"sim12345", page);
+            rig.Do("tap apnGRID", "type editField apn.test.net", "tap modifyBtn", "tap usernameGRID", "type editField newuser", "tap modifyBtn",
+                "tap passwordGRID", "type editField apnpass99", "tap modifyBtn", "tap bottoneInvia");
+            Assert.True(Until(rig, () => rig.Board.ReadAscii(BlackBoxBoard.APN_USER, 20) == "newuser"));
+            Assert.Equal("apn.test.net", rig.Board.ReadAscii(BlackBoxBoard.APN_URL, 40));
+            Assert.Equal("apnpass99", rig.Board.ReadAscii(BlackBoxBoard.APN_PWD, 20));
+        }
+
+        [Fact]
+        public void DebugCountersAreReadAndRefreshed()
+        {
+            using var rig = new Rig();
+            rig.FirstLogin();
+            OpenBoard(rig, 0);
+            Assert.True(Until(rig, () => rig.Run("tap debugBtn").Contains("PAGE DebugBlackBox")));
+            Assert.True(Until(rig, () => rig.Screen().Contains("Label \"18\" #CSQGSMVal")));
+            var page = rig.Screen();
+            Assert.Contains("Label \"1\" #HitCounterVal", page);
+            Assert.Contains("Label \"Periodic records\"\n  Label \"42\"", page.Replace("\n  Image backgroundListView.png", ""));
+            Assert.Contains("Label \"Beacons\"\n  Label \"3\"", page.Replace("\n  Image backgroundListView.png", ""));
+            // The board counts each read in HitCounter: the page reads again every 2 s.
+            Assert.True(Until(rig, () => rig.Screen().Contains("Label \"3\" #HitCounterVal")));
+        }
+
+        [Fact]
+        public void OfflineLoginUsesTheLocalUsersOverTheMachineWifi()
+        {
+            using var rig = new Rig();
+            rig.Run("row LanguageList 1");
+            rig.StopServer();
+            rig.Restart();
+            Assert.Contains("ALERT Warning: The first login needs an internet connection.", rig.Login("tech", "Tech1234!"));
+            rig.StartServer();
+            rig.Restart();
+            Assert.Contains("PAGE MainMenu", rig.Login("tech", "Tech1234!"));
+            rig.StopServer();
+            rig.Restart();
+            var refused = rig.Login("ghost", "Ghost1234!");
+            Assert.Contains("ALERT Warning: Wrong username or password.", refused);
+            Assert.DoesNotContain("PAGE MainMenu", refused);
+            Assert.Contains("[LoginUser]", rig.Screen());
+            rig.Run("answer OK");
+            Assert.Contains("PAGE MainMenu", rig.Login("tech", "Tech1234!"));
+            Assert.Contains("PAGE MenuBlackBox", OpenBoard(rig, 0));
+            Assert.Contains("#wifiBtn", rig.Screen());
+        }
+
+        [Fact]
+        public void BackRescansAndLogoutFromABoardPageReturnsToLogin()
+        {
+            using var rig = new Rig();
+            rig.FirstLogin();
+            OpenBoard(rig, 0);
+            // Opening the board emptied the list; back scans again.
+            Assert.Contains("PAGE BluetoothPage", rig.Run("tap backBtn"));
+            Assert.Contains("ListView (4 rows)", rig.Screen());
+            Assert.Contains("PAGE MenuBlackBoxLite", rig.Do("row ListView:0 1", "wait 1"));
+            Assert.True(Until(rig, () => rig.Run("tap accelerometerBtn").Contains("PAGE AccelerometroBlackBox")));
+            Assert.Contains("ALERT Warning: Do you really want to log out?", rig.Run("tap logoutBtn"));
+            Assert.Contains("PAGE LoginUser", rig.Run("answer Yes"));
+            Assert.Contains("\n[LoginUser]", rig.Screen());
+        }
+
+        [Fact]
+        public void BoardPageRulesPasswordLengthAccelerometerRangeAndPin()
+        {
+            using var rig = OfflineTechnician();
+            OpenBoard(rig, 0);
+            Assert.True(Until(rig, () => rig.Run("tap wifiBtn").Contains("PAGE WiFiBlackBox")));
+            Assert.True(Until(rig, () => rig.Screen().Contains("Label \"board1234\" #passwordWIFI")));
+            foreach (var (password, shown) in new[] { ("seven77", "board1234"), ("eleven12345", "board1234"), ("eight888", "eight888"), ("tenchars10", "tenchars10") })
+            {
+                var edit = rig.Do("tap wifiGrid", $"type editField {password}", "tap modifyBtn");
+                Assert.Equal(password.Length < 8 || password.Length > 10, edit.Contains("ALERT Warning: Number of characters allowed: 8  - 10"));
+                if (edit.Contains("ALERT")) rig.Run("answer OK");
+                Assert.Contains($"Label \"{shown}\" #passwordWIFI", rig.Screen());
+            }
+            rig.Run("tap backBtn");
+            Assert.True(Until(rig, () => rig.Run("tap accelerometerBtn").Contains("PAGE AccelerometroBlackBox")));
+            rig.Run("tap generaleGrid");
+            var choices = rig.Screen();
+            Assert.Contains("ListView (10 rows) #listView", choices);
+            Assert.Matches("row 0: .*Label \"1\" #accelerometerListLabel", choices);
+            Assert.Matches("row 9: .*Label \"10\" #accelerometerListLabel", choices);
+            rig.Do("row accelerometerList 0", "tap backBtn", "wait 1", "tap backBtn");
+            foreach (var wrong in new[] { "1234", "Cancel" })
+            {
+                Assert.Contains("PROMPT PIN", rig.Run("row ListView:0 3"));
+                Assert.Contains("ALERT Warning: Wrong PIN", rig.Run("answer " + wrong));
+                rig.Run("answer Ok");
+                Assert.Contains("\n[BluetoothPage]", rig.Screen());
+            }
+        }
+
+        [Fact]
+        public async Task ModbusFramesCrcAndRepliesFitWhatTheCallersRead()
+        {
+            // The Modbus RTU reference frame "read 10 registers from 0 of unit 1" ends in C5 CD.
+            Assert.Equal(new byte[] { 0xC5, 0xCD }, ModBusUtility.CalculateCrc(new byte[] { 1, 3, 0, 0, 0, 10 }));
+            Assert.Equal(new byte[] { 0x61, 0x62, 0, 0, 0 }, ModBusUtility.GetBytesAsciiFromString("ab", 5));
+            Assert.Equal(Encoding.ASCII.GetBytes("abcd"), ModBusUtility.GetBytesAsciiFromString("abcdef", 4));
+
+            var board = new BlackBoxBoard();
+            var modbus = new WifiModBus("127.0.0.1", board.Start(0));
+            try
+            {
+                Assert.Equal(123456, await modbus.sendCommandReadInt32(BufferData.NumeroMatricola));
+                // Each read frame is 6 bytes and its reply holds the bytes its caller indexes.
+                foreach (var (frame, length) in new[] { (BufferData.debug, 16), (BufferData.telemetria, 32), (BufferData.SensibilitaGeneraleAccelerometroTuttiEQuattro, 8),
+                    (BufferData.passwordWIFI, 10), (BufferData.APN, 80), (BufferData.ICCID, 20) })
+                {
+                    Assert.Equal(6, frame.Length);
+                    Assert.Equal(length, (await modbus.sendCommandReadWord(frame)).Length);
+                }
+                // Each write header is followed by the payload length its caller sends, and the board takes it.
+                foreach (var (header, length, register) in new[] { (BufferData.SetPasswordWIFI, 10, BlackBoxBoard.PasswordWIFI), (BufferData.SetAPN_URL, 40, BlackBoxBoard.APN_URL),
+                    (BufferData.SetAPN_USER, 20, BlackBoxBoard.APN_USER), (BufferData.SetAPN_PWD, 20, BlackBoxBoard.APN_PWD), (BufferData.SetWifiSSID5, 62, BlackBoxBoard.WifiSSID1 + 4 * BlackBoxBoard.WifiSSIDStep) })
+                {
+                    Assert.NotNull(await modbus.sendCommandWriteASCIIString(header, ModBusUtility.GetBytesAsciiFromString("zx" + length, length).ToArray()));
+                    Assert.Equal("zx" + length, board.ReadAscii(register, length));
+                }
+                await modbus.sendCommandWriteInt16(BufferData.SetSensibilitaAccelerometro.Concat(new byte[] { 0, 9, 0, 8, 0, 7, 0, 6 }).ToArray());
+                Assert.Equal(new ushort[] { 9, 8, 7, 6 }, board.Registers.Skip(BlackBoxBoard.Accelerometro).Take(4));
+                await modbus.sendCommandWriteInt16(BufferData.statoRFIDDiseableWrite);
+                Assert.Equal(0, board.Registers[BlackBoxBoard.StatoRFID]);
+            }
+            finally
+            {
+                board.Stop();
+            }
+
+            // A reply with a broken CRC, or one that answers another function, is no reply.
+            foreach (var reply in new[] { new byte[] { 1, 3, 4, 0, 1, 0xE2, 0x40, 0xE2, 0xA4 }, new byte[] { 1, 4, 4, 0, 1, 0xE2, 0x40, 0xE3, 0x14 } })
+            {
+                var listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                var serving = Task.Run(async () =>
+                {
+                    try
+                    {
+                        while (true)
+                            using (var client = await listener.AcceptTcpClientAsync())
+                            {
+                                await client.GetStream().ReadAsync(new byte[8], 0, 8);
+                                await client.GetStream().WriteAsync(reply, 0, reply.Length);
+                            }
+                    }
+                    catch (Exception) { }
+                });
+                Assert.Null(await new WifiModBus("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port).sendCommandReadWord(BufferData.NumeroMatricola));
+                listener.Stop();
+            }
+        }
+    }
+}

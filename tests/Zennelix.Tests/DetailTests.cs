@@ -1,0 +1,143 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+namespace Zennelix.Tests
+{
+    /// <summary>Issue 5: machine detail, last intervention and indoor positioning.</summary>
+    public class DetailTests
+    {
+        static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
+
+        [Fact]
+        public void DetailShowsHeaderAndClaimedCardsAndMovesBetweenThem()
+        {
+            using var rig = new Rig(customer: true);
+            rig.FirstLogin("customer", "Cust1234!");
+            rig.Run("tap fleetBtn");
+            Assert.Contains("PAGE DetailPage", rig.Run("row fleetList 2"));
+            var detail = rig.Screen();
+            Assert.Contains("Image (picture) #fotoMachine", detail);
+            Assert.Contains("Label \"ZC 90\" #modelloSetLabel", detail);
+            Assert.Contains("Label \"Torino Warehouse\" #cantiereSetLabel", detail);
+            Assert.Contains("Label \"(2301003)\" #matricolaSerialeLabel", detail);
+            Assert.Contains("Label \"01/07/2025\" #prossimaManutenzioneDateTrue", detail);
+            Assert.Contains("CarouselView (9 items, position 0)", detail);
+            Assert.Contains("Label \"Hours of use\" #description\n        Label \"22:13 h:m\"", detail);
+            // Interventions, washed and disinfected surface per operator key.
+            Assert.Contains("Label \"201\" | Label \"1\" | Label \"50 %\"", detail);
+            Assert.Contains("Label \"201\" | Label \"6458.34 ft²\" | Label \"66.7 %\"", detail);
+            Assert.Contains("Label \"202\" | Label \"2152.78 ft²\" | Label \"30.8 %\"", detail);
+            Assert.Contains("Label \"Excess CO2\" #description\n        Label \"290 %\"", detail);
+            Assert.Contains("Label \"Battery health\" #description", detail);
+            Assert.Contains("CarouselView (9 items, position 1)", rig.Do("tap nextBtn", "screen"));
+            Assert.Contains("CarouselView (9 items, position 8)", rig.Do("tap previousBtn", "tap previousBtn", "screen"));
+            Assert.Contains("PAGE FlottaPage", rig.Run("tap backDetailBtn"));
+        }
+
+        [Fact]
+        public void UnitsFollowTheSetting()
+        {
+            using var rig = new Rig();
+            rig.FirstLogin();
+            rig.Do("tap fleetBtn", "row fleetList 3");
+            Assert.Contains("Label \"22604.2 ft²\"", rig.Screen());
+            rig.Do("tap homeBtn", "tap settingsBtn", "toggle switchMeasure", "tap fleetBtn", "row fleetList 3");
+            var detail = rig.Screen();
+            Assert.Contains("Label \"2100 m²\"", detail);
+            Assert.DoesNotContain("ft²", detail);
+        }
+
+        [Fact]
+        public void LastInterventionShowsDurationOperatorKeyAndDateAndWaitsForTheSync()
+        {
+            using var rig = new Rig();
+            rig.FirstLogin();
+            rig.Do("tap fleetBtn", "row fleetList 3");
+            Assert.Contains("PAGE DetailPageUltimoIntervento", rig.Run("tap lastOpBtn"));
+            var last = rig.Screen();
+            Assert.Contains("Label \"LAST INTERVENTION 20/05/2025 ", last);
+            Assert.Contains("Label \"2:10 h:m\"", last);
+            Assert.Contains("Label \"104\"", last);
+            rig.Do("tap backLastOpBtn", "tap backDetailBtn");
+            // A server that takes the requests and never answers: the detail stays syncing.
+            rig.StopServer();
+            var silent = new TcpListener(IPAddress.Loopback, rig.ServerPort);
+            silent.Start();
+            try
+            {
+                rig.Run("row fleetList 3");
+                Assert.Contains("ALERT Warning: Please wait for the synchronisation to finish.", rig.Run("tap lastOpBtn"));
+                Assert.DoesNotContain("DetailPageUltimoIntervento", rig.Do("answer OK", "screen"));
+            }
+            finally { silent.Stop(); }
+        }
+
+        [Fact]
+        public void LivePositionShowsTheMachineMarkerOnTheSiteMapRefreshedOnItsTimer()
+        {
+            using var rig = new Rig();
+            rig.FirstLogin();
+            rig.Do("tap fleetBtn", "row fleetList 1");
+            Assert.Contains("PAGE DetailPositioningPage", rig.Run("tap positioningDetailBtn"));
+            var position = rig.Screen();
+            Assert.Contains("Label \"Ground floor\" #mapName", position);
+            Assert.Contains("Image (picture) #photoWorkspace", position);
+            Assert.Equal(1, Count(position, "Image mapMarker0.png tooltip=\"Main hall: Scrubber A1\""));
+            var polls = Count(rig.ServerLog, "POST /api/beacon/beaconmaps");
+            Thread.Sleep(10500);
+            Assert.True(Count(rig.ServerLog, "POST /api/beacon/beaconmaps") > polls, "the position was not refreshed");
+            rig.Run("tap zoomBtn");
+            Assert.Equal(1, Count(rig.Screen(), "Image mapMarker0.png tooltip=\"Main hall: Scrubber A1\""));
+        }
+
+        [Fact]
+        public void JourneyOfTheLastInterventionShowsTheServerImages()
+        {
+            using var rig = new Rig();
+            rig.FirstLogin();
+            rig.Do("tap fleetBtn", "row fleetList 1", "tap lastOpBtn");
+            Assert.Contains("PAGE DetailPositioningUltimoIntPage", rig.Run("tap positioningLastOpBtn"));
+            var journey = rig.Screen();
+            Assert.Contains("CarouselView (2 items, position 0)", journey);
+            Assert.Contains("Label \"Ground floor: Entrance 07:35 > Main hall 08:05\"\n        Image (picture)", journey);
+            Assert.Contains("Label \"Platforms level: Platform 1 08:40\"\n        Image (picture)", journey);
+            Assert.Contains("POST /api/Beacon/interventionjourney?mccId=1&", rig.ServerLog);
+        }
+
+        [Fact]
+        public void SitePositioningShowsPinsWithCountsAndTheFullSizeMapMovesBetweenMarkers()
+        {
+            // Sweeper B2 joins Scrubber A1 in the main hall and machine 2301003 stands at the entrance of the same site.
+            var root = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(root.FullName, "Zennelix.sln"))) root = root.Parent;
+            var seed = JsonNode.Parse(File.ReadAllText(Path.Combine(root.FullName, "stubs/Server/seed.json")));
+            seed["machineData"]["123457"]["lastBeacon"] = 2;
+            seed["machineData"]["123458"]["lastBeacon"] = 1;
+            seed["MCC_RGL_Machines"].AsArray().First(m => (int)m["MCC_Id"] == 3)["MCC_CAN_Id"] = 1;
+            var seedFile = Path.GetTempFileName();
+            File.WriteAllText(seedFile, seed.ToJsonString());
+            using var rig = new Rig(seed: seedFile);
+            rig.FirstLogin();
+            rig.Run("tap workSiteBtn");
+            Assert.Contains("PAGE WorkspacePositioningPage", rig.Run("tap ic_positioning.png"));
+            var site = rig.Screen();
+            Assert.Contains("CarouselView (2 items, position 0)", site);
+            Assert.Contains("Image mapMarker0.png tooltip=\"Entrance: 2301003\"", site);
+            Assert.Contains("Label \"2\" tooltip=\"Main hall: Scrubber A1, Sweeper B2\"", site);
+            Assert.Contains("PAGE MapPositioningPage", rig.Run("tap zoomBtn"));
+            var map = rig.Screen();
+            Assert.Contains("Label \"Ground floor\" #mapName", map);
+            Assert.Contains("tooltip=\"Entrance: 2301003\"", map);
+            Assert.Contains("Label \"2\" tooltip=\"Main hall: Scrubber A1, Sweeper B2\"", map);
+            rig.Run("tap zoomBtn");
+            File.Delete(seedFile);
+        }
+    }
+}
