@@ -54,11 +54,11 @@ namespace Zennelix.Views
             // The index wraps, so stepping past the last marker returns to the first; AddMaps
             // resets it to 0 and then to 1 after scrolling, so the first press moves to the second
             // marker in sort order.
-            i = (i + 1) % vm.listBeaCurrent.Count;
 
             // This ordering must match the one in AddMaps so that the index refers to the same
             // marker that was drawn at that position.
-            var beacon = vm.listBeaCurrent.OrderBy(x => x.Bea.BEA_Perc_X * x.Bea.BEA_Perc_X + x.Bea.BEA_Perc_X * x.Bea.BEA_Perc_Y).ToList()[i];
+            var beacon = vm.listBeaCurrent.OrderBy(x => x.Bea.BEA_Perc_X * x.Bea.BEA_Perc_X + x.Bea.BEA_Perc_X * x.Bea.BEA_Perc_Y).ToList()[i % vm.listBeaCurrent.Count];
+            i = (i + 1) % vm.listBeaCurrent.Count;
 
             double posX = vm.MapWidth * beacon.Bea.BEA_Perc_X / 100;
             double posY = vm.MapHeight * beacon.Bea.BEA_Perc_Y / 100;

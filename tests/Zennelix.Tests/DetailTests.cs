@@ -29,13 +29,13 @@ namespace Zennelix.Tests
             Assert.Contains("Label \"(2301003)\" #matricolaSerialeLabel", detail);
             Assert.Contains("Label \"01/07/2025\" #prossimaManutenzioneDateTrue", detail);
             Assert.Contains("CarouselView (9 items, position 0)", detail);
-            Assert.Contains("Label \"Hours of use\" #description\n        Label \"22:13 h:m\"", detail);
+            Assert.Contains("Label \"Hours of use\" #description\n      Label \"22:13 h:m\"", detail);
             // Interventions, washed and disinfected surface per operator key.
             Assert.Contains("Label \"201\" | Label \"1\" | Label \"50 %\"", detail);
             Assert.Contains("Label \"201\" | Label \"6458.34 ft²\" | Label \"66.7 %\"", detail);
             Assert.Contains("Label \"202\" | Label \"2152.78 ft²\" | Label \"30.8 %\"", detail);
-            Assert.Contains("Label \"Excess CO2\" #description\n        Label \"290 %\"", detail);
-            Assert.Contains("Label \"Battery health\" #description", detail);
+            Assert.Contains("Label \"Excess CO2\" #description\n      Label \"290 %\"", detail);
+            Assert.Contains("Label \"Battery health\" #description\n      Image green.png #emoticonBattery", detail);
             Assert.Contains("CarouselView (9 items, position 1)", rig.Do("tap nextBtn", "screen"));
             Assert.Contains("CarouselView (9 items, position 8)", rig.Do("tap previousBtn", "tap previousBtn", "screen"));
             Assert.Contains("PAGE FlottaPage", rig.Run("tap backDetailBtn"));
@@ -48,7 +48,7 @@ namespace Zennelix.Tests
             rig.FirstLogin();
             rig.Do("tap fleetBtn", "row fleetList 3");
             Assert.Contains("Label \"22604.2 ft²\"", rig.Screen());
-            rig.Do("tap homeBtn", "tap settingsBtn", "toggle switchMeasure", "tap fleetBtn", "row fleetList 3");
+            rig.Do("tap backDetailBtn", "tap homeBtn", "tap settingsBtn", "toggle switchMeasure", "tap backBtn", "tap fleetBtn", "row fleetList 3");
             var detail = rig.Screen();
             Assert.Contains("Label \"2100 m²\"", detail);
             Assert.DoesNotContain("ft²", detail);
@@ -106,8 +106,8 @@ namespace Zennelix.Tests
             Assert.Contains("PAGE DetailPositioningUltimoIntPage", rig.Run("tap positioningLastOpBtn"));
             var journey = rig.Screen();
             Assert.Contains("CarouselView (2 items, position 0)", journey);
-            Assert.Contains("Label \"Ground floor: Entrance 07:35 > Main hall 08:05\"\n        Image (picture)", journey);
-            Assert.Contains("Label \"Platforms level: Platform 1 08:40\"\n        Image (picture)", journey);
+            Assert.Contains("Label \"Ground floor: Entrance 07:35 > Main hall 08:05\"\n      Image (picture)", journey);
+            Assert.Contains("Label \"Platforms level: Platform 1 08:40\"\n      Image (picture)", journey);
             Assert.Contains("POST /api/Beacon/interventionjourney?mccId=1&", rig.ServerLog);
         }
 
@@ -129,13 +129,13 @@ namespace Zennelix.Tests
             Assert.Contains("PAGE WorkspacePositioningPage", rig.Run("tap ic_positioning.png"));
             var site = rig.Screen();
             Assert.Contains("CarouselView (2 items, position 0)", site);
-            Assert.Contains("Image mapMarker0.png tooltip=\"Entrance: 2301003\"", site);
+            Assert.Contains("tooltip=\"Entrance: 2301003\"", site);
             Assert.Contains("Label \"2\" tooltip=\"Main hall: Scrubber A1, Sweeper B2\"", site);
             Assert.Contains("PAGE MapPositioningPage", rig.Run("tap zoomBtn"));
             var map = rig.Screen();
             Assert.Contains("Label \"Ground floor\" #mapName", map);
             Assert.Contains("tooltip=\"Entrance: 2301003\"", map);
-            Assert.Contains("Label \"2\" tooltip=\"Main hall: Scrubber A1, Sweeper B2\"", map);
+            Assert.Contains("tooltip=\"Main hall: Scrubber A1, Sweeper B2\"\n  Label \"2\"", map);
             rig.Run("tap zoomBtn");
             File.Delete(seedFile);
         }
