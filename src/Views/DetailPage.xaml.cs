@@ -13,7 +13,6 @@ using Zennelix.Calc;
 using Xamarin.Essentials;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
-using SQLiteNetExtensions.Extensions;
 
 namespace Zennelix.Views;
 

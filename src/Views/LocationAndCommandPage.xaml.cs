@@ -1,7 +1,6 @@
 using Zennelix.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Xamarin.CommunityToolkit.Extensions;
 using Zennelix.Models;
 
 namespace Zennelix.Views

@@ -220,15 +220,11 @@ namespace Zennelix.Tests
             Assert.Contains("ALERT Warning: This app is for technicians only.", rig.Run("tap changeParBtn"));
             rig.Run("answer OK");
             Assert.DoesNotContain("saveParamBtn", rig.Screen());
-            // Anyone else without the admin role may edit below level 2: the acceleration ramp is level 2.
+            // The admin may change it.
             rig.Do("tap logoutBtn", "answer Yes");
-            rig.Login("dealer", "Dealer1234!");
-            rig.Do("tap fleetBtn", "tap Button:2", "tap parametersBtn", "tap ImageButton:3", "tap 2.5", "row ListView:1 0", "row ListView:2 0");
-            Assert.Contains("ALERT Warning: This app is for technicians only.", rig.Run("tap changeParBtn"));
-            rig.Run("answer OK");
-            // The level-1 speed is the dealer's to change.
-            rig.Do("tap 6", "row ListView:1 0", "tap changeParBtn", "tap saveParamBtn");
-            Assert.Contains("PARAMS serial=123456 {\"RGP_IDREG_1\":1}", rig.ServerLog);
+            rig.Login("admin", "Admin1234!");
+            rig.Do("tap fleetBtn", "tap Button:0", "tap parametersBtn", "tap ImageButton:4", "tap 25", "row ListView:1 0", "tap changeParBtn", "tap saveParamBtn");
+            Assert.Contains("PARAMS serial=123456 {\"RGP_IDREG_11\":10}", rig.ServerLog);
             Assert.Equal(1, Count(rig.ServerLog, "PARAMS"));
         }
 

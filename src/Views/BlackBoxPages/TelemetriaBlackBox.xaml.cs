@@ -3,7 +3,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Newtonsoft.Json;
 using Xamarin.Essentials;
-using Xamarin.CommunityToolkit.Extensions;
 
 namespace Zennelix.Views.BlackBoxPages
 {

@@ -2,7 +2,6 @@ using Zennelix.Models;
 using Zennelix.ViewModels;
 using System;
 using System.Linq;
-using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
