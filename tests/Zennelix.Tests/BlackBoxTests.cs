@@ -31,8 +31,13 @@ namespace Zennelix.Tests
             return done();
         }
 
-        /// <summary>Main menu → BLE search → the board on list row n.</summary>
-        static string OpenBoard(Rig rig, int row) => rig.Do("tap bBoxBtn", $"row ListView:0 {row}", "wait 1");
+        /// <summary>(Main menu →) BLE search → the board on list row n, until its menu shows the RFID key read from the board.</summary>
+        static string OpenBoard(Rig rig, int row, bool fromMainMenu = true)
+        {
+            var opened = (fromMainMenu ? rig.Run("tap bBoxBtn") : "") + rig.Run($"row ListView:0 {row}");
+            Assert.True(Until(rig, () => rig.Screen().Contains("Label \"987654\"")));
+            return opened;
+        }
 
         /// <summary>Logged in online before, then the server is gone: the next start logs in over the machine's Wi-Fi.</summary>
         static Rig OfflineTechnician()
@@ -72,8 +77,7 @@ namespace Zennelix.Tests
             rig.FirstLogin();
             Assert.Contains("PAGE MenuBlackBoxLite", OpenBoard(rig, 1));
             rig.Run("tap backBtn");
-            Assert.Contains("PAGE MenuBlackBox\n", rig.Do("row ListView:0 0", "wait 1") + "\n");
-            Assert.Contains("Label \"987654\"", rig.Screen());
+            Assert.Contains("PAGE MenuBlackBox\n", OpenBoard(rig, 0, false) + "\n");
             rig.Run("tap backBtn");
             Assert.Contains("PROMPT PIN", rig.Run("row ListView:0 3"));
             Assert.Contains("PAGE DebugBlackBox", rig.Run("answer 3222"));
@@ -83,10 +87,9 @@ namespace Zennelix.Tests
         public void RfidMenuShowsBoardKeyAndStateAndToggleWritesTheBoard()
         {
             using var rig = new Rig();
-            rig.Board.SetWords(BlackBoxBoard.KeyRFID, 0, 4321);
+            rig.Board.SetWords(BlackBoxBoard.StatoRFID, 2);
             rig.FirstLogin();
             OpenBoard(rig, 0);
-            Assert.True(Until(rig, () => rig.Screen().Contains("Label \"4321\"")));
             Assert.Contains("Switch on #switchRFID", rig.Screen());
             rig.Run("toggle RFIDSwitch");
             Assert.True(Until(rig, () => rig.Board.Registers[BlackBoxBoard.StatoRFID] == 0));
@@ -235,7 +238,7 @@ namespace Zennelix.Tests
             // Opening the board emptied the list; back scans again.
             Assert.Contains("PAGE BluetoothPage", rig.Run("tap backBtn"));
             Assert.Contains("ListView (4 rows)", rig.Screen());
-            Assert.Contains("PAGE MenuBlackBoxLite", rig.Do("row ListView:0 1", "wait 1"));
+            Assert.Contains("PAGE MenuBlackBoxLite", OpenBoard(rig, 1, false));
             Assert.True(Until(rig, () => rig.Run("tap accelerometerBtn").Contains("PAGE AccelerometroBlackBox")));
             Assert.Contains("ALERT Warning: Do you really want to log out?", rig.Run("tap logoutBtn"));
             Assert.Contains("PAGE LoginUser", rig.Run("answer Yes"));

@@ -73,8 +73,9 @@ namespace Zennelix.Tests
             try
             {
                 rig.Run("row fleetList 3");
-                Assert.Contains("ALERT Warning: Please wait for the synchronisation to finish.", rig.Run("tap lastOpBtn"));
-                Assert.DoesNotContain("DetailPageUltimoIntervento", rig.Do("answer OK", "screen"));
+                var tap = rig.Run("tap lastOpBtn");
+                Assert.Contains("ALERT Warning: Please wait for the synchronisation to finish.", tap);
+                Assert.DoesNotContain("PAGE DetailPageUltimoIntervento", tap);
             }
             finally { silent.Stop(); }
         }
@@ -131,12 +132,14 @@ namespace Zennelix.Tests
             Assert.Contains("CarouselView (2 items, position 0)", site);
             Assert.Contains("tooltip=\"Entrance: 2301003\"", site);
             Assert.Contains("Label \"2\" tooltip=\"Main hall: Scrubber A1, Sweeper B2\"", site);
+            var polls = Count(rig.ServerLog, "POST /api/beacon/beaconmaps");
             Assert.Contains("PAGE MapPositioningPage", rig.Run("tap zoomBtn"));
             var map = rig.Screen();
+            Assert.True(Count(rig.ServerLog, "POST /api/beacon/beaconmaps") > polls, "the full-size map did not refresh");
             Assert.Contains("Label \"Ground floor\" #mapName", map);
             Assert.Contains("tooltip=\"Entrance: 2301003\"", map);
             Assert.Contains("tooltip=\"Main hall: Scrubber A1, Sweeper B2\"\n  Label \"2\"", map);
-            rig.Run("tap zoomBtn");
+            Assert.DoesNotContain("CRASH", rig.Do("tap zoomBtn", "tap zoomBtn", "tap zoomBtn"));
             File.Delete(seedFile);
         }
     }

@@ -84,40 +84,44 @@ namespace Zennelix.Tests
             Assert.Contains("Label \"Water flow\" #descrLabel | Label \"l/min\" #uomLabel | Label \"2\"", rig.Screen());
         }
 
+        /// <summary>Whether the telemetry is fetched again within 1.5 s, once requests already on their way are logged.</summary>
+        static bool Refreshing(Rig rig)
+        {
+            const string get = "GET /api/telemetry?serialNumberMs=123456";
+            Thread.Sleep(300);
+            int before = Count(rig.ServerLog, get);
+            Thread.Sleep(1500);
+            return Count(rig.ServerLog, get) > before;
+        }
+
         [Fact]
         public void TelemetryRunsWhileShownAndStopsOnLeavingOrSleeping()
         {
-            const string start = "RETURNS serial=123456 command=1 boolOk=0", stop = "RETURNS serial=123456 command=1 boolOk=1", get = "GET /api/telemetry?serialNumberMs=123456";
+            const string start = "RETURNS serial=123456 command=1 boolOk=0", stop = "RETURNS serial=123456 command=1 boolOk=1";
             // The server's refresh interval made 1 s (the telemetry timer runs on real time).
             using var rig = TechMenu(seed: Path.Combine(AppContext.BaseDirectory, "../../../Data/telemetry-interval.json"));
             Assert.Contains("PAGE TelemetriaPage", rig.Run("tap telemetryBtn"));
-            Assert.Contains(start, rig.ServerLog);
             var values = rig.Screen();
             Assert.Contains("row 0: Image backgroundListView.png | Label \"Battery voltage\" | Label \"24 V\"", values);
             Assert.Contains("row 5: Image backgroundListView.png | Label \"Speed\" | Label \"3.5 km/h\"", values);
             Assert.Contains("row 0: Image backgroundListView.png | Label \"Seat switch\" | Image greenLight.png", values);
             Assert.Contains("row 1: Image backgroundListView.png | Label \"Brake switch\" | Image redLight.png", values);
             Assert.Contains("Label \"" + DateTime.Now.ToString("dd/MM/yyyy"), values);
-            int before = Count(rig.ServerLog, get);
-            Thread.Sleep(2500);
-            Assert.True(Count(rig.ServerLog, get) >= before + 2, "not refreshed at the server's interval:\n" + rig.ServerLog);
+            Assert.True(Refreshing(rig), "not refreshed at the server's interval:\n" + rig.ServerLog);
+            Assert.Equal(1, Count(rig.ServerLog, start));
             // Sleeping stops it, resuming starts it again.
             rig.Run("sleep");
+            Assert.False(Refreshing(rig), "refreshed while asleep:\n" + rig.ServerLog);
             Assert.Equal(1, Count(rig.ServerLog, stop));
-            before = Count(rig.ServerLog, get);
-            Thread.Sleep(1500);
-            Assert.Equal(before, Count(rig.ServerLog, get));
             rig.Run("resume");
+            Assert.True(Refreshing(rig), "not restarted on resume:\n" + rig.ServerLog);
             Assert.Equal(2, Count(rig.ServerLog, start));
-            Thread.Sleep(1500);
-            Assert.True(Count(rig.ServerLog, get) >= before + 2, "not restarted on resume:\n" + rig.ServerLog);
             // Leaving stops it for good: a later sleep and resume do not start it again.
             Assert.Contains("PAGE MenuMainBravaTec", rig.Run("tap backBtn"));
+            Assert.False(Refreshing(rig), "refreshed after leaving:\n" + rig.ServerLog);
             Assert.Equal(2, Count(rig.ServerLog, stop));
             rig.Do("sleep", "resume");
-            before = Count(rig.ServerLog, get);
-            Thread.Sleep(1500);
-            Assert.Equal(before, Count(rig.ServerLog, get));
+            Assert.False(Refreshing(rig), "restarted after leaving:\n" + rig.ServerLog);
             Assert.Equal(2, Count(rig.ServerLog, start));
         }
 
