@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -96,7 +97,7 @@ namespace Zennelix.Tests
             rig.Do("tap fleetBtn", "tap Button:2");
             Assert.Contains("PAGE ListMainteinancePage", rig.Run("tap mainteinanceBtn"));
             var list = rig.Screen();
-            Assert.Contains($"row 0: Label \"{DateTime.Now:dd/MM/yyyy}", list);
+            Assert.Contains("row 0: Label \"" + DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), list);
             Assert.Contains("| Label \"Tom Tecnico\" | Label \"Checked the battery\"", list);
             Assert.Contains("row 1: Label \"10/04/2025 10:30\" | Label \"Tom Tecnico\" | Label \"Replaced squeegee blades\"", list);
             // The uploaded record comes back with the photo sent.

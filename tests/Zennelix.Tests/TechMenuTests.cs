@@ -1,6 +1,6 @@
 using System;
+using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
@@ -106,7 +106,7 @@ namespace Zennelix.Tests
             Assert.Contains("row 5: Image backgroundListView.png | Label \"Speed\" | Label \"3.5 km/h\"", values);
             Assert.Contains("row 0: Image backgroundListView.png | Label \"Seat switch\" | Image greenLight.png", values);
             Assert.Contains("row 1: Image backgroundListView.png | Label \"Brake switch\" | Image redLight.png", values);
-            Assert.Contains("Label \"" + DateTime.Now.ToString("dd/MM/yyyy"), values);
+            Assert.Contains("Label \"" + DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), values);
             Assert.True(Refreshing(rig), "not refreshed at the server's interval:\n" + rig.ServerLog);
             Assert.Equal(1, Count(rig.ServerLog, start));
             // Sleeping stops it, resuming starts it again.
@@ -205,7 +205,7 @@ namespace Zennelix.Tests
             rig.Do("tap backBtn", "tap commandBtn");
             page = rig.Screen();
             Assert.DoesNotContain("20/05/2025 07:45", page);
-            Assert.Contains("Label \"" + DateTime.Now.ToString("dd/MM/yyyy"), page);
+            Assert.Contains("Label \"" + DateTime.Now.ToString("dd/MM/yyyy", CultureInfo.InvariantCulture), page);
             Assert.Contains("Picker \"Comando\" = \"Platforms\"", page);
             var monday = Day(page, "LUNEDÌ");
             Assert.Contains("CollectionView (1 items)", monday);
