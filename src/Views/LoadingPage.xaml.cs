@@ -18,7 +18,8 @@ namespace Zennelix.Views
         {
         	// The timer repeats every three seconds while timerActive stays true.
         	Device.StartTimer(TimeSpan.FromSeconds(3), () => { return timerActive; });
-            taskLabels = populateLabels();
+            // Started after the caller has made this page MainPage, so a request that completes at once cannot open the login page first.
+            Device.BeginInvokeOnMainThread(() => taskLabels = populateLabels());
             InitializeComponent();
             loading.IsVisible = true;
         }

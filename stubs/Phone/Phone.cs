@@ -116,8 +116,7 @@ namespace Headless
         {
             AdoptThread();
             App = createApp();
-            // Renderers send Disappearing while a popped page is still in the tree.
-            App.ModalPopping += (sender, e) => e.Modal.SendDisappearing();
+            new PlatformNavigation(App);
             App.SendStart();
             Settle(Most);
         }

@@ -1,5 +1,5 @@
 // Stand-in for the phone's Xamarin.Forms platform (what Forms.Init does on Android): the UI thread with its message
-// queue and timers, the platform services Forms asks for, and the system styles.
+// queue and timers, the platform services Forms asks for, the modal stack, and the system styles.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -161,6 +161,46 @@ namespace Headless
         }
 
         static string Hex(byte[] bytes) => string.Concat(bytes.Select(b => b.ToString("x2")));
+    }
+
+    /// <summary>The platform's navigation, to which Application's navigation forwards: the modal pages shown above MainPage.
+    /// As on Android, a new MainPage starts with none (the old page's modal pages are dropped), and there is no page stack
+    /// outside a NavigationPage.</summary>
+    public sealed class PlatformNavigation : INavigation
+    {
+        readonly List<Page> modals = new List<Page>();
+
+        public PlatformNavigation(Application app)
+        {
+            app.NavigationProxy.Inner = this;
+            app.PropertyChanged += (sender, e) => { if (e.PropertyName == nameof(Application.MainPage)) modals.Clear(); };
+        }
+
+        public IReadOnlyList<Page> ModalStack => modals.ToList();
+        public IReadOnlyList<Page> NavigationStack => new List<Page>();
+
+        public Task PushModalAsync(Page page) => PushModalAsync(page, true);
+        public Task PushModalAsync(Page page, bool animated) { modals.Add(page); return Task.CompletedTask; }
+        public Task<Page> PopModalAsync() => PopModalAsync(true);
+
+        /// <summary>Renderers send Disappearing while a popped page is still in the tree.</summary>
+        public Task<Page> PopModalAsync(bool animated)
+        {
+            var page = modals[modals.Count - 1];
+            modals.RemoveAt(modals.Count - 1);
+            page.SendDisappearing();
+            return Task.FromResult(page);
+        }
+
+        static Exception NoPageStack() => new InvalidOperationException("only a NavigationPage keeps a page stack");
+        public Task PushAsync(Page page) => throw NoPageStack();
+        public Task PushAsync(Page page, bool animated) => throw NoPageStack();
+        public Task<Page> PopAsync() => throw NoPageStack();
+        public Task<Page> PopAsync(bool animated) => throw NoPageStack();
+        public Task PopToRootAsync() => throw NoPageStack();
+        public Task PopToRootAsync(bool animated) => throw NoPageStack();
+        public void InsertPageBefore(Page page, Page before) => throw NoPageStack();
+        public void RemovePage(Page page) => throw NoPageStack();
     }
 
     /// <summary>No screen refresh to wait for: an animation runs to its end as soon as it starts.</summary>
