@@ -39,16 +39,12 @@ namespace Zennelix.CustomControls
         public static string GetText(BindableObject view) => (string)view.GetValue(TextProperty);
         public static void SetText(BindableObject view, string value) => view.SetValue(TextProperty, value);
 
-        public static Color GetTextColor(BindableObject view) => (Color)view.GetValue(TextColorProperty);
         public static void SetTextColor(BindableObject view, Color value) => view.SetValue(TextColorProperty, value);
 
-        public static Color GetBackgroundColor(BindableObject view) => (Color)view.GetValue(BackgroundColorProperty);
         public static void SetBackgroundColor(BindableObject view, Color value) => view.SetValue(BackgroundColorProperty, value);
 
-        public static TooltipPosition GetPosition(BindableObject view) => (TooltipPosition)view.GetValue(PositionProperty);
         public static void SetPosition(BindableObject view, TooltipPosition value) => view.SetValue(PositionProperty, value);
 
-        public static TooltipAlign GetAlign(BindableObject view) => (TooltipAlign)view.GetValue(AlignProperty);
         public static void SetAlign(BindableObject view, TooltipAlign value) => view.SetValue(AlignProperty, value);
 
         #endregion

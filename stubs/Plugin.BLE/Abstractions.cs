@@ -8,7 +8,7 @@ using Plugin.BLE.Abstractions.Contracts;
 
 namespace Plugin.BLE.Abstractions.Contracts
 {
-    public enum ScanMode { Balanced, LowLatency }
+    public enum ScanMode { LowLatency }
 
     public interface IBluetoothLE
     {
@@ -61,7 +61,6 @@ namespace Plugin.BLE.Abstractions.EventArgs
 {
     public class DeviceEventArgs : System.EventArgs
     {
-        public IDevice Device { get; set; }
     }
 
     public class CharacteristicUpdatedEventArgs : System.EventArgs

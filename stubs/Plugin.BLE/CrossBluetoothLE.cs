@@ -48,7 +48,7 @@ namespace Plugin.BLE
             {
                 var device = new BoardDevice(name);
                 discoveredDevices.Add(device);
-                DeviceDiscovered?.Invoke(this, new DeviceEventArgs { Device = device });
+                DeviceDiscovered?.Invoke(this, new DeviceEventArgs());
             }
             ScanTimeoutElapsed?.Invoke(this, System.EventArgs.Empty);
             return Task.CompletedTask;

@@ -8,7 +8,7 @@ using Plugin.Connectivity.Abstractions;
 
 namespace Plugin.Connectivity.Abstractions
 {
-    public enum ConnectionType { Cellular, WiFi }
+    public enum ConnectionType { WiFi }
 
     public class ConnectivityChangedEventArgs : EventArgs
     {

@@ -56,8 +56,6 @@ IResult Mail(JsonObject user, string subject)
     return J(true);
 }
 
-app.MapGet("/", () => Results.Text("<html><body><h1>Zennelix server stand-in</h1><p>Password recovery: write to support.</p></body></html>", "text/html"));
-
 #region Login, users, contracts
 app.MapPost("/api/login", async (HttpContext c) =>
 {

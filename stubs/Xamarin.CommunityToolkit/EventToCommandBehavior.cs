@@ -12,7 +12,6 @@ namespace Xamarin.CommunityToolkit.Behaviors
     {
         public static readonly BindableProperty EventNameProperty = BindableProperty.Create(nameof(EventName), typeof(string), typeof(EventToCommandBehavior));
         public static readonly BindableProperty CommandProperty = BindableProperty.Create(nameof(Command), typeof(ICommand), typeof(EventToCommandBehavior));
-        public static readonly BindableProperty CommandParameterProperty = BindableProperty.Create(nameof(CommandParameter), typeof(object), typeof(EventToCommandBehavior));
 
         public string EventName
         {
@@ -24,12 +23,6 @@ namespace Xamarin.CommunityToolkit.Behaviors
         {
             get => (ICommand)GetValue(CommandProperty);
             set => SetValue(CommandProperty, value);
-        }
-
-        public object CommandParameter
-        {
-            get => GetValue(CommandParameterProperty);
-            set => SetValue(CommandParameterProperty, value);
         }
 
         EventInfo eventInfo;
@@ -54,9 +47,8 @@ namespace Xamarin.CommunityToolkit.Behaviors
 
         void OnTriggerHandled(object sender, object eventArgs)
         {
-            var parameter = CommandParameter ?? eventArgs;
-            if (Command?.CanExecute(parameter) == true)
-                Command.Execute(parameter);
+            if (Command?.CanExecute(eventArgs) == true)
+                Command.Execute(eventArgs);
         }
     }
 }

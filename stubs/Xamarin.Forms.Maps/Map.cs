@@ -41,7 +41,7 @@ namespace Xamarin.Forms.Maps
         public static MapSpan FromCenterAndRadius(Position center, Distance radius) => new MapSpan(center, radius);
     }
 
-    public enum PinType { Generic, Place }
+    public enum PinType { Place }
 
     public class PinClickedEventArgs : EventArgs
     {

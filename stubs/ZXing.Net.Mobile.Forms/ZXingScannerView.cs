@@ -1,5 +1,4 @@
 // Stand-in for the ZXing.Net.Mobile.Forms package: the scanner view (its camera is fed by the phone stand-in) and its overlay.
-using System;
 using System.Windows.Input;
 using Xamarin.Forms;
 using ZXing;
@@ -44,15 +43,12 @@ namespace ZXing.Net.Mobile.Forms
             set => SetValue(ScanResultCommandProperty, value);
         }
 
-        public event Action<Result> OnScanResult;
-
         /// <summary>Hook for the phone stand-in: the camera sees a code. Only a scanning, analysing view reports it.</summary>
         public void RaiseScanResult(Result result)
         {
             if (!IsScanning || !IsAnalyzing)
                 return;
             Result = result;
-            OnScanResult?.Invoke(result);
             if (ScanResultCommand?.CanExecute(result) == true)
                 ScanResultCommand.Execute(result);
         }

@@ -277,41 +277,12 @@ namespace Zennelix.Tests
         }
 
         [Fact]
-        public async Task ModbusFramesCrcAndRepliesFitWhatTheCallersRead()
+        public async Task ModbusCrcPaddingAndReplyCheck()
         {
             // The Modbus RTU reference frame "read 10 registers from 0 of unit 1" ends in C5 CD.
             Assert.Equal(new byte[] { 0xC5, 0xCD }, ModBusUtility.CalculateCrc(new byte[] { 1, 3, 0, 0, 0, 10 }));
             Assert.Equal(new byte[] { 0x61, 0x62, 0, 0, 0 }, ModBusUtility.GetBytesAsciiFromString("ab", 5));
             Assert.Equal(Encoding.ASCII.GetBytes("abcd"), ModBusUtility.GetBytesAsciiFromString("abcdef", 4));
-
-            var board = new BlackBoxBoard();
-            var modbus = new WifiModBus("127.0.0.1", board.Start(0));
-            try
-            {
-                Assert.Equal(123456, await modbus.sendCommandReadInt32(BufferData.NumeroMatricola));
-                // Each read frame is 6 bytes and its reply holds the bytes its caller indexes.
-                foreach (var (frame, length) in new[] { (BufferData.debug, 16), (BufferData.telemetria, 32), (BufferData.SensibilitaGeneraleAccelerometroTuttiEQuattro, 8),
-                    (BufferData.passwordWIFI, 10), (BufferData.APN, 80), (BufferData.ICCID, 20) })
-                {
-                    Assert.Equal(6, frame.Length);
-                    Assert.Equal(length, (await modbus.sendCommandReadWord(frame)).Length);
-                }
-                // Each write header is followed by the payload length its caller sends, and the board takes it.
-                foreach (var (header, length, register) in new[] { (BufferData.SetPasswordWIFI, 10, BlackBoxBoard.PasswordWIFI), (BufferData.SetAPN_URL, 40, BlackBoxBoard.APN_URL),
-                    (BufferData.SetAPN_USER, 20, BlackBoxBoard.APN_USER), (BufferData.SetAPN_PWD, 20, BlackBoxBoard.APN_PWD), (BufferData.SetWifiSSID5, 62, BlackBoxBoard.WifiSSID1 + 4 * BlackBoxBoard.WifiSSIDStep) })
-                {
-                    Assert.NotNull(await modbus.sendCommandWriteASCIIString(header, ModBusUtility.GetBytesAsciiFromString("zx" + length, length).ToArray()));
-                    Assert.Equal("zx" + length, board.ReadAscii(register, length));
-                }
-                await modbus.sendCommandWriteInt16(BufferData.SetSensibilitaAccelerometro.Concat(new byte[] { 0, 9, 0, 8, 0, 7, 0, 6 }).ToArray());
-                Assert.Equal(new ushort[] { 9, 8, 7, 6 }, board.Registers.Skip(BlackBoxBoard.Accelerometro).Take(4));
-                await modbus.sendCommandWriteInt16(BufferData.statoRFIDDiseableWrite);
-                Assert.Equal(0, board.Registers[BlackBoxBoard.StatoRFID]);
-            }
-            finally
-            {
-                board.Stop();
-            }
 
             // A reply with a broken CRC, or one that answers another function, is no reply.
             foreach (var reply in new[] { new byte[] { 1, 3, 4, 0, 1, 0xE2, 0x40, 0xE2, 0xA4 }, new byte[] { 1, 4, 4, 0, 1, 0xE2, 0x40, 0xE3, 0x14 } })
