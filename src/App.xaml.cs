@@ -187,8 +187,8 @@ namespace Zennelix
 		private void Current_OnNotificationReceived(object source, FirebasePushNotificationDataEventArgs e)
 		{
 			var notificationManager = DependencyService.Get<INotificationManager>();
-			string message = "";
-			string title = "";
+			string message = e.Data.TryGetValue("body", out var body) ? body?.ToString() : "";
+			string title = e.Data.TryGetValue("title", out var head) ? head?.ToString() : "";
 			notificationManager.SendNotification(title, message);
 		}
 

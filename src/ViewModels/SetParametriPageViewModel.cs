@@ -92,7 +92,7 @@ namespace Zennelix.ViewModels
             }
             else
             {
-                // Only a precision of exactly 10 shows the left column of 0 to 10; any other
+                // Only a precision of exactly 10 shows the left column of 0 to 9; any other
                 // precision shows the integer range alone.
                 ParamVM.AlsoLeft = Precisione == 10;
                 // Inclusive range, e.g. Min 5 and Max 8 give 5, 6, 7, 8; if Min is greater than
@@ -105,7 +105,7 @@ namespace Zennelix.ViewModels
                 if (ParamVM.AlsoLeft)
                 {
                     List<CustomCell> tmp2 = new List<CustomCell>();
-                    for (int i = 0; i <= 10; i++)
+                    for (int i = 0; i < 10; i++)
                     {
                         tmp2.Add(new CustomCell(i));
                     }

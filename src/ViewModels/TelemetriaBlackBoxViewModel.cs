@@ -88,6 +88,10 @@ namespace Zennelix.ViewModels
             {
                 startTelemetry();
             });
+            MessagingCenter.Subscribe<LogoutCommandViewModel>(this, "Logout", (sender) =>
+            {
+                stopTelemetry();
+            });
             try
             {
                 // Any exception in this setup, including a missing model or board, ends up in

@@ -110,6 +110,7 @@ namespace Zennelix.ViewModels
         public List<BeaconMapClass> listBeaCurrent = new List<BeaconMapClass>();
         public List<BeaconMapClass> listBea = new List<BeaconMapClass>();
         List<CMA_CantiereMappe> listMaps = new List<CMA_CantiereMappe>();
+        Timer timer1;
         public WorkspacePositioningPageViewModel(CAN_Cantiere workspace)
         {
             Workspace = workspace;
@@ -119,7 +120,7 @@ namespace Zennelix.ViewModels
            
             // The timer first fires after 10 s and then every 10 s, running refreshPins on a
             // thread-pool thread.
-            Timer timer1 = new Timer(x =>
+            timer1 = new Timer(x =>
             {
                 refreshPins();
             }, "Running", 10000, 10000);

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Zennelix.BLEUtil;
 
@@ -7,7 +8,7 @@ namespace Zennelix.XamarinModBus
 {
     /// <summary>
     /// Bluetooth transport over BluetoothConnect. Unlike WifiModBus the link stays open between
-    /// requests: only disconnect drops it. The conn flag stands for an exchange in progress.
+    /// requests: only disconnect drops it. The exchange gate lets one exchange run at a time.
     /// </summary>
     public class BleModBus : IModBus
     {
@@ -15,7 +16,7 @@ namespace Zennelix.XamarinModBus
         Guid deviceId;
         BLEBoardType boardType;
         bool connected;
-        public bool conn;
+        readonly SemaphoreSlim exchange = new SemaphoreSlim(1, 1);
         const int defTimeoutInt = 450;
 
         /// <summary>
@@ -41,7 +42,6 @@ namespace Zennelix.XamarinModBus
         {
             bluetoothConnect.Disconnect();
             connected = false;
-            conn = false;
         }
 
         /// <summary>
@@ -88,8 +88,9 @@ namespace Zennelix.XamarinModBus
 
         protected override async Task<byte[]> sendReceive(byte[] sender, int lengthResp, int timeout = defTimeoutInt, bool reconn = false)
         {
-            // Only one exchange can run at a time. A second caller gets null (reconn) or an exception.
-            if (conn)
+            // The pages share this link, so an exchange waits for the running one to end within
+            // its own timeout; past it the caller gets null (reconn) or an exception.
+            if (!await exchange.WaitAsync(timeout))
             {
                 if (reconn)
                     return null;
@@ -97,7 +98,6 @@ namespace Zennelix.XamarinModBus
                     throw new Exception("Busy client");
             }
 
-            conn = true;
             try
             {
                 bluetoothConnect.response.Clear();
@@ -122,7 +122,7 @@ namespace Zennelix.XamarinModBus
             }
             finally
             {
-                conn = false;
+                exchange.Release();
             }
         }
 

@@ -16,10 +16,10 @@ builder.Logging.SetMinimumLevel(LogLevel.Warning);
 builder.WebHost.UseUrls("http://127.0.0.1:" + (Environment.GetEnvironmentVariable("ZENNELIX_SERVER_PORT") ?? "5080"));
 var app = builder.Build();
 
-// One request at a time: the store is plain in-memory JSON. Only login, labels, the app version
-// and config are open; every other /api path needs the bearer token that login returned.
+// One request at a time: the store is plain in-memory JSON. Only login, labels and the app version
+// are open; every other /api path needs the bearer token that login returned.
 var gate = new SemaphoreSlim(1);
-string[] open = { "/api/login", "/api/labels", "/api/versions/current", "/api/config" };
+string[] open = { "/api/login", "/api/labels", "/api/versions/current" };
 app.Use(async (c, next) =>
 {
     await gate.WaitAsync();
@@ -140,9 +140,8 @@ JsonArray Labels(string? locale, string since) => Store.Arr(s.Rows("LOC_Localiza
     && (since == "" || l.Date("Updated") > JsonRead.ParseDate(since))));
 app.MapGet("/api/labels", (HttpContext c) => J(Labels(null, Q(c, "datelastUpd"))));
 app.MapGet("/api/labels/culture={lang}", (HttpContext c, string lang) => J(Labels(lang == "en-GB" ? "" : lang, Q(c, "dateLastUpd"))));
-app.MapGet("/api/labels/first", () => J(Labels("", "")));
+app.MapGet("/api/labels/first", () => J(Labels(null, "")));
 app.MapGet("/api/versions/current", () => J(s.Rows("RVS_Versioni").OrderBy(v => v.Int("RVS_Id")).Last().DeepClone()));
-app.MapGet("/api/config", (HttpContext c) => s.Db["config"]?[Q(c, "key")] is { } v ? Text(v.GetValue<string>()) : Results.NotFound());
 app.MapGet("/api/telemetry/interval", () => Text(s.Db["config"]?["telemetryInterval"]?.GetValue<string>() ?? "20"));
 #endregion
 
@@ -162,7 +161,6 @@ app.MapGet("/api/telemetryFlag", () => J(s.T("TLF_TelemetriaFlag")));
 app.MapGet("/api/telemetryFlag/lastUpdate", () => J(LastUpdate("TLF_TelemetriaFlag", "TLF_Dt_Update")));
 JsonNode? Version(string k) => s.Db["versions"]?[k]?.DeepClone();
 app.MapGet("/api/machineParameters", () => J(s.T("PMC_ParametriMacchina")));
-app.MapGet("/api/machineParameters/values", () => J(Version("PMC")));
 app.MapGet("/api/machineParameters/dictionary", () => J(s.T("PMD_ParametriDizionari")));
 app.MapGet("/api/machineParameters/dictionary/version", () => J(Version("PMD")));
 app.MapGet("/api/machineParameters/dictionary/values", () => J(s.T("PMV_ParametriDizionariValori")));
@@ -195,8 +193,6 @@ app.MapGet("/api/machines/alarms", (HttpContext c) => BySerial(c, m =>
         return (JsonNode)o;
     }).ToArray()));
 }));
-app.MapGet("/api/registeredParams/count", (HttpContext c) => BySerial(c, m => J(s.Rows("RGA_Allarmi").Count(a => a.Int("RGA_MCC_Numero_Serie_MS") == m.Int("MCC_Numero_Serie_MS")))));
-app.MapGet("/api/machines/anomalies", (HttpContext c) => BySerial(c, m => Text(s.Rows("RGA_Allarmi").Count(a => a.Int("RGA_MCC_Numero_Serie_MS") == m.Int("MCC_Numero_Serie_MS")).ToString())));
 
 app.MapGet("/api/machineRegParameters/count", (HttpContext c) => BySerial(c, m => J(s.Data(m)?["regParams"].Int("count") ?? 0)));
 app.MapGet("/api/machineRegParameters/{part:int}", (HttpContext c, int part) => BySerial(c, m => part is 1 or 2 && s.RegParameters(m, part) is { } p ? J(p) : Results.NotFound()));
@@ -233,8 +229,6 @@ app.MapDelete("/api/batteryRecharges", (HttpContext c) => BySerial(c, m =>
 
 IEnumerable<JsonObject> Maint(JsonObject m) => s.Rows("RIM_Registrazione_Intervento_Manutenzione").Where(r => r.Int("RIM_MCC_Id") == m.Int("MCC_Id"));
 app.MapGet("/api/machines/nextMainteinance", (HttpContext c) => BySerial(c, m => J(s.Data(m)?["nextMainteinance"]?.DeepClone())));
-app.MapGet("/api/machines/lastMainteinance", (HttpContext c) => BySerial(c, m => J(Maint(m).Max(r => r.Date("RIM_DateTime")) is { } d ? Store.D(d) : null)));
-app.MapGet("/api/machines/totalSurface", (HttpContext c) => BySerial(c, m => J(s.Interventions(m).Sum(i => i.Dbl("areaMq")))));
 // Energy drawn from the charger: ampere-hours (sent as hundredths) times the battery voltage, in kWh.
 app.MapGet("/api/machines/totalKw", (HttpContext c) => BySerial(c, m => J(Math.Round(s.Rows("batteryRecharges").Where(r => r.Int("NumeroSerieMS") == m.Int("MCC_Numero_Serie_MS"))
     .Sum(r => double.Parse(r.Str("ampereOra")!, CultureInfo.InvariantCulture) / 100) * (s.Data(m).Int("batteryVoltage") ?? 24) / 1000, 3))));
@@ -244,8 +238,6 @@ app.MapGet("/api/machines/userSurfaceDisinfection", (HttpContext c) => BySerial(
 app.MapGet("/api/interventions/last", (HttpContext c) => BySerial(c, m => s.Interventions(m).OrderByDescending(i => i.Date("dateStart")).FirstOrDefault() is { } i
     ? J(new JsonObject { ["areaMq"] = i.Dbl("areaMq"), ["interval"] = TimeSpan.FromMinutes(i.Int("minutes") ?? 0).ToString("c"), ["dateStart"] = i.Str("dateStart"), ["cardReader"] = i.Int("cardReader") })
     : J(null)));
-app.MapGet("/api/interventions/userMinutes", (HttpContext c) => BySerial(c, m => J(new JsonArray(s.Interventions(m).GroupBy(i => i.Int("cardReader"))
-    .Select(g => (JsonNode)new JsonObject { ["nickName"] = "Key " + g.Key, ["minutes"] = g.Sum(i => i.Int("minutes") ?? 0), ["status"] = 0 }).ToArray()))));
 app.MapGet("/api/interventions/userInt", (HttpContext c) => BySerial(c, m =>
 {
     var all = s.Interventions(m).ToList();
@@ -341,7 +333,6 @@ JsonObject BeaconMap(JsonObject bea, List<JsonObject> ms) => new()
     ["Bea"] = s.BeaconNode(bea), ["Description"] = s.Describe(bea, ms), ["MccCount"] = ms.Count,
     ["Marker"] = new JsonObject { ["MarkerType"] = s.MarkerType(ms), ["MarkerFileName"] = $"mapMarker{s.MarkerType(ms)}.png", ["MarkerHeight"] = 32, ["MarkerWidth"] = 32 }
 };
-JsonObject LastBeacon(JsonObject bea, List<JsonObject> ms) => new() { ["bea"] = s.BeaconNode(bea), ["description"] = s.Describe(bea, ms), ["mccCount"] = ms.Count };
 async Task<List<JsonObject>> MachinesOfBody(HttpContext c)
 {
     var ids = ((await Body(c)) as JsonArray)?.Select(x => x?.GetValue<int>()).ToList() ?? new();
@@ -352,9 +343,6 @@ List<JsonObject> BeaconsOn(int? cmaId) => s.Rows("BEA_Beacon").Where(b => b.Int(
 (int w, int h) Size(HttpContext c) => (int.TryParse(Q(c, "width"), out var w) && w is > 0 and <= 2000 ? w : 400, int.TryParse(Q(c, "height"), out var h) && h is > 0 and <= 2000 ? h : 400);
 
 app.MapPost("/api/beacon/beaconmaps", async (HttpContext c) => { return J(new JsonArray(s.LastBeacons(await MachinesOfBody(c)).Select(x => (JsonNode)BeaconMap(x.bea, x.machines)).ToArray())); });
-app.MapGet("/api/machines/beaconLast", (HttpContext c) => BySerial(c, m => s.LastBeacons(new[] { m }).Select(x => LastBeacon(x.bea, x.machines)).FirstOrDefault() is { } b ? J(b) : Results.NotFound()));
-app.MapGet("/api/workspaces/{id:int}/beaconLast", (HttpContext c, int id) =>
-    J(new JsonArray(s.LastBeacons(s.Machines(Me(c)).Where(m => m.Int("MCC_CAN_Id") == id)).Select(x => (JsonNode)LastBeacon(x.bea, x.machines)).ToArray())));
 app.MapGet("/api/workspaceMaps/bitmap/workspaceId={id:int}", (HttpContext c, int id) =>
 {
     if (!s.Sites(Me(c)).Any(x => x.Int("CAN_ID") == id)) return Results.NotFound();
@@ -369,16 +357,6 @@ app.MapGet("/api/workspaceMaps/bitmap/workspaceId={id:int}", (HttpContext c, int
         return (JsonNode)o;
     }).ToArray()));
 });
-app.MapPost("/api/Beacon/mccposition", async (HttpContext c) =>
-{
-    var (w, h) = Size(c);
-    return J(new JsonArray(s.LastBeacons(await MachinesOfBody(c)).GroupBy(x => x.bea.Int("BEA_CMA_Id")).Select(g => (JsonNode)new JsonObject
-    {
-        ["png"] = Store.Draw(w, h, BeaconsOn(g.Key), g.Select(x => x.bea).ToList(), false),
-        ["description"] = Map(g.Key).Str("CMA_Description") + " - " + string.Join("; ", g.Select(x => s.Describe(x.bea, x.machines))),
-        ["height"] = h, ["width"] = w
-    }).ToArray()));
-});
 // The beacons the machine passed during its last intervention, one picture per map, in the order visited.
 app.MapPost("/api/Beacon/interventionjourney", (HttpContext c) =>
 {
@@ -390,7 +368,7 @@ app.MapPost("/api/Beacon/interventionjourney", (HttpContext c) =>
     foreach (var g in steps.GroupBy(x => x.bea.Int("BEA_CMA_Id")))
         maps.Add(new JsonObject
         {
-            ["png"] = Store.Draw(w, h, BeaconsOn(g.Key), g.Select(x => x.bea).ToList(), true),
+            ["png"] = Store.Draw(w, h, BeaconsOn(g.Key), g.Select(x => x.bea).ToList()),
             ["description"] = Map(g.Key).Str("CMA_Description") + ": " + string.Join(" > ", g.Select(x => $"{x.bea.Str("BEA_Description")} {x.time:HH:mm}")),
             ["height"] = h, ["width"] = w
         });

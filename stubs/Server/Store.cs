@@ -270,8 +270,8 @@ public class Store
         return kinds.Count == 1 && kinds[0] < 2 ? kinds[0] : 2;
     }
 
-    /// <summary>A site map drawn at the asked size: the map's beacons as grey squares and the given points as red dots, joined in order when a path is asked.</summary>
-    public static string Draw(int w, int h, List<JsonObject> beacons, List<JsonObject> points, bool path)
+    /// <summary>A site map drawn at the asked size: the map's beacons as grey squares and the given points as red dots, joined in order.</summary>
+    public static string Draw(int w, int h, List<JsonObject> beacons, List<JsonObject> points)
     {
         (double x, double y) P(JsonObject b) => (b.Dbl("BEA_Perc_X") * w / 100, b.Dbl("BEA_Perc_Y") * h / 100);
         var marks = points.Select(P).ToList();
@@ -280,15 +280,14 @@ public class Store
         {
             if (marks.Any(p => (x - p.x) * (x - p.x) + (y - p.y) * (y - p.y) <= 25)) return (228, 0, 0);
             if (squares.Any(p => Math.Abs(x - p.x) <= 4 && Math.Abs(y - p.y) <= 4)) return (120, 120, 120);
-            if (path)
-                for (int i = 1; i < marks.Count; i++)
-                {
-                    var (a, b) = (marks[i - 1], marks[i]);
-                    double dx = b.x - a.x, dy = b.y - a.y, len = dx * dx + dy * dy;
-                    double t = len == 0 ? 0 : Math.Clamp(((x - a.x) * dx + (y - a.y) * dy) / len, 0, 1);
-                    double ex = a.x + t * dx - x, ey = a.y + t * dy - y;
-                    if (ex * ex + ey * ey <= 2.25) return (29, 143, 206);
-                }
+            for (int i = 1; i < marks.Count; i++)
+            {
+                var (a, b) = (marks[i - 1], marks[i]);
+                double dx = b.x - a.x, dy = b.y - a.y, len = dx * dx + dy * dy;
+                double t = len == 0 ? 0 : Math.Clamp(((x - a.x) * dx + (y - a.y) * dy) / len, 0, 1);
+                double ex = a.x + t * dx - x, ey = a.y + t * dy - y;
+                if (ex * ex + ey * ey <= 2.25) return (29, 143, 206);
+            }
             if (x < 2 || y < 2 || x >= w - 2 || y >= h - 2) return (60, 60, 60);
             return (235, 235, 235);
         });

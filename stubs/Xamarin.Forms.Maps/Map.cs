@@ -1,4 +1,4 @@
-// Stand-in for the Xamarin.Forms.Maps package: a map view that holds its pins and visible region (no tiles are drawn).
+// Stand-in for the Xamarin.Forms.Maps package: a map view that holds its pins (no tiles or region are drawn).
 using System;
 using System.Collections.ObjectModel;
 
@@ -18,27 +18,12 @@ namespace Xamarin.Forms.Maps
 
     public struct Distance
     {
-        const double MetersPerMile = 1609.344;
-
-        public Distance(double meters) { Meters = meters; }
-
-        public double Meters { get; }
-
-        public static Distance FromMiles(double miles) => new Distance(miles * MetersPerMile);
+        public static Distance FromMiles(double miles) => new Distance();
     }
 
     public sealed class MapSpan
     {
-        MapSpan(Position center, Distance radius)
-        {
-            Center = center;
-            Radius = radius;
-        }
-
-        public Position Center { get; }
-        public Distance Radius { get; }
-
-        public static MapSpan FromCenterAndRadius(Position center, Distance radius) => new MapSpan(center, radius);
+        public static MapSpan FromCenterAndRadius(Position center, Distance radius) => new MapSpan();
     }
 
     public enum PinType { Place }
@@ -64,12 +49,10 @@ namespace Xamarin.Forms.Maps
     {
         public Map() { }
 
-        public Map(MapSpan region) { VisibleRegion = region; }
+        public Map(MapSpan region) { }
 
         public bool IsShowingUser { get; set; }
 
         public ObservableCollection<Pin> Pins { get; } = new ObservableCollection<Pin>();
-
-        public MapSpan VisibleRegion { get; }
     }
 }

@@ -84,7 +84,7 @@ namespace Zennelix.Tests
         }
 
         [Fact]
-        public void RfidMenuShowsBoardKeyAndStateAndToggleWritesTheBoard()
+        public void RfidMenuShowsBoardKeyAndStateAndToggleWritesTheBoardAndBackLeavesCleanly()
         {
             using var rig = new Rig();
             rig.Board.SetWords(BlackBoxBoard.StatoRFID, 2);
@@ -94,6 +94,15 @@ namespace Zennelix.Tests
             rig.Run("toggle RFIDSwitch");
             Assert.True(Until(rig, () => rig.Board.Registers[BlackBoxBoard.StatoRFID] == 0));
             Assert.Contains("Switch off #switchRFID", rig.Screen());
+            // A lite board's menu shares the link between its reads and the switch's write: Back after switching off leaves cleanly.
+            rig.Run("tap backBtn");
+            rig.Board.SetWords(BlackBoxBoard.StatoRFID, 2);
+            OpenBoard(rig, 1, false);
+            Assert.True(Until(rig, () => rig.Screen().Contains("Switch on #switchRFID")));
+            rig.Run("toggle RFIDSwitch");
+            Assert.True(Until(rig, () => rig.Board.Registers[BlackBoxBoard.StatoRFID] == 0));
+            Assert.DoesNotContain("CRASH", rig.Do("tap backBtn", "wait 1"));
+            Assert.Contains("\n[BluetoothPage]", rig.Screen());
         }
 
         [Fact]
@@ -116,7 +125,7 @@ namespace Zennelix.Tests
         }
 
         [Fact]
-        public void TelemetryDecodesValuesAndLampsAndRefreshesUntilSleepOrClose()
+        public void TelemetryDecodesValuesAndLampsAndRefreshesUntilSleepCloseOrLogout()
         {
             using var rig = new Rig();
             rig.FirstLogin();
@@ -140,6 +149,15 @@ namespace Zennelix.Tests
             reads = rig.Board.TelemetryReads;
             rig.Do("wait 1", "wait 1");
             Assert.Equal(reads, rig.Board.TelemetryReads);
+            // Logging out from the telemetry page stops its reads, so the board opens again after the next login.
+            Assert.True(Until(rig, () => rig.Run("tap telemetryBtn").Contains("PAGE TelemetriaBlackBox")));
+            Assert.True(Until(rig, () => rig.Board.TelemetryReads > reads));
+            Assert.Contains("PAGE LoginUser", rig.Do("tap logoutBtn", "answer Yes", "wait 1"));
+            reads = rig.Board.TelemetryReads;
+            rig.Do("wait 1", "wait 1");
+            Assert.Equal(reads, rig.Board.TelemetryReads);
+            rig.Login("tech", "Tech1234!");
+            OpenBoard(rig, 0);
         }
 
         [Fact]

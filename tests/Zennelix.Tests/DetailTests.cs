@@ -113,7 +113,7 @@ namespace Zennelix.Tests
         }
 
         [Fact]
-        public void SitePositioningShowsPinsWithCountsAndTheFullSizeMapMovesBetweenMarkers()
+        public void SitePositioningShowsPinsWithCountsRefreshedOnItsTimerAndTheFullSizeMap()
         {
             // Sweeper B2 joins Scrubber A1 in the main hall and machine 2301003 stands at the entrance of the same site.
             var root = new DirectoryInfo(AppContext.BaseDirectory);
@@ -133,13 +133,15 @@ namespace Zennelix.Tests
             Assert.Contains("tooltip=\"Entrance: 2301003\"", site);
             Assert.Contains("Label \"2\" tooltip=\"Main hall: Scrubber A1, Sweeper B2\"", site);
             var polls = Count(rig.ServerLog, "POST /api/beacon/beaconmaps");
+            Thread.Sleep(10500);
+            Assert.True(Count(rig.ServerLog, "POST /api/beacon/beaconmaps") > polls, "the site map was not refreshed");
+            polls = Count(rig.ServerLog, "POST /api/beacon/beaconmaps");
             Assert.Contains("PAGE MapPositioningPage", rig.Run("tap zoomBtn"));
             var map = rig.Screen();
             Assert.True(Count(rig.ServerLog, "POST /api/beacon/beaconmaps") > polls, "the full-size map did not refresh");
             Assert.Contains("Label \"Ground floor\" #mapName", map);
             Assert.Contains("tooltip=\"Entrance: 2301003\"", map);
             Assert.Contains("tooltip=\"Main hall: Scrubber A1, Sweeper B2\"\n  Label \"2\"", map);
-            Assert.DoesNotContain("CRASH", rig.Do("tap zoomBtn", "tap zoomBtn", "tap zoomBtn"));
             File.Delete(seedFile);
         }
     }

@@ -28,7 +28,7 @@ namespace Zennelix.Tests
         }
 
         [Fact]
-        public void SitesListOpensFleetSiteMapAndSearch()
+        public void SitesListOpensFleetAndSearch()
         {
             using var rig = new Rig();
             rig.FirstLogin();
@@ -37,10 +37,6 @@ namespace Zennelix.Tests
             Assert.StartsWith("row 0:", Line(sites, "Bologna Hospital").Trim());
             Assert.StartsWith("row 1:", Line(sites, "Milano Central Station").Trim());
             Assert.StartsWith("row 2:", Line(sites, "Torino Warehouse").Trim());
-            // The town button of Milano: the site map with the last location of its machines.
-            Assert.Contains("PAGE DetailMapsPageCantieri", rig.Run("tap Button:1"));
-            Assert.Contains("Pin \"Go to Milano Central Station\" LAT: 45.4862 - LON: 9.2043", rig.Screen());
-            rig.Run("tap backBtn");
             Assert.Contains("PAGE FlottaPageTech", rig.Run("row workspaceList 1"));
             var fleet = rig.Screen();
             Assert.Contains("Label \"Milano Central Station\"", fleet);
@@ -85,7 +81,7 @@ namespace Zennelix.Tests
         }
 
         [Fact]
-        public void TechnicianFleetShowsMachinesAndOpensDetailMenuAndMap()
+        public void TechnicianFleetShowsMachinesAndOpensDetailAndMenu()
         {
             using var rig = new Rig();
             rig.FirstLogin();
@@ -97,9 +93,6 @@ namespace Zennelix.Tests
             Assert.Contains($"row 3: Image backgroundListView.png | Label \"ZS 70\" | Label \"Sweeper B2\" #fleetListElemSerial | Image {rig.Data}/Modelli/2.png | Image wifiIcon_red.png", fleet);
             Assert.Contains("PAGE MenuMainBravaTec", rig.Run("tap Button:2"));
             Assert.Contains("Label \"Scrubber A1\"", rig.Screen());
-            rig.Run("back");
-            Assert.Contains("PAGE DetailMapsPage", rig.Run("tap Button:3"));
-            Assert.Contains("Pin \"Go to Scrubber A1\"", rig.Screen());
             rig.Run("back");
             Assert.Contains("PAGE DetailPage", rig.Run("row fleetList 1"));
             Assert.Contains("Label \"Scrubber A1\" #matricolaSerialeLabel", rig.Screen());

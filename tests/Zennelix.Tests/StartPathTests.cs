@@ -84,16 +84,16 @@ namespace Zennelix.Tests
         public void LoginPickerChangesLanguageKeepingTypedCredentials()
         {
             using var rig = new Rig();
-            rig.Do("row LanguageList 0", "type UsernameEntry tech", "type PasswordEntry Tech1234!");
+            rig.Do("row LanguageList 1", "type UsernameEntry tech", "type PasswordEntry Tech1234!");
             Assert.Contains("PICKER", rig.Run("tap languageGRID"));
-            Assert.Contains("PAGE LoginUser", rig.Run("answer English (UK)"));
+            Assert.Contains("PAGE LoginUser", rig.Run("answer Italiano"));
             var screen = rig.Screen();
-            Assert.Contains("Label \"LOGIN\" #loginLabel", screen);
-            Assert.Contains("Label \"English (UK)\" #labelLingua", screen);
+            Assert.Contains("Label \"ACCEDI\" #loginLabel", screen);
+            Assert.Contains("Label \"Italiano\" #labelLingua", screen);
             Assert.Contains("Entry \"tech\"", screen);
             Assert.Contains("Entry \"Tech1234!\"", screen);
             using var db = rig.Db();
-            Assert.Equal("en-GB", db.ExecuteScalar<string>("SELECT Language FROM LOCAL_Settings"));
+            Assert.Equal("it", db.ExecuteScalar<string>("SELECT Language FROM LOCAL_Settings"));
         }
 
         [Fact]
@@ -135,7 +135,7 @@ namespace Zennelix.Tests
         {
             using var rig = new Rig();
             rig.Run("row LanguageList 1");
-            Assert.Contains("\nNOTIFY", rig.Run("push Service due on 123456"));
+            Assert.Contains("\nNOTIFY : Service due on 123456", rig.Run("push Service due on 123456"));
         }
     }
 }

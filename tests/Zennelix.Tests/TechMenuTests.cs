@@ -60,9 +60,11 @@ namespace Zennelix.Tests
             var traction = rig.Screen();
             Assert.Contains("Label \"Max forward speed\" #descrLabel | Label \"km/h\" #uomLabel | Label \"6\"", traction);
             Assert.Contains("Label \"Acceleration ramp\" #descrLabel | Label \"s\" #uomLabel | Label \"2.5\"", traction);
-            // A numeric parameter with one decimal: units 1..10 and tenths 0..10.
+            // A numeric parameter with one decimal: units 1..10 and tenths 0..9.
             rig.Run("tap 2.5");
-            Assert.Contains("ListView (10 rows) #ListView:1", rig.Screen());
+            var columns = rig.Screen();
+            Assert.Contains("ListView (10 rows) #ListView:1", columns);
+            Assert.Contains("ListView (10 rows) #ListView:2", columns);
             rig.Do("row ListView:1 3", "row ListView:2 5", "tap changeParBtn");
             Assert.Contains("Label \"Acceleration ramp\" #descrLabel | Label \"s\" #uomLabel | Label \"4.5\"", rig.Screen());
             Assert.Contains("ALERT Warning: Parameters saved.", rig.Run("tap saveParamBtn"));

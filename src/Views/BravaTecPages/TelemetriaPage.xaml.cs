@@ -16,13 +16,6 @@ namespace Zennelix.Views.BravaTecPages
             BindingContext = new TelemetriaPageViewModel(machine,modello);
         }
 
-        protected override bool OnBackButtonPressed()
-        {
-            // The system back leaves as the back arrow does, so the telemetry is stopped.
-            ((TelemetriaPageViewModel)BindingContext).BackCommand.Execute(null);
-            return true;
-        }
-
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
