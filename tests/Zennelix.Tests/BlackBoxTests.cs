@@ -137,25 +137,27 @@ namespace Zennelix.Tests
             Assert.Contains("Label \"Seat switch\" | Image greenLight.png", page);
             Assert.Contains("Label \"Brake switch\" | Image redLight.png", page);
             Assert.Contains("Label \"Recovery tank full\" | Image redLight.png", page);
+            // The board is read no more for 2 s; returns how many reads it had.
+            int Idle()
+            {
+                int before = rig.Board.TelemetryReads;
+                rig.Do("wait 1", "wait 1");
+                Assert.Equal(before, rig.Board.TelemetryReads);
+                return before;
+            }
             int reads = rig.Board.TelemetryReads;
             Assert.True(Until(rig, () => rig.Board.TelemetryReads > reads + 2));
             rig.Do("sleep", "wait 1");
-            reads = rig.Board.TelemetryReads;
-            rig.Do("wait 1", "wait 1");
-            Assert.Equal(reads, rig.Board.TelemetryReads);
+            reads = Idle();
             rig.Run("resume");
             Assert.True(Until(rig, () => rig.Board.TelemetryReads > reads + 2));
             Assert.Contains("PAGE MenuBlackBox", rig.Do("tap backArrow", "wait 1"));
-            reads = rig.Board.TelemetryReads;
-            rig.Do("wait 1", "wait 1");
-            Assert.Equal(reads, rig.Board.TelemetryReads);
+            reads = Idle();
             // Logging out from the telemetry page stops its reads, so the board opens again after the next login.
             Assert.True(Until(rig, () => rig.Run("tap telemetryBtn").Contains("PAGE TelemetriaBlackBox")));
             Assert.True(Until(rig, () => rig.Board.TelemetryReads > reads));
             Assert.Contains("PAGE LoginUser", rig.Do("tap logoutBtn", "answer Yes", "wait 1"));
-            reads = rig.Board.TelemetryReads;
-            rig.Do("wait 1", "wait 1");
-            Assert.Equal(reads, rig.Board.TelemetryReads);
+            Idle();
             rig.Login("tech", "Tech1234!");
             OpenBoard(rig, 0);
         }

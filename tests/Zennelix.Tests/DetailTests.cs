@@ -15,6 +15,16 @@ namespace Zennelix.Tests
     {
         static int Count(string text, string part) => Regex.Matches(text, Regex.Escape(part)).Count;
 
+        const string BeaconReads = "POST /api/beacon/beaconmaps";
+
+        /// <summary>Whether the page reads the site's beacons again within 10.5 s (the positioning pages refresh every 10 s).</summary>
+        static bool ReadsBeaconsAgain(Rig rig)
+        {
+            int before = Count(rig.ServerLog, BeaconReads);
+            Thread.Sleep(10500);
+            return Count(rig.ServerLog, BeaconReads) > before;
+        }
+
         [Fact]
         public void DetailShowsHeaderAndClaimedCardsAndMovesBetweenThem()
         {
@@ -91,9 +101,7 @@ namespace Zennelix.Tests
             Assert.Contains("Label \"Ground floor\" #mapName", position);
             Assert.Contains("Image (picture) #photoWorkspace", position);
             Assert.Equal(1, Count(position, "Image mapMarker0.png tooltip=\"Main hall: Scrubber A1\""));
-            var polls = Count(rig.ServerLog, "POST /api/beacon/beaconmaps");
-            Thread.Sleep(10500);
-            Assert.True(Count(rig.ServerLog, "POST /api/beacon/beaconmaps") > polls, "the position was not refreshed");
+            Assert.True(ReadsBeaconsAgain(rig), "the position was not refreshed");
             rig.Run("tap zoomBtn");
             Assert.Equal(1, Count(rig.Screen(), "Image mapMarker0.png tooltip=\"Main hall: Scrubber A1\""));
         }
@@ -132,13 +140,11 @@ namespace Zennelix.Tests
             Assert.Contains("CarouselView (2 items, position 0)", site);
             Assert.Contains("tooltip=\"Entrance: 2301003\"", site);
             Assert.Contains("Label \"2\" tooltip=\"Main hall: Scrubber A1, Sweeper B2\"", site);
-            var polls = Count(rig.ServerLog, "POST /api/beacon/beaconmaps");
-            Thread.Sleep(10500);
-            Assert.True(Count(rig.ServerLog, "POST /api/beacon/beaconmaps") > polls, "the site map was not refreshed");
-            polls = Count(rig.ServerLog, "POST /api/beacon/beaconmaps");
+            Assert.True(ReadsBeaconsAgain(rig), "the site map was not refreshed");
+            var polls = Count(rig.ServerLog, BeaconReads);
             Assert.Contains("PAGE MapPositioningPage", rig.Run("tap zoomBtn"));
             var map = rig.Screen();
-            Assert.True(Count(rig.ServerLog, "POST /api/beacon/beaconmaps") > polls, "the full-size map did not refresh");
+            Assert.True(Count(rig.ServerLog, BeaconReads) > polls, "the full-size map did not refresh");
             Assert.Contains("Label \"Ground floor\" #mapName", map);
             Assert.Contains("tooltip=\"Entrance: 2301003\"", map);
             Assert.Contains("tooltip=\"Main hall: Scrubber A1, Sweeper B2\"\n  Label \"2\"", map);
