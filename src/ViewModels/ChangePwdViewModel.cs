@@ -76,15 +76,15 @@ namespace Zennelix.ViewModels
         {
             if (string.IsNullOrEmpty(Password) || string.IsNullOrEmpty(newPassword) || string.IsNullOrEmpty(confirmNewPassword))
                 await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("compileAllFields"), LOC_Localizations.getLabel("OK"));
-            else if (DataFile.Instance.userLogged.AUS_Password_Hash.Equals(Password))
+            else if (LoginUser.checkPassword(DataFile.Instance.userLogged.AUS_Password_Hash, Password))
             {
                 if (rgx.IsMatch(newPassword))
                 {
                     if (NewPassword.Equals(ConfirmNewPassword))
                     {
-                        if (await API.Instance.ChangePwd(DataFile.Instance.userLogged.AUS_Password_Hash, newPassword))
+                        if (await API.Instance.ChangePwd(Password, newPassword))
                         {
-                            DataFile.Instance.userLogged.AUS_Password_Hash = newPassword;
+                            DataFile.Instance.userLogged.AUS_Password_Hash = LoginUser.hashPassword(newPassword);
                             string res = await API.Instance.PostLogin(DataFile.Instance.userLogged.AUS_Username, newPassword);
                             API.Instance.setBearerAuthToken(res);
                             await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("OK"), LOC_Localizations.getLabel("passwordSuccesfullyChanged"), LOC_Localizations.getLabel("OK"));

@@ -13,6 +13,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Globalization;
+using System.Security.Cryptography;
 
 #endregion
 
@@ -361,7 +362,7 @@ namespace Zennelix.Views
 							loading.IsVisible = false;
 							username = UsernameEntry.Text.Trim();
 							password = PasswordEntry.Text.Trim();
-							var user = App.database.Table<AUS_Users>().Where(x => x.AUS_Username == username && x.AUS_Password_Hash == password).FirstOrDefault();
+							var user = App.database.Table<AUS_Users>().Where(x => x.AUS_Username == username).ToList().Where(x => checkPassword(x.AUS_Password_Hash, password)).FirstOrDefault();
 							if (user != null && user.AUS_Qualified != 0)
 							{
 
@@ -401,7 +402,7 @@ namespace Zennelix.Views
 									}
 									catch (Exception ex)
 									{
-										model.Alias = model.MCM_MacroModelli.MCM_Name;
+										model.Alias = model.MCM_MacroModelli?.MCM_Name;
 									}
 									aggiustaAlias.Add(model);
 								}
@@ -483,7 +484,7 @@ namespace Zennelix.Views
 											possoFareLogin = false;
 										}
 									}
-									user.AUS_Password_Hash = password;
+									user.AUS_Password_Hash = hashPassword(password);
 									await showContratto(user);
 								}
 								catch (UnauthorizeException e)
@@ -500,7 +501,14 @@ namespace Zennelix.Views
 										var u = await API.Instance.GetUser();
 										user = u;
 										DataFile.Instance.listClaims = await API.Instance.GetClaims();
-										user.AUS_Password_Hash = password;
+										if ((user.HasTechRole && App.IsCommercial) || (user.HasCommercialRole && !App.IsCommercial))
+										{
+											await DisplayAlert(LOC_Localizations.getLabel("attenzioneString"),
+												LOC_Localizations.getLabel("erroreDiLoginUSernameEPasswordString"),
+												LOC_Localizations.getLabel("OK"));
+											possoFareLogin = false;
+										}
+										user.AUS_Password_Hash = hashPassword(password);
 										await showContratto(user);
 									}
 									catch (UnauthorizeException e)
@@ -525,7 +533,7 @@ namespace Zennelix.Views
 									DataFile.Instance.settings.RememberAccountAtLogin = switchRememberPassword.IsToggled;
 									DataFile.Instance.settings.UserID = user.AUS_Id;
 									DataFile.Instance.settings.Username = user.AUS_Username;
-									DataFile.Instance.settings.Password = user.AUS_Password_Hash;
+									DataFile.Instance.settings.Password = switchRememberPassword.IsToggled ? password : null;
 									App.database.Update(DataFile.Instance.settings);
 									try
 									{
@@ -596,6 +604,32 @@ namespace Zennelix.Views
 			catch
 			{
 				possoFareLogin = true;
+			}
+		}
+
+		/// <summary>
+		///     salted hash of a password ("salt:hash", base64), kept in the local user table in place of the password
+		/// </summary>
+		public static string hashPassword(string password, string salt = null)
+		{
+			var saltBytes = salt == null ? new byte[16] : Convert.FromBase64String(salt);
+			if (salt == null)
+				using (var random = RandomNumberGenerator.Create())
+					random.GetBytes(saltBytes);
+			using (var pbkdf2 = new Rfc2898DeriveBytes(password, saltBytes, 100000))
+				return Convert.ToBase64String(saltBytes) + ":" + Convert.ToBase64String(pbkdf2.GetBytes(32));
+		}
+
+		public static bool checkPassword(string stored, string password)
+		{
+			var parts = (stored ?? string.Empty).Split(':');
+			try
+			{
+				return parts.Length == 2 && hashPassword(password, parts[0]) == stored;
+			}
+			catch (FormatException)
+			{
+				return false;
 			}
 		}
 
