@@ -59,6 +59,7 @@ namespace Zennelix
 
         public static CultureInfo culture;
         Timer interventionUploadTimer;
+        readonly SemaphoreSlim uploadGate = new SemaphoreSlim(1, 1);
         
         public static IModBus modbus;
 
@@ -203,6 +204,9 @@ namespace Zennelix
 		/// </summary>
 		private async void uploadIntervention(Object state){
 
+			// One pass at a time: a pass forced while another runs waits for it, then reads only what
+			// is still unsent, so no record is posted twice.
+			await uploadGate.WaitAsync();
 			if(connectionType == Constants.ConnectionType.DATA_CONN)
                 {
 				// A null RIM_Id marks a record the server has not yet accepted.
@@ -231,6 +235,7 @@ namespace Zennelix
 					}
 				}
 				}
+			uploadGate.Release();
 
 		}
 
