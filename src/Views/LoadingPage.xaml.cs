@@ -26,9 +26,9 @@ namespace Zennelix.Views
 
         protected async Task populateLabels()
         {
-            // The newest Updated value is the cursor for the download; FirstOrDefault returns null
-            // on an empty table, so reading Updated then throws before any request.
-            var maxVal = App.database.Table<LOC_Localizations>().OrderByDescending(x => x.Updated).FirstOrDefault().Updated;
+            // The newest Updated value is the cursor for the download; an empty table (or one with no
+            // dates) starts from 2000-01-01, the first sync below.
+            DateTime? maxVal = App.database.Table<LOC_Localizations>().OrderByDescending(x => x.Updated).FirstOrDefault()?.Updated ?? new DateTime(2000, 1, 1);
             if (maxVal != null)
             {
                 List<LOC_Localizations> labels = await API.Instance.GetLabels(maxVal);
