@@ -327,11 +327,11 @@ namespace Zennelix.Views
                     // used for a null alias.
                     model.Alias = localList.Where(x => x.MDA_MDL_Id == model.MDL_Id).FirstOrDefault().MDA_Alias;
                     if (model.Alias == null)
-                        model.Alias = model.MCM_MacroModelli.MCM_Name;
+                        model.Alias = model.MCM_MacroModelli?.MCM_Name;
                 }
                 catch
                 {
-                    model.Alias = model.MCM_MacroModelli.MCM_Name;
+                    model.Alias = model.MCM_MacroModelli?.MCM_Name;
                 }
 
                 models.Add(model);
@@ -438,7 +438,7 @@ namespace Zennelix.Views
                         App.database.Update(DataFile.Instance.settings);
                     }
 
-                    string remoteVersion = await API.Instance.GetMachineParametersDictionaryVersion();
+                    string remoteVersion = await API.Instance.GetMachineParametersCount();
 
                     if (localVersion != remoteVersion)
                     {
@@ -496,6 +496,7 @@ namespace Zennelix.Views
                     if (localVersion != remoteVersion)
                     {
                         List<PMV_ParametriDizionariValori> listPar = await API.Instance.GetMachineParametersDictValues();
+                        App.database.BeginTransaction();
                         try
                         {
                             App.database.Table<PMV_ParametriDizionariValori>().Delete(x => x.PMV_Id >= 1);
@@ -542,6 +543,7 @@ namespace Zennelix.Views
                     if (localVersion != remoteVersion)
                     {
                         List<PGR_ParametriGruppi> listPar = await API.Instance.GetMachineParametersGroup();
+                        App.database.BeginTransaction();
                         try
                         {
                             App.database.Table<PGR_ParametriGruppi>().Delete(x => x.PGR_Id >= 1);
@@ -589,6 +591,7 @@ namespace Zennelix.Views
                     {
                         List<PGV_ParametriGruppiValori> listPar = await API.Instance.GetMachineParametersGroupValues();
 
+                        App.database.BeginTransaction();
                         try
                         {
                             App.database.Table<PGV_ParametriGruppiValori>().Delete(x => x.PGV_Id >= 1);
