@@ -324,9 +324,8 @@ namespace Zennelix
                 if (dateLastUpd.HasValue)
                 {
                     // The pattern gives a four-digit year, two-digit month and day, a literal T,
-                    // 24-hour time and milliseconds. The ':' in a custom format is the culture's
-                    // time separator.
-                    response = await client.GetAsync($"/api/labels?datelastUpd={dateLastUpd.Value.ToString("yyyy-MM-ddTHH:mm:ss.fff")}");
+                    // 24-hour time and milliseconds, in the invariant culture whatever the device's.
+                    response = await client.GetAsync($"/api/labels?datelastUpd={dateLastUpd.Value.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture)}");
                 }
                 else
                 {
@@ -358,7 +357,7 @@ namespace Zennelix
                 HttpResponseMessage response = null;
                 if (dateLastUpd.HasValue)
                 {
-                    response = await client.GetAsync($"/api/labels/culture={DataFile.Instance.settings.Language}?dateLastUpd={dateLastUpd.Value.ToString("yyyy-MM-ddTHH:mm:ss.fff")}");
+                    response = await client.GetAsync($"/api/labels/culture={DataFile.Instance.settings.Language}?dateLastUpd={dateLastUpd.Value.ToString("yyyy-MM-ddTHH:mm:ss.fff", CultureInfo.InvariantCulture)}");
                 }
                 else
                 {
@@ -1022,7 +1021,7 @@ namespace Zennelix
             try
             {
                 var now = DateTime.UtcNow;
-                var content = new StringContent(JsonConvert.SerializeObject(now.ToString("yyyy-MM-dd HH:mm:ss.fff")), Encoding.UTF8, "application/json");
+                var content = new StringContent(JsonConvert.SerializeObject(now.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture)), Encoding.UTF8, "application/json");
                 var response = await client.PutAsync("/api/returns?serialNumberMs=" + numeroSerieMs + "&command=" + command+ "&boolOk="+ boolOk, content);
 
                 if (response.IsSuccessStatusCode)
@@ -1121,7 +1120,7 @@ namespace Zennelix
             try
             {
                 var now = DateTime.UtcNow;
-                var nowStr = now.ToString("yyyy-MM-dd HH:mm:ss.fff");
+                var nowStr = now.ToString("yyyy-MM-dd HH:mm:ss.fff", CultureInfo.InvariantCulture);
                 // PUT needs a content object even though nothing is sent in the body.
                 var content = new StringContent(string.Empty);
                 var response = await client.PutAsync($"/api/users/acceptContractRent?timeAccept={nowStr}&mccId={mccId}", content);
@@ -1843,10 +1842,12 @@ namespace Zennelix
                 // HttpWebRequest throws WebException for 4xx and 5xx statuses as well as for
                 // network errors, so every failure reaches the caller as an exception here, never
                 // as a null result.
-                var webResponse = await req.GetResponseAsync();
-                var streamReader = new StreamReader(webResponse.GetResponseStream());
-                var responseText = streamReader.ReadToEnd();
-                address = JsonConvert.DeserializeObject<GoogleAPIRevGeo>(responseText);
+                using (var webResponse = await req.GetResponseAsync())
+                using (var streamReader = new StreamReader(webResponse.GetResponseStream()))
+                {
+                    var responseText = streamReader.ReadToEnd();
+                    address = JsonConvert.DeserializeObject<GoogleAPIRevGeo>(responseText);
+                }
 
 
             }

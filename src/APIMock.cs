@@ -33,7 +33,7 @@ namespace Zennelix
             return null;
         }
 
-        public Task<List<Models.RIM_Registrazione_Intervento_Manutenzione>> GetMachineMainteinance(long numeroSerieZennelix)
+        public async Task<List<Models.RIM_Registrazione_Intervento_Manutenzione>> GetMachineMainteinance(long numeroSerieZennelix)
         {
             return null;
         }

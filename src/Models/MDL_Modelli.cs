@@ -36,7 +36,7 @@ namespace Zennelix.Models
         /// <summary>
         /// Stored in column MDI_Id, so queries must use that name, not the property name.
         /// </summary>
-        [Column("MDI_Id"),ForeignKey(typeof(MCM_MacroModelli))]
+        [Column("MDI_Id"),ForeignKey(typeof(MDI_ModelImage))]
         public int? MDL_MDI_Id { get; set; }
 
         public double? MDL_Clean_Track { get; set; }
