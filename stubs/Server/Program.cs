@@ -20,12 +20,25 @@ var app = builder.Build();
 // are open; every other /api path needs the bearer token that login returned.
 var gate = new SemaphoreSlim(1);
 string[] open = { "/api/login", "/api/labels", "/api/versions/current" };
+// A seed's config "delay" {path: ms} answers the next request to that path ms late, as a slow network does; config
+// "drop" {path: n} drops the connection of the next n requests to that path, as a failing network does.
 app.Use(async (c, next) =>
 {
+    var path = c.Request.Path.Value ?? "";
+    var late = 0;
+    lock (s)
+        if (s.Db["config"]?["delay"] is JsonObject delay && delay[path] is JsonValue ms && delay.Remove(path))
+            late = ms.GetValue<int>();
+    await Task.Delay(late);
     await gate.WaitAsync();
     try
     {
-        var path = c.Request.Path.Value ?? "";
+        if (s.Db["config"]?["drop"] is JsonObject drop && drop[path] is JsonValue n && n.GetValue<int>() > 0)
+        {
+            drop[path] = n.GetValue<int>() - 1;
+            c.Abort();
+            return;
+        }
         c.Items["me"] = s.UserOfToken(c.Request.Headers.Authorization.ToString());
         if (path.StartsWith("/api/", StringComparison.OrdinalIgnoreCase) && c.Items["me"] == null && !open.Any(o => path.StartsWith(o, StringComparison.OrdinalIgnoreCase)))
             c.Response.StatusCode = 401;
@@ -161,6 +174,7 @@ app.MapGet("/api/telemetryFlag", () => J(s.T("TLF_TelemetriaFlag")));
 app.MapGet("/api/telemetryFlag/lastUpdate", () => J(LastUpdate("TLF_TelemetriaFlag", "TLF_Dt_Update")));
 JsonNode? Version(string k) => s.Db["versions"]?[k]?.DeepClone();
 app.MapGet("/api/machineParameters", () => J(s.T("PMC_ParametriMacchina")));
+app.MapGet("/api/machineParameters/values", () => J(Version("PMC")));
 app.MapGet("/api/machineParameters/dictionary", () => J(s.T("PMD_ParametriDizionari")));
 app.MapGet("/api/machineParameters/dictionary/version", () => J(Version("PMD")));
 app.MapGet("/api/machineParameters/dictionary/values", () => J(s.T("PMV_ParametriDizionariValori")));

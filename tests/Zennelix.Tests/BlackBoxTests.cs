@@ -237,13 +237,24 @@ namespace Zennelix.Tests
             rig.StartServer();
             rig.Restart();
             Assert.Contains("PAGE MainMenu", rig.Login("tech", "Tech1234!"));
+            using (var db = rig.Db())
+            {
+                // Remember-password is off: neither the settings nor the local user row keep the password.
+                Assert.Null(db.ExecuteScalar<string>("SELECT Password FROM LOCAL_Settings"));
+                Assert.DoesNotContain("Tech1234!", db.ExecuteScalar<string>("SELECT AUS_Password_Hash FROM AUS_Users WHERE AUS_Username = 'tech'"));
+                // A model with neither an alias nor a macro model.
+                db.Execute("UPDATE MDL_Modelli SET MCM_Id = NULL WHERE MDL_Id = 3");
+            }
             rig.StopServer();
             rig.Restart();
-            var refused = rig.Login("ghost", "Ghost1234!");
-            Assert.Contains("ALERT Warning: Wrong username or password.", refused);
-            Assert.DoesNotContain("PAGE MainMenu", refused);
-            Assert.Contains("[LoginUser]", rig.Screen());
-            rig.Run("answer OK");
+            foreach (var (user, password) in new[] { ("ghost", "Ghost1234!"), ("tech", "Wrong1234!") })
+            {
+                var refused = rig.Login(user, password);
+                Assert.Contains("ALERT Warning: Wrong username or password.", refused);
+                Assert.DoesNotContain("PAGE MainMenu", refused);
+                Assert.Contains("[LoginUser]", rig.Screen());
+                rig.Run("answer OK");
+            }
             Assert.Contains("PAGE MainMenu", rig.Login("tech", "Tech1234!"));
             Assert.Contains("PAGE MenuBlackBox", OpenBoard(rig, 0));
             Assert.Contains("#wifiBtn", rig.Screen());

@@ -86,6 +86,11 @@ namespace Zennelix.Tests
             Record(rig, "2301003", "third");
             Assert.Equal(3, Count(rig.ServerLog, "POST /api/mainteinance/new?isUTC=true -> 200"));
             Assert.Equal(3, Count(rig.ServerLog, "POST /api/mainteinanceAttachment/new -> 200"));
+            // The first post is slow: the pass the second save starts meanwhile waits for the first pass, so no record goes twice.
+            using var slow = new Rig(seed: Path.Combine(AppContext.BaseDirectory, "../../../Data/slow-upload.json"));
+            slow.FirstLogin();
+            slow.Do("tap mainteinanceBtn", "type serialNumberField 2301001", "tap saveBtn", "tap mainteinanceBtn", "type serialNumberField 2301002", "tap saveBtn", "wait 30");
+            Assert.Equal(2, Count(slow.ServerLog, "POST /api/mainteinance/new?isUTC=true -> 200"));
         }
 
         [Fact]

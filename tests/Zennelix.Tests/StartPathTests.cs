@@ -24,6 +24,16 @@ namespace Zennelix.Tests
             var screen = rig.Screen();
             Assert.Contains("[LoginUser]", screen);
             Assert.Contains("Label \"LOGIN\" #loginLabel", screen);
+            // No labels stored: a start with the download failing still reaches login, the next one fetches them all.
+            using (var db = rig.Db())
+                db.Execute("DELETE FROM LOC_Localizations");
+            rig.StopServer();
+            rig.Restart();
+            Assert.Contains("[LoginUser]", rig.Screen());
+            rig.StartServer();
+            rig.Restart();
+            Assert.Contains("GET /api/labels?datelastUpd=2000-01-01T00:00:00.000 -> 200", rig.ServerLog);
+            Assert.Contains("Label \"LOGIN\" #loginLabel", rig.Screen());
         }
 
         [Fact]
@@ -43,7 +53,9 @@ namespace Zennelix.Tests
         [Fact]
         public void TechnicianLoginSyncsDataAndReachesMainMenu()
         {
-            using var rig = new Rig();
+            var seed = Path.GetTempFileName();
+            File.WriteAllText(seed, "{}");
+            using var rig = new Rig(seed: seed);
             Assert.Contains("PAGE MainMenu", rig.FirstLogin());
             var log = rig.ServerLog;
             int at = 0;
@@ -55,6 +67,18 @@ namespace Zennelix.Tests
                 "PMD_ParametriDizionari", "PMV_ParametriDizionariValori", "PGR_ParametriGruppi", "PGV_ParametriGruppiValori", "PMC_ParametriMacchina", "MCC_RGL_Machines", "CAN_Cantiere", "WFC_WiFiCantiere" })
                 Assert.True(db.ExecuteScalar<int>($"SELECT COUNT(*) FROM {table}") > 0, table + " is empty");
             Assert.Equal(1, db.ExecuteScalar<int>("SELECT COUNT(*) FROM MCC_RGL_Machines WHERE MCC_Numero_Serie_MS = 123456"));
+            // Next login: a stored model with neither an alias nor a macro model, and new machine parameters (not a new
+            // dictionary) on the server.
+            db.Execute("UPDATE MDL_Modelli SET MCM_Id = NULL WHERE MDL_Id = 3");
+            File.WriteAllText(seed, "{\"versions\": {\"PMD\": \"2025.1\", \"PMV\": \"2025.1\", \"PGR\": \"2025.1\", \"PGV\": \"2025.1\", \"PMC\": \"2025.2\"}}");
+            rig.StopServer();
+            rig.StartServer();
+            rig.Restart();
+            var login = rig.Login("tech", "Tech1234!");
+            Assert.Contains("PAGE MainMenu", login);
+            Assert.DoesNotContain("ALERT", login);
+            Assert.Equal(2, rig.ServerLog.Split("GET /api/machineParameters -> 200").Length - 1);
+            File.Delete(seed);
         }
 
         [Fact]
@@ -76,6 +100,13 @@ namespace Zennelix.Tests
             {
                 var login = rig.FirstLogin();
                 Assert.Contains("A new version is available: please update the app.", login);
+                Assert.DoesNotContain("PAGE", login);
+            }
+            // The claims fetch fails once (the connection drops): the retry still refuses a customer account.
+            using (var rig = new Rig(seed: Path.Combine(AppContext.BaseDirectory, "../../../Data/claims-dropped.json")))
+            {
+                var login = rig.FirstLogin("customer", "Cust1234!");
+                Assert.Contains("Wrong username or password.", login);
                 Assert.DoesNotContain("PAGE", login);
             }
         }
