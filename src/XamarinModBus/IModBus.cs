@@ -27,7 +27,8 @@ namespace Zennelix.XamarinModBus
         {
             var response = await sendCommandReadWord(senderData);
 
-            return System.Text.Encoding.UTF8.GetString(response, 0, response.Length);
+            // No reply (null) gives no text.
+            return response == null ? null : System.Text.Encoding.UTF8.GetString(response, 0, response.Length);
         }
 
         /// <summary>

@@ -150,9 +150,11 @@ namespace Zennelix.XamarinModBus
             byte[] fromBoardSerial = new byte[lengthResp];
 
             // Only one exchange can run at a time. A second caller while conn is set either gets
-            // null (reconn) or an exception.
+            // null (reconn) or an exception. conn is set before the first await, so a second caller
+            // can't pass here while this one is still connecting.
             if (!conn)
             {
+                conn = true;
                 try
                 {
                     // Reuses the existing client only when it is not connected. If the client is
@@ -167,12 +169,21 @@ namespace Zennelix.XamarinModBus
                 }
                 catch
                 {
-                    client = new TcpSocketClient();
-                    await client.ConnectAsync(ip, port);
-                    await client.WriteStream.FlushAsync();
-                    await client.ReadStream.FlushAsync();
-                    client.ReadStream.ReadTimeout = 100;
-                    conn = true;
+                    try
+                    {
+                        client = new TcpSocketClient();
+                        await client.ConnectAsync(ip, port);
+                        await client.WriteStream.FlushAsync();
+                        await client.ReadStream.FlushAsync();
+                        client.ReadStream.ReadTimeout = 100;
+                        conn = true;
+                    }
+                    catch
+                    {
+                        // No connection, no exchange: the next request may try again.
+                        conn = false;
+                        throw;
+                    }
                 }
 
                 try
@@ -213,8 +224,8 @@ namespace Zennelix.XamarinModBus
                 finally
                 {
                     // The socket is closed after every exchange and conn is cleared, so the next
-                    // request reconnects.
-                    if (client != null && client.RemoteAddress == ip)
+                    // request reconnects, also when the link dropped or ip is a host name.
+                    if (client != null)
                     {
                         await client.WriteStream.FlushAsync();
                         await client.ReadStream.FlushAsync();

@@ -53,11 +53,14 @@ namespace Zennelix.Tests
         [Fact]
         public void SearchFindsBoardsWithTheirMachinesAndRescansOnTheButton()
         {
+            // A board advertising the bare prefix "BLE" is listed too, with no machine.
+            Environment.SetEnvironmentVariable(Boards, "BLE 123456;Ble light 123456;Ble lite 123456;BLE 999999;BLE");
             using var rig = new Rig();
             rig.FirstLogin();
             Assert.Contains("PAGE BluetoothPage", rig.Run("tap bBoxBtn"));
             var list = rig.Screen();
-            Assert.Contains("ListView (4 rows)", list);
+            Assert.Contains("ListView (5 rows)", list);
+            Assert.Contains("row 4: Image backgroundListView.png | Label \"BLE\" | Label \"\"", list);
             Assert.Contains("row 0: Image backgroundListView.png | Label \"BLE 123456\" | Label \"ZX 50\" | Label \"Scrubber A1\"", list);
             Assert.Contains("Label \"Ble light 123456\" | Label \"ZX 50\" | Label \"Scrubber A1\"", list);
             Assert.Contains("Label \"Ble lite 123456\" | Label \"ZX 50\" | Label \"Scrubber A1\"", list);
@@ -67,7 +70,7 @@ namespace Zennelix.Tests
             rig.Run("back");
             Assert.Contains("ListView (0 rows)", rig.Screen());
             rig.Run("tap Search devices");
-            Assert.Contains("ListView (4 rows)", rig.Screen());
+            Assert.Contains("ListView (5 rows)", rig.Screen());
         }
 
         [Fact]
@@ -81,6 +84,14 @@ namespace Zennelix.Tests
             rig.Run("tap backBtn");
             Assert.Contains("PROMPT PIN", rig.Run("row ListView:0 3"));
             Assert.Contains("PAGE DebugBlackBox", rig.Run("answer 3222"));
+            // A board that does not answer after the PIN: an error alert, the search page stays and its spinner stops.
+            rig.Do("tap backBtn", "wait 1");
+            rig.Board.Stop();
+            rig.Run("row ListView:0 3");
+            var failed = rig.Do("answer 3222", "wait 3");
+            Assert.DoesNotContain("CRASH", failed);
+            Assert.Contains("ALERT Warning: Connection error, please try again.", failed);
+            Assert.DoesNotContain("ActivityIndicator", rig.Screen());
         }
 
         [Fact]
@@ -224,6 +235,11 @@ namespace Zennelix.Tests
             Assert.Contains("Label \"Beacons\"\n  Label \"3\"", page.Replace("\n  Image backgroundListView.png", ""));
             // The board counts each read in HitCounter: the page reads again every 2 s.
             Assert.True(Until(rig, () => rig.Screen().Contains("Label \"3\" #HitCounterVal")));
+            // The board goes away: one alert, not a new one every 2 s.
+            rig.Board.Stop();
+            System.Threading.Thread.Sleep(7000);
+            Assert.Single(rig.Screen().Split('\n'), line => line.Contains("(open)"));
+            Assert.Contains("ALERT Warning: The network connection has changed.", rig.Screen());
         }
 
         [Fact]
@@ -324,7 +340,42 @@ namespace Zennelix.Tests
                 });
                 Assert.Null(await new WifiModBus("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port).sendCommandReadWord(BufferData.NumeroMatricola));
                 listener.Stop();
+                // No reply is no text either.
+                Assert.Null(await new WifiModBus("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port).sendCommandReadAsciiToString(BufferData.passwordWIFI));
             }
+
+            // The board drops the link during the first exchange: the next attempt connects again and gets the reply.
+            var serial = new byte[] { 1, 3, 4, 0, 1, 0xE2, 0x40 };
+            serial = serial.Concat(ModBusUtility.CalculateCrc(serial)).ToArray();
+            var dropping = new TcpListener(IPAddress.Loopback, 0);
+            dropping.Start();
+            _ = Task.Run(async () =>
+            {
+                try
+                {
+                    for (int n = 0; ; n++)
+                        using (var client = await dropping.AcceptTcpClientAsync())
+                        {
+                            await client.GetStream().ReadAsync(new byte[8], 0, 8);
+                            if (n == 0)
+                                client.Client.LingerState = new LingerOption(true, 0);
+                            else
+                                await client.GetStream().WriteAsync(serial, 0, serial.Length);
+                        }
+                }
+                catch (Exception) { }
+            });
+            Assert.Equal(new byte[] { 0, 1, 0xE2, 0x40 }, await new WifiModBus("127.0.0.1", ((IPEndPoint)dropping.LocalEndpoint).Port).sendCommandReadWord(BufferData.NumeroMatricola));
+            dropping.Stop();
+
+            // Two requests at once: the first gets its own reply, the second none or its own.
+            var board = new BlackBoxBoard();
+            var modbus = new WifiModBus("127.0.0.1", board.Start(0));
+            var first = modbus.sendCommandReadWord(BufferData.NumeroMatricola, 450, false);
+            var second = modbus.sendCommandReadWord(BufferData.keyRFID, 450, false);
+            Assert.Equal(new byte[] { 0, 1, 0xE2, 0x40 }, await first);
+            Assert.True(await second == null || (await second).SequenceEqual(new byte[] { 0, 0x0F, 0x12, 0x06 }));
+            board.Stop();
         }
     }
 }
