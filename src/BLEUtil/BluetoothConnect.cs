@@ -48,6 +48,10 @@ namespace Zennelix.BLEUtil
             adapter.ScanMode = ScanMode.LowLatency;
             // The scan stops after 4 s (the value is in milliseconds).
             adapter.ScanTimeout = 4000;
+            // The adapter is shared: the handlers of an earlier scan are taken off first, so each
+            // event is handled once.
+            adapter.ScanTimeoutElapsed -= Adapter_ScanTimeoutElapsed;
+            adapter.DeviceDiscovered -= Adapter_DeviceDiscovered;
             adapter.ScanTimeoutElapsed += Adapter_ScanTimeoutElapsed;
             adapter.DeviceDiscovered += Adapter_DeviceDiscovered;
             await adapter.StartScanningForDevicesAsync();
@@ -103,7 +107,7 @@ namespace Zennelix.BLEUtil
         {
             if (connectedDevice != null)
             {
-                // Does nothing unless a connection through this instance succeeded.
+                // Does nothing unless this instance connected a device, even one it then refused.
                 await adapter.DisconnectDeviceAsync(connectedDevice);
                 DependencyService.Get<IBLEUtil>().reset();
                 App.BleConnected = false;
@@ -118,6 +122,7 @@ namespace Zennelix.BLEUtil
             try
             {
                 IDevice deviceX = await adapter.ConnectToKnownDeviceAsync(uid);
+                connectedDevice = deviceX;
                 var services = await deviceX.GetServicesAsync();
                 try
                 {
@@ -157,12 +162,12 @@ namespace Zennelix.BLEUtil
                     // required.
                     if (bLEBoardType == BLEBoardType.Full || bLEBoardType == BLEBoardType.LiteTelit)
                     {
+                        indiceCharacteristUpdate = indiceCharacteristWrite;
                         characteristic[indiceCharacteristWrite].ValueUpdated += BluetoothConnect_ValueUpdated;
                         await characteristic[indiceCharacteristWrite].StartUpdatesAsync();
                         if (characteristic[indiceCharacteristUpdate].CanUpdate && characteristic[indiceCharacteristRead].CanRead && characteristic[indiceCharacteristWrite].CanWrite)
                         {
-                            // connectedDevice is set, and true returned, only when every required
-                            // capability is present.
+                            // true is returned only when every required capability is present.
                             connectedDevice = deviceX;
                             connected = true;
                         }

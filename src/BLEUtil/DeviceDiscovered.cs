@@ -159,9 +159,9 @@ namespace Zennelix.BLEUtil
 
                         // Spaces are removed before slicing. E.g. "Ble light 123456" becomes
                         // "Blelight123456", and the 6 characters from index 8 give "123456".
-                        // Shorter names throw.
+                        // Shorter names give what is there, "Ble light" alone gives "".
                         string serialBBox = _NameDevice.Replace(" ","");
-                            serialBBox = serialBBox.Substring(8, 6);
+                            serialBBox = new string(serialBBox.Skip(8).Take(6).ToArray());
                             this.Machine = DataFile.Instance.machinesLists.Where(x => (x.MCC_Numero_Serie_MS.ToString() == serialBBox)).FirstOrDefault<MCC_RGL_Machines>(); //Serial master
                             if (this.Machine != null)
                             {
@@ -173,7 +173,7 @@ namespace Zennelix.BLEUtil
                             // Lite is one character shorter, so "Ble lite 123456" becomes
                             // "Blelite123456" and the slice starts at index 7.
                             string serialBBox = _NameDevice.Replace(" ", "");
-                            serialBBox = serialBBox.Substring(7, 6);
+                            serialBBox = new string(serialBBox.Skip(7).Take(6).ToArray());
                             this.Machine = DataFile.Instance.machinesLists.Where(x => (x.MCC_Numero_Serie_MS.ToString() == serialBBox)).FirstOrDefault<MCC_RGL_Machines>();
                             if (this.Machine != null)
                             {
@@ -183,8 +183,8 @@ namespace Zennelix.BLEUtil
                         else
                         {
                             // Plain names drop the 4-character prefix, e.g. "BLE 123456" gives
-                            // "123456".
-                            string serialBBox = _NameDevice.Substring(4);
+                            // "123456" and "BLE" alone gives "".
+                            string serialBBox = new string(_NameDevice.Skip(4).ToArray());
                             this.Machine = DataFile.Instance.machinesLists.Where(x => (x.MCC_Numero_Serie_MS.ToString() == serialBBox)).FirstOrDefault<MCC_RGL_Machines>(); //Serial master
 
                         if (this.Machine != null)

@@ -61,12 +61,11 @@ namespace Zennelix.ViewModels
             {
                 Loader = true;
                 DeviceList = await bleConnect.StartScanAsync();
-                // Loader is not reset when the scan throws, so the spinner stays on after the
-                // error alert.
                 Loader = false;
             } 
             catch (Exception ex)
             {
+                Loader = false;
                 await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), ex.Message + ex.StackTrace, LOC_Localizations.getLabel("Ok"));
             }            
         }
@@ -148,35 +147,42 @@ namespace Zennelix.ViewModels
                 if (pin == "3222")
                 {
                     Loader = true;
-                    if (App.BleConnected)
+                    try
                     {
-                        App.modbus.disconnect();
-                    }
-
-                    BLEBoardType type = BLEBoardType.Full;
-
-                    App.modbus = new BleModBus(dev.GuidDevice, type);
-                    // The connection result is not checked here; a failed connect shows up as a
-                    // null read below.
-                    App.BleConnected = await App.modbus.connect();
-                    if (DataFile.Instance.userLogged.HasTechRole || DataFile.Instance.userLogged.IsAdmin)
-                    {
-
-                        int? numeroMatricola = await App.modbus.sendCommandReadInt32(BufferData.NumeroMatricola);
-
-                        if (numeroMatricola.HasValue)
+                        if (App.BleConnected)
                         {
-                            await Application.Current.MainPage.Navigation.PushModalAsync(new DebugBlackBox((int)numeroMatricola.Value));
-                            DeviceList = new ObservableCollection<DeviceDiscovered>();
+                            App.modbus.disconnect();
+                        }
+
+                        BLEBoardType type = BLEBoardType.Full;
+
+                        App.modbus = new BleModBus(dev.GuidDevice, type);
+                        // The connection result is not checked here; a failed connect shows up as a
+                        // failed read below, which ends in the connection-error alert.
+                        App.BleConnected = await App.modbus.connect();
+                        if (DataFile.Instance.userLogged.HasTechRole || DataFile.Instance.userLogged.IsAdmin)
+                        {
+
+                            int? numeroMatricola = await App.modbus.sendCommandReadInt32(BufferData.NumeroMatricola);
+
+                            if (numeroMatricola.HasValue)
+                            {
+                                await Application.Current.MainPage.Navigation.PushModalAsync(new DebugBlackBox((int)numeroMatricola.Value));
+                                DeviceList = new ObservableCollection<DeviceDiscovered>();
+                            }
+                            else
+                            {
+                                await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("connectionLostPleaseRetry"), LOC_Localizations.getLabel("Ok"));
+                            }
                         }
                         else
                         {
-                            await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("connectionLostPleaseRetry"), LOC_Localizations.getLabel("Ok"));
+                            await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("pleaseSelectAnotherNetwork"), LOC_Localizations.getLabel("Ok"));
                         }
                     }
-                    else
+                    catch
                     {
-                        await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("pleaseSelectAnotherNetwork"), LOC_Localizations.getLabel("Ok"));
+                        await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("connectionErrorPleaseRetry"), LOC_Localizations.getLabel("Ok"));
                     }
                     Loader = false;
                 } else {

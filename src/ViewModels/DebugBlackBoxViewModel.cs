@@ -16,6 +16,7 @@ namespace Zennelix.ViewModels
         bool knownMachine = false;
 
         private Timer timer;
+        private int refreshing;
 
         private short hitCounter;
         public short HitCounter
@@ -142,7 +143,9 @@ namespace Zennelix.ViewModels
 
         private void refreshTelemetria(Object state)
         {
-            refreshTel();
+            // A tick while the last refresh still runs is skipped, so refreshes don't overlap on the link.
+            if (Interlocked.Exchange(ref refreshing, 1) == 0)
+                refreshTel();
         }
 
 
@@ -185,7 +188,10 @@ namespace Zennelix.ViewModels
                     }
                     else
                     {
-                        await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("WifiConnectionNoMoreAvailable"), LOC_Localizations.getLabel("Ok"));
+                        // The timer stops with the alert, shown on the main thread, so no new alert
+                        // comes every 2 s.
+                        stopTelemetry();
+                        Device.BeginInvokeOnMainThread(async () => await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("WifiConnectionNoMoreAvailable"), LOC_Localizations.getLabel("Ok")));
                     }
                 }
                 catch (Exception ex)
@@ -197,13 +203,15 @@ namespace Zennelix.ViewModels
                 {
                     if (App.connectionType != Constants.ConnectionType.WIFI_CONN)
                     {
-                        await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("NetworkConnectionChanged"), LOC_Localizations.getLabel("Ok"));
+                        stopTelemetry();
+                        Device.BeginInvokeOnMainThread(async () => await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("NetworkConnectionChanged"), LOC_Localizations.getLabel("Ok")));
                     }
                 }
             }
             finally
             {
                 Loading = false;
+                refreshing = 0;
             }
         }
 

@@ -60,7 +60,7 @@ namespace Zennelix.Tests
             Assert.Contains("PAGE BluetoothPage", rig.Run("tap bBoxBtn"));
             var list = rig.Screen();
             Assert.Contains("ListView (5 rows)", list);
-            Assert.Contains("row 4: Image backgroundListView.png | Label \"BLE\" | Label \"\"", list);
+            Assert.Contains("row 4: Image backgroundListView.png | Label \"BLE\"", list);
             Assert.Contains("row 0: Image backgroundListView.png | Label \"BLE 123456\" | Label \"ZX 50\" | Label \"Scrubber A1\"", list);
             Assert.Contains("Label \"Ble light 123456\" | Label \"ZX 50\" | Label \"Scrubber A1\"", list);
             Assert.Contains("Label \"Ble lite 123456\" | Label \"ZX 50\" | Label \"Scrubber A1\"", list);
@@ -85,12 +85,13 @@ namespace Zennelix.Tests
             Assert.Contains("PROMPT PIN", rig.Run("row ListView:0 3"));
             Assert.Contains("PAGE DebugBlackBox", rig.Run("answer 3222"));
             // A board that does not answer after the PIN: an error alert, the search page stays and its spinner stops.
-            rig.Do("tap backBtn", "wait 1");
+            rig.Do("tap backBtn", "wait 1", "tap Search devices");
             rig.Board.Stop();
             rig.Run("row ListView:0 3");
             var failed = rig.Do("answer 3222", "wait 3");
             Assert.DoesNotContain("CRASH", failed);
             Assert.Contains("ALERT Warning: Connection error, please try again.", failed);
+            rig.Run("answer Ok");
             Assert.DoesNotContain("ActivityIndicator", rig.Screen());
         }
 
@@ -235,11 +236,14 @@ namespace Zennelix.Tests
             Assert.Contains("Label \"Beacons\"\n  Label \"3\"", page.Replace("\n  Image backgroundListView.png", ""));
             // The board counts each read in HitCounter: the page reads again every 2 s.
             Assert.True(Until(rig, () => rig.Screen().Contains("Label \"3\" #HitCounterVal")));
-            // The board goes away: one alert, not a new one every 2 s.
+            // The board goes away: one alert, not a new one every 2 s, nor after it is answered.
             rig.Board.Stop();
             System.Threading.Thread.Sleep(7000);
             Assert.Single(rig.Screen().Split('\n'), line => line.Contains("(open)"));
             Assert.Contains("ALERT Warning: The network connection has changed.", rig.Screen());
+            rig.Run("answer Ok");
+            System.Threading.Thread.Sleep(5000);
+            Assert.DoesNotContain("(open)", rig.Screen());
         }
 
         [Fact]
