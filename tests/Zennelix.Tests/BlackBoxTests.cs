@@ -84,7 +84,7 @@ namespace Zennelix.Tests
             rig.Run("tap backBtn");
             Assert.Contains("PROMPT PIN", rig.Run("row ListView:0 3"));
             Assert.Contains("PAGE DebugBlackBox", rig.Run("answer 3222"));
-            // A board that does not answer after the PIN: an error alert, the search page stays and its spinner stops.
+            // A board that does not answer after the PIN: an error alert, and the spinner stops once it is answered.
             rig.Do("tap backBtn", "wait 1", "tap Search devices");
             rig.Board.Stop();
             rig.Run("row ListView:0 3");
