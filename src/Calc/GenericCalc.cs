@@ -19,7 +19,9 @@ namespace Zennelix.Calc
         {
             // Average Ah per recharge, scaled by 85 over the capacity. E.g. 6000 Ah over 100
             // recharges at 85 Ah capacity gives 60, which multiplies the cycle estimate by about
-            // 1.33.
+            // 1.33. With no recharges yet there is no average, so no value.
+            if (ricaricheTot == 0)
+                return null;
             double IndUsoAver = (sumAh / ricaricheTot) * 85 / battCapacity;
             double nCicliTotaliStimati2 = nCicliTotaliStimati * 151.43 * System.Math.Pow(IndUsoAver, -1.157);
             return getBatteryStatus(ricaricheTot, ricaricheComplate, nCicliTotaliStimati2);
@@ -38,9 +40,9 @@ namespace Zennelix.Calc
 
         public static double getC02Stimata(MDL_Modelli modello,double superficie,double coeffCO2)
         {
-            // Gives NaN rather than 0 when the model has no power meter. E.g. 2 * 1000 * 0.5 /
-            // 1000 = 1.
-            if (modello.MDL_Power_meter !=null)
+            // Gives NaN rather than 0 when the model is unknown or has no power meter. E.g. 2 *
+            // 1000 * 0.5 / 1000 = 1.
+            if (modello?.MDL_Power_meter !=null)
             return modello.MDL_Power_meter.Value * superficie * coeffCO2 / 1000;
             return double.NaN;
         }

@@ -109,7 +109,7 @@ public partial class DetailPage : GenericPage
             mapsImage.IsVisible = false;
         }
 
-        modelloSetLabel.Text = modello.Alias;
+        modelloSetLabel.Text = modello?.Alias ?? tmpMacchina.MCC_Modello;
 
         mapsImage.GestureRecognizers.Add(new TapGestureRecognizer
         {
@@ -185,10 +185,10 @@ public partial class DetailPage : GenericPage
             try
             {
                 twt = await API.Instance.GetMachinesCounters(Convert.ToInt32(tmpMacchina.MCC_Numero_Serie_MS));
-                contatoriMelriTra = await API.Instance.GetMachinesCountersMelritra(Convert.ToInt32(tmpMacchina.MCC_Numero_Serie_MS));
+                contatoriMelriTra = await API.Instance.GetMachinesCountersMelritra(Convert.ToInt32(tmpMacchina.MCC_Numero_Serie_MS)) ?? contatoriMelriTra;
                 prossimaManutenzione = await API.Instance.GetMachinesNextMainteinance(Convert.ToInt32(tmpMacchina.MCC_Numero_Serie_MS));
-                caricaBatteriaList = await API.Instance.GetBatteryRecharges(Convert.ToInt32(tmpMacchina.MCC_Numero_Serie_MS));
-                listUserInterventi = await API.Instance.GetInterventionsUserInt(Convert.ToInt32(tmpMacchina.MCC_Numero_Serie_MS));
+                caricaBatteriaList = await API.Instance.GetBatteryRecharges(Convert.ToInt32(tmpMacchina.MCC_Numero_Serie_MS)) ?? caricaBatteriaList;
+                listUserInterventi = await API.Instance.GetInterventionsUserInt(Convert.ToInt32(tmpMacchina.MCC_Numero_Serie_MS)) ?? listUserInterventi;
             }
             catch (Exception ex)
             {
@@ -270,7 +270,7 @@ public partial class DetailPage : GenericPage
                 // Disinfection cards appear only when the machine has the disinfector kit or the
                 // model is a sanitizer. The same test gates the disinfected-surface card further
                 // down.
-                if (tmpMacchina.MCC_KitDisinfector || this.modello.MDL_Sanitizer)
+                if (tmpMacchina.MCC_KitDisinfector || this.modello?.MDL_Sanitizer == true)
                 {
                     var tmp2 = new CustomCellValue()
                     {
@@ -448,7 +448,7 @@ public partial class DetailPage : GenericPage
                     {
                         UserIntCell tmpCell = new UserIntCell()
                         {
-                            ColorRandom = Constants.operatorColors[userOrder.IndexOf(idUser)],
+                            ColorRandom = Constants.operatorColors[userOrder.IndexOf(idUser) % Constants.operatorColors.Length],
                             Testo = idUser.ToString(),
                             Percentuale = Math.Round(this.userSurface[idUser] / surface * 100, 1),
                             Valore = this.userSurface[idUser].ToString()
@@ -488,7 +488,7 @@ public partial class DetailPage : GenericPage
                 {
                     UserIntCell tmpCell = new UserIntCell()
                     {
-                        ColorRandom = Constants.operatorColors[(userOrder.Count())],
+                        ColorRandom = Constants.operatorColors[userOrder.Count() % Constants.operatorColors.Length],
                         Testo = idUser.ToString(),
                         Percentuale = Math.Round(this.userSurface[idUser] / surface * 100, 1)
                     };
@@ -557,7 +557,7 @@ public partial class DetailPage : GenericPage
                 this.myCarousel.Add(tmpa);
             }
 
-            if (tmpMacchina.MCC_KitDisinfector || this.modello.MDL_Sanitizer)
+            if (tmpMacchina.MCC_KitDisinfector || this.modello?.MDL_Sanitizer == true)
             {
                 try
                 {
@@ -610,7 +610,7 @@ public partial class DetailPage : GenericPage
                         {
                             UserIntCell tmpCell = new UserIntCell()
                             {
-                                ColorRandom = Constants.operatorColors[userOrder.IndexOf(idUser)],
+                                ColorRandom = Constants.operatorColors[userOrder.IndexOf(idUser) % Constants.operatorColors.Length],
                                 Testo = idUser.ToString(),
                                 Percentuale = Math.Round(this.userSurfaceDisinfection[idUser] / surfaceDisinfected * 100, 1),
                                 Valore = this.userSurfaceDisinfection[idUser].ToString()
@@ -646,7 +646,7 @@ public partial class DetailPage : GenericPage
                     {
                         UserIntCell tmpCell = new UserIntCell()
                         {
-                            ColorRandom = Constants.operatorColors[(userOrder.Count())],
+                            ColorRandom = Constants.operatorColors[userOrder.Count() % Constants.operatorColors.Length],
                             Testo = idUser.ToString(),
                             Percentuale = Math.Round(this.userSurfaceDisinfection[idUser] / surfaceDisinfected * 100, 1)
                         };
@@ -709,9 +709,16 @@ public partial class DetailPage : GenericPage
 
             if (App.IsCommercial)
             {
-                // Total kWh is requested outside the try blocks, so a failure here is not caught
-                // in this method.
-                kWTotali = await API.Instance.GetMachinesTotalKw(Convert.ToInt32(tmpMacchina.MCC_Numero_Serie_MS));
+                // Total kWh. On failure it is NaN, so the CO2 figures here and on the last
+                // intervention page show "-".
+                try
+                {
+                    kWTotali = await API.Instance.GetMachinesTotalKw(Convert.ToInt32(tmpMacchina.MCC_Numero_Serie_MS));
+                }
+                catch
+                {
+                    kWTotali = double.NaN;
+                }
 
                 // This is an exact, case-sensitive text match on "true", unlike the bool.Parse
                 // checks elsewhere.

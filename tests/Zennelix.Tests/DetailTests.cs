@@ -49,6 +49,65 @@ namespace Zennelix.Tests
             Assert.Contains("CarouselView (9 items, position 1)", rig.Do("tap nextBtn", "screen"));
             Assert.Contains("CarouselView (9 items, position 8)", rig.Do("tap previousBtn", "tap previousBtn", "screen"));
             Assert.Contains("PAGE FlottaPage", rig.Run("tap backDetailBtn"));
+            // No server: after the network alert the page is still built, with no CO2 figures.
+            rig.StopServer();
+            Assert.Contains("ALERT Warning: Network error", rig.Do("row fleetList 2", "wait 1"));
+            var offline = rig.Do("answer OK", "wait 1", "screen");
+            Assert.DoesNotContain("CRASH", offline);
+            Assert.Contains("Label \"CO2 produced\"\n      Label \"-\"", offline);
+        }
+
+        /// <summary>The server's seed with 34 more operators on machine 2301003 (one of them disinfection only), more than
+        /// the 34 operator colours with the two there; Scrubber A4 has a model the model list lacks and no board serial; the
+        /// customer is denied the claims given.</summary>
+        static string ManyOperatorsSeed(params string[] denied)
+        {
+            var root = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(root.FullName, "Zennelix.sln"))) root = root.Parent;
+            var seed = JsonNode.Parse(File.ReadAllText(Path.Combine(root.FullName, "stubs/Server/seed.json")));
+            for (int i = 0; i < 34; i++)
+                seed["interventions"].AsArray().Add(new JsonObject { ["serial"] = 123458, ["cardReader"] = 301 + i, ["dateStart"] = $"2025-05-01T08:{i:00}:00", ["minutes"] = 30, ["areaMq"] = i == 0 ? 0.0 : 10.0, ["disinfectedMq"] = 5.0 });
+            var a4 = seed["MCC_RGL_Machines"].AsArray().First(m => (int)m["MCC_Id"] == 4);
+            a4["MCC_MDL_Id_Macchina"] = 99;
+            a4["MCC_Numero_Serie_MS"] = null;
+            seed["AUS_Users"].AsArray().First(u => (string)u["AUS_Username"] == "customer")["claimsDenied"] = new JsonArray(denied.Select(c => (JsonNode)c).ToArray());
+            var seedFile = Path.GetTempFileName();
+            File.WriteAllText(seedFile, seed.ToJsonString());
+            return seedFile;
+        }
+
+        [Fact]
+        public void DetailIsBuiltForMoreOperatorsThanColoursAndForAModelMissingFromTheList()
+        {
+            var seedFile = ManyOperatorsSeed();
+            using (var rig = new Rig(customer: true, seed: seedFile))
+            {
+                rig.FirstLogin("customer", "Cust1234!");
+                var detail = rig.Do("tap fleetBtn", "row fleetList 2", "wait 1", "screen");
+                Assert.Contains("ListView (36 rows)", detail);
+                Assert.Contains("row 34: Label \"334\" | Label \"107.64 ft²\"", detail);
+                Assert.Contains("row 35: Label \"334\" | Label \"53.82 ft²\"", detail);
+                detail = rig.Do("tap backDetailBtn", "row fleetList 3", "wait 1", "screen");
+                Assert.Contains("Label \"ZX50B\" #modelloSetLabel", detail);
+                Assert.Contains("Label \"Scrubber A4\" #matricolaSerialeLabel", detail);
+                Assert.Contains("CarouselView (", detail);
+                Assert.DoesNotContain("CRASH", detail);
+            }
+            File.Delete(seedFile);
+            // Without the key rows every operator takes the next colour; the last intervention still reads its area for the CO2 card.
+            seedFile = ManyOperatorsSeed("ShowCardChiavi", "ShowCardSuperficieLavata");
+            using (var rig = new Rig(customer: true, seed: seedFile))
+            {
+                rig.FirstLogin("customer", "Cust1234!");
+                var detail = rig.Do("tap fleetBtn", "row fleetList 2", "wait 1", "screen");
+                Assert.DoesNotContain("CRASH", detail);
+                Assert.Contains("Label \"Excess CO2\" #description", detail);
+                rig.Do("tap lastOpBtn", "wait 1");
+                var last = rig.Screen();
+                Assert.DoesNotContain("superficie.png", last);
+                Assert.Contains("Image coDue.png #imageLastOp\n      Label \"1.51 lb\"", last);
+            }
+            File.Delete(seedFile);
         }
 
         [Fact]
