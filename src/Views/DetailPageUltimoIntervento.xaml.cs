@@ -195,15 +195,16 @@ namespace Zennelix.Views
             double superficieLavata = 0;
             if (App.IsCommercial)
             {
+                // The area is read whether or not its card shows, as the CO2 card uses it too.
+                // The catch covers a null ultimoIntervento, so the area, and the CO2 value
+                // computed from it, fall back to 0.
+                try { superficieLavata = ultimoIntervento.areaMq; }
+                catch { superficieLavata = 0; }
+
                 //start superficie lavata
                 var isShowCardSuperficieLavata = bool.Parse(DataFile.Instance.listClaims.Where(x => x.type == "ShowCardSuperficieLavata").FirstOrDefault().value);
                 if (isShowCardSuperficieLavata)
                 {
-                    // The catch covers a null ultimoIntervento, so the area, and the CO2 value
-                    // computed from it, fall back to 0.
-                    try { superficieLavata = ultimoIntervento.areaMq; }
-                    catch { superficieLavata = 0; }
-
                     var customCellArea = new CustomCell();
                     customCellArea.Immagine = "superficie.png";
                     customCellArea.DimensioneImmagine = (width >= 600 ? 205 : 115);
@@ -214,7 +215,7 @@ namespace Zennelix.Views
                     else
                     {
                         // Square metres to square feet: 100 m² gives 1076 ft² after rounding.
-                        customCellArea.Valore = Math.Round(superficieLavata * 10.7639) + " ft²";
+                        customCellArea.Valore = ultimoIntervento != null && ultimoIntervento.dateStart != DateTime.MinValue ? Math.Round(superficieLavata * 10.7639) + " ft²" : "-";
                     }
 
                     myCarousel.Add(customCellArea);
@@ -231,8 +232,9 @@ namespace Zennelix.Views
                 var customCellChiavi = new CustomCell();
                 customCellChiavi.Immagine = "man.png";
                 customCellChiavi.DimensioneImmagine = (width >= 600 ? 205 : 115);
-                // In non-commercial builds no CO2 card follows, so the key card is the last one.
-                customCellChiavi.IsNotLast = App.IsCommercial;
+                // The CO2 card follows only in commercial builds with its claim, else the key card
+                // is the last one.
+                customCellChiavi.IsNotLast = App.IsCommercial && bool.Parse(DataFile.Instance.listClaims.Where(x => x.type == "ShowCardCO2").FirstOrDefault().value);
                 customCellChiavi.Valore = ultimoIntervento != null && ultimoIntervento.dateStart != DateTime.MinValue ? ultimoIntervento.cardReader.ToString() : "-";
                 
                 myCarousel.Add(customCellChiavi);
