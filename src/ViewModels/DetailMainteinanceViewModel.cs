@@ -2,6 +2,7 @@ using Zennelix.Models;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 using Xamarin.Forms;
@@ -164,7 +165,8 @@ namespace Zennelix.ViewModels
 
                         if (App.connectionType == Constants.ConnectionType.DATA_CONN)
                         {
-                            foreach (var val in await API.Instance.GetListPhoto((int)rim.RIM_Id, _machine.MCC_Numero_Serie_ZENNELIX.ToString()))
+                            // A failed request gives null: no photos, as the history list does.
+                            foreach (var val in await API.Instance.GetListPhoto((int)rim.RIM_Id, _machine.MCC_Numero_Serie_ZENNELIX.ToString()) ?? new List<RII_RIM_Image>())
                             {
                                 photoListtemp.Add(new PhotoSourceViewModel(val.RII_Path));
                             }

@@ -122,6 +122,12 @@ namespace Zennelix.Tests
             Assert.Contains("Label \"Sweeper B2\"", none);
             Assert.Contains("Label \"No maintenance recorded.\"", none);
             Assert.DoesNotContain("listMainteinance", none);
+            // The photo list cannot be read: the record shows without photos and stops loading.
+            rig.Do("tap backBtn", "tap backMenuMaitBtn", "tap Button:2", "tap mainteinanceBtn");
+            rig.StopServer();
+            detail = rig.Do("row listMainteinance 1", "wait 1", "screen");
+            Assert.Contains("Label \"Replaced squeegee blades\"", detail);
+            Assert.DoesNotContain("ActivityIndicator running", detail);
         }
 
         [Fact]
