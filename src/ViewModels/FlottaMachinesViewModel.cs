@@ -407,12 +407,12 @@ namespace Zennelix.ViewModels
             Metriquadri = string.Empty;
             Stato = machine.Stato;
 
-            // FirstOrDefault returns null when no site row matches MCC_CAN_Id, and reading
-            // CAN_Nome then throws out of the constructor.
+            // FirstOrDefault returns null when no site row matches MCC_CAN_Id; the site then
+            // stays "-", as for a machine without a site.
             if (machine.MCC_CAN_Id != null)
             {
                 machine.CAN_Cantiere = App.database.Table<CAN_Cantiere>().Where(X => X.CAN_ID == machine.MCC_CAN_Id).FirstOrDefault();
-                Cantiere = machine.CAN_Cantiere.CAN_Nome;
+                Cantiere = machine.CAN_Cantiere?.CAN_Nome ?? "-";
             }
 
             // First throws when no user matches the owner id; the catch leaves Cliente as an empty
@@ -424,9 +424,9 @@ namespace Zennelix.ViewModels
             OpenSettingsCommand = new Command(ExecuteOpenSettingsCmd, CanExecuteOpenSettingsCmd);
         }
 
-        private void setKg(double CoefficienteCO2, double RendimentoCB)
+        private async void setKg(double CoefficienteCO2, double RendimentoCB)
         {
-            setCo2Equivalente(CoefficienteCO2, RendimentoCB);
+            await setCo2Equivalente(CoefficienteCO2, RendimentoCB);
 
             // Co2Equivalente is rounded to two decimals and then divided by 1000; for example
             // 12345.678 becomes 12345.68 and then 12.34568, shown as "12.3 Kg".
@@ -441,11 +441,10 @@ namespace Zennelix.ViewModels
         }
 
         /// <summary>
-        /// async void: the caller cannot await it, so setKg reads Co2Equivalente before the
-        /// recharge request finishes; on the first call Kilogrammi shows the previous value, 0 at
-        /// first.
+        /// setKg awaits it, so Co2Equivalente holds the result of the recharge request before
+        /// Kilogrammi is set; after a failed request it keeps its previous value, 0 at first.
         /// </summary>
-        private async void setCo2Equivalente(double CoefficienteCO2, double RendimentoCB)
+        private async System.Threading.Tasks.Task setCo2Equivalente(double CoefficienteCO2, double RendimentoCB)
         {
             try
             {

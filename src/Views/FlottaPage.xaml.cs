@@ -38,8 +38,9 @@ namespace Zennelix.Views
             {
                 Command = new Command(() =>
                 {
-                    // Replaces the whole MainPage instead of pushing, so this page is not kept
-                    // underneath the finder.
+                    // Stops the cyclic timer, as the click handler does, then replaces the whole
+                    // MainPage instead of pushing, so this page is not kept underneath the finder.
+                    MessagingCenter.Send<object>(this, "StopTimer");
                     Application.Current.MainPage = new FinderPage("Flotta");
                 }),
                 NumberOfTapsRequired = 1

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -113,6 +115,13 @@ namespace Zennelix.Tests
             Assert.DoesNotContain("Sweeper C1", fleet);
             Assert.Contains("PAGE DetailPage", rig.Run("row fleetList 3"));
             Assert.Contains("Label \"Scrubber A4\" #matricolaSerialeLabel", rig.Screen());
+            // Machines whose site is not among the sites read still get their card, under "-".
+            using var noSite = new Rig(customer: true, seed: Path.Combine(AppContext.BaseDirectory, "../../../Data/site-missing.json"));
+            noSite.FirstLogin("customer", "Cust1234!");
+            Assert.Contains("PAGE FlottaPage", noSite.Run("tap fleetBtn"));
+            fleet = noSite.Screen();
+            Assert.Contains("group: Label \"-\"\n    row 0: Image backgroundListView.png | Label \"Scrubby 50\" | Label \"Scrubber A1\"", fleet);
+            Assert.Contains("group: Label \"Torino Warehouse\"\n    row 2:", fleet);
         }
 
         [Fact]
