@@ -240,13 +240,17 @@ namespace Zennelix.ViewModels
             AddWSC = new Command<int>((arg) => ExecuteAddWSCCmd(arg), (arg) => CanExecuteAddWSCCmd(arg));
 
 
+            // A failed request gives null, as a refused one does, so reading Result below does
+            // not throw out of the constructor.
             var taskzone = Task.Run(async () =>
             {
-                return await API.Instance.GetWorkZoneList(this.machine.MCC_Numero_Serie_MS.Value);
+                try { return await API.Instance.GetWorkZoneList(this.machine.MCC_Numero_Serie_MS.Value); }
+                catch { return null; }
             });
             var taskinfozone = Task.Run(async () =>
             {
-                return await API.Instance.GetInfoZone(this.machine.MCC_Numero_Serie_MS.Value);
+                try { return await API.Instance.GetInfoZone(this.machine.MCC_Numero_Serie_MS.Value); }
+                catch { return null; }
             });
 
             ListZoneCommand.Add(new ZoneCmd { name = LOC_Localizations.getLabel("None"), zone = 0 });
@@ -418,7 +422,9 @@ namespace Zennelix.ViewModels
             }
             catch
             {
-                await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("Error"), LOC_Localizations.getLabel("OK"));
+                // Posted to the UI thread and not awaited: the constructor blocks that thread
+                // until this load ends.
+                Device.BeginInvokeOnMainThread(async () => await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("Error"), LOC_Localizations.getLabel("OK")));
             }
             Loading = false;
         }
