@@ -228,15 +228,17 @@ namespace Zennelix.ViewModels {
             if (await this.refreshTel())
             {
                 int interval = await API.Instance.GetTelemetryInterval();
-                // Interval is in seconds; e.g. 30 gives a 30000 ms first delay and period.
-                this.timer.Change(interval * 1000, interval * 1000);
+                // Interval is in seconds; e.g. 30 gives a 30000 ms first delay and period. No
+                // timer means stopTelemetria ran meanwhile, so polling stays stopped.
+                this.timer?.Change(interval * 1000, interval * 1000);
             }
         }
 
         private void refreshTelemetria(object state)
         {
-            // Timer callbacks discard the result, so a failure is handled only inside refreshTel.
-            _ = this.refreshTel();
+            // Timer callbacks discard the result, so a failure is handled only inside refreshTel,
+            // which runs on the UI thread since it changes bound properties.
+            Device.BeginInvokeOnMainThread(() => _ = this.refreshTel());
         }
 
         private async void restartTelemetria()
@@ -324,10 +326,13 @@ namespace Zennelix.ViewModels {
             catch { }
         }
         public async void stopTelemetria() {
+            // The timer is taken at once, so a second stop or a pending runTelemetry finds none.
+            var stopped = this.timer;
+            this.timer = null;
             await API.Instance.PutReturns(System.Convert.ToInt32(this.numeroSerieMS), 1, 1);
             // Disposing after the stop request means a later restart must create a new timer.
-            this.timer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
-            timer.Dispose();
+            stopped?.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
+            stopped?.Dispose();
         }
 
         private void Logout() {
