@@ -165,6 +165,16 @@ namespace Zennelix.Tests
             var empty = rig.Screen();
             Assert.Contains("ListView (0 rows)", empty);
             Assert.Contains("Label \"Total charges\" #ricaricheTotali\n  Label \"0\"", empty);
+            // Refused (the server restarted, so the session is gone) or unreachable, the deletion is not reported as done.
+            rig.StopServer();
+            rig.StartServer();
+            rig.Run("tap cancellaLogLabelButton");
+            Assert.Contains("ALERT Warning: An error occurred.", rig.Run("answer Yes"));
+            rig.Do("answer OK", "tap cancellaLogLabelButton");
+            rig.StopServer();
+            var unreachable = rig.Run("answer Yes");
+            Assert.Contains("ALERT Warning: Network error.", unreachable);
+            Assert.DoesNotContain("CRASH", unreachable);
         }
 
         /// <summary>The schedule of one day on the commands page: from its name to the next day's item.</summary>
@@ -214,6 +224,12 @@ namespace Zennelix.Tests
             Assert.Contains("TimePicker 14:30 #TimePicker:0\n          Picker \"Comando\" = \"Zona 1\"", monday);
             Assert.Contains("CollectionView (2 items)", Day(page, "MARTEDÌ"));
             Assert.DoesNotContain("Button \"+\"", Day(page, "MARTEDÌ"));
+            // Server unreachable: the page still opens, and says the load failed.
+            rig.Run("tap backBtn");
+            rig.StopServer();
+            var failed = rig.Run("tap commandBtn");
+            Assert.Contains("PAGE LocationAndCommandPage", failed);
+            Assert.Contains("ALERT Attenzione: Si è verificato un errore.", failed);
         }
 
         [Fact]

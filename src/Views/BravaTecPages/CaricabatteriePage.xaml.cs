@@ -78,9 +78,21 @@ namespace Zennelix.Views.BravaTecPages
 
         public async System.Threading.Tasks.Task deleteLogCariche()
         {
-            // Convert.ToInt32 throws if the serial is not numeric. This method has no catch of its
-            // own.
-            await API.Instance.DeleteBatteryRecharges(Convert.ToInt32(numeroDiSerieMicroSystem));
+            // A refused request, a network error or a serial that is not numeric is shown in an
+            // alert, and the log is left as it is.
+            try
+            {
+                if (!await API.Instance.DeleteBatteryRecharges(Convert.ToInt32(numeroDiSerieMicroSystem)))
+                {
+                    await DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("Error"), LOC_Localizations.getLabel("OK"));
+                    return;
+                }
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("erroreDiRete") + " " + ex.Message, LOC_Localizations.getLabel("OK"));
+                return;
+            }
 
             await DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("logCancellatoCorrettamente"), LOC_Localizations.getLabel("OK"));
 
