@@ -148,11 +148,12 @@ namespace Zennelix.ViewModels
                 }
                 else
                 {
-                    // Blocks the constructor until the alert task finishes.
-                    Task.Run(() =>
+                    // The alert is shown on the main thread and not waited for, so the constructor
+                    // returns at once.
+                    Device.BeginInvokeOnMainThread(async () =>
                     {
-                        return App.Current.MainPage.DisplayAlert($"{LOC_Localizations.getLabel("attenzioneString")}", $"{LOC_Localizations.getLabel("NoDataAvailable")}", $"{LOC_Localizations.getLabel("OK")}");
-                    }).Wait();
+                        await App.Current.MainPage.DisplayAlert($"{LOC_Localizations.getLabel("attenzioneString")}", $"{LOC_Localizations.getLabel("NoDataAvailable")}", $"{LOC_Localizations.getLabel("OK")}");
+                    });
                 }
             }
             catch (Exception ex)
@@ -223,9 +224,7 @@ namespace Zennelix.ViewModels
                         case "L":
                         case "H":
                             // "L" and "H" read one byte as signed: 0x80..0xFF become -128..-1.
-                            // Convert.ToSByte checks the range, so bytes above 127 throw
-                            // OverflowException instead of wrapping.
-                            processedVal = Convert.ToSByte(telemetria[telData.TLD_Byte_To_Read.Value]);
+                            processedVal = (sbyte)telemetria[telData.TLD_Byte_To_Read.Value];
                             break;
                     }
                     // The optional multiplier scales the raw value, e.g. 300 × 0.1 = 30.0.
@@ -327,8 +326,9 @@ namespace Zennelix.ViewModels
         }
 
         /// <summary>
-        /// Runs until cancelled; each pass reads one frame and hands decoding to a separate task,
-        /// so reads are not held up by the UI update.
+        /// Runs until cancelled; each pass reads one frame and hands decoding to the main thread,
+        /// which owns the bound collections, without waiting, so reads are not held up by the UI
+        /// update.
         /// </summary>
         private async Task refreshTel(System.Threading.CancellationToken ct)
         {
@@ -346,7 +346,7 @@ namespace Zennelix.ViewModels
                         // On a failed read the link is cleaned, the timeout grows and the next
                         // pass starts at once; there is no delay between retries.
                         if (telemetria == null) { await App.modbus.clean(); if (timeout < 1200) timeout += timeoutMin; Errori += 1; continue; }
-                        uiTask = Task.Factory.StartNew(() => updateUITel(telemetria, ct));
+                        uiTask = Device.InvokeOnMainThreadAsync(() => updateUITel(telemetria, ct));
                     }
                     else
                     {
