@@ -100,7 +100,9 @@ namespace Zennelix.Views.BlackBoxPages
         private void ListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             // This handler also runs when the selection changes for other reasons. The selection
-            // is never cleared, so picking the same number twice in a row raises no second event.
+            // is cleared below, so the same number can be picked again for another row; the event
+            // that clearing raises changes nothing.
+            if (listView.SelectedItem == null) return;
             int val = Convert.ToInt32(((CustomCell)listView.SelectedItem).Numero);
 
             accelerometroGenerale.Text = generaleBool == true ? val.ToString() : accelerometroGenerale.Text;
@@ -114,6 +116,7 @@ namespace Zennelix.Views.BlackBoxPages
             zBool = false;
 
             listView.IsVisible = false;
+            listView.SelectedItem = null;
                 }
 
         public class CustomCell
@@ -124,13 +127,12 @@ namespace Zennelix.Views.BlackBoxPages
 
         }
 
-        private async void getAsyncBlackBox()
+        private async void getAsyncBlackBox(bool retry = true)
         {
             loading.IsVisible = true;
             bottoneInvia.IsEnabled = false;
 
-            // This waits 500 ms before the first read and before each retry, which also keeps the
-            // Wi-Fi retry loop from spinning.
+            // This waits 500 ms before the first read and before the retry.
             await Task.Delay(500);
 
             if (App.connectionType == Constants.ConnectionType.WIFI_CONN || App.BleConnected)
@@ -165,12 +167,18 @@ namespace Zennelix.Views.BlackBoxPages
                     {
                         showMessage(LOC_Localizations.getLabel("NetworkConnectionChanged"));
                     }
+                    else if (retry)
+                    {
+                        // On Wi-Fi a failed read is tried once more, 500 ms later. Off Wi-Fi it
+                        // shows a message and leaves the spinner visible and the button disabled.
+                        getAsyncBlackBox(false);
+                    }
                     else
                     {
-                        // On Wi-Fi a failed read retries itself with no limit, once every 500 ms,
-                        // until a read succeeds. Off Wi-Fi it shows a message and leaves the
-                        // spinner visible and the button disabled.
-                        getAsyncBlackBox();
+                        // A second failure on Wi-Fi clears the spinner and shows the failure; the
+                        // button stays disabled, as no values were read.
+                        loading.IsVisible = false;
+                        showMessage(LOC_Localizations.getLabel("WifiConnectionNoMoreAvailable"));
                     }
                    
                 }
@@ -193,38 +201,38 @@ namespace Zennelix.Views.BlackBoxPages
 
             List<byte> dataToWritList = new List<byte>();
 
-            // Convert.ToInt32 throws on text that is not a number. A row still showing "-"
-            // therefore makes this handler throw outside the try block.
-            int generale = Convert.ToInt32(accelerometroGenerale.Text);
-            int x = Convert.ToInt32(accelerometroAsseX.Text);
-            int y = Convert.ToInt32(accelerometroAsseY.Text);
-            int z = Convert.ToInt32(accelerometroAsseZ.Text);
-
-            // Each value is cast to short and written as two bytes, so the payload is eight bytes
-            // in the order general, X, Y, Z. This matches the order the read handler expects.
-            byte[] generaleVal = ModBusUtility.GetBytesFromInt((short)generale);
-            byte[] xVal = ModBusUtility.GetBytesFromInt((short)x);
-            byte[] yVal = ModBusUtility.GetBytesFromInt((short)y);
-            byte[] zVal = ModBusUtility.GetBytesFromInt((short)z);
-
-
-            dataToWritList.Add(generaleVal[0]);
-            dataToWritList.Add(generaleVal[1]);
-            dataToWritList.Add(xVal[0]);
-            dataToWritList.Add(xVal[1]);
-            dataToWritList.Add(yVal[0]);
-            dataToWritList.Add(yVal[1]);
-            dataToWritList.Add(zVal[0]);
-            dataToWritList.Add(zVal[1]);
-
-            byte[] dataToWriting = dataToWritList.ToArray();
-
-
-            loading.IsVisible = true;
-            bottoneInvia.IsEnabled = false;
-
             try
             {
+                // Convert.ToInt32 throws on text that is not a number, so a row still showing "-"
+                // ends in the catch below and nothing is written.
+                int generale = Convert.ToInt32(accelerometroGenerale.Text);
+                int x = Convert.ToInt32(accelerometroAsseX.Text);
+                int y = Convert.ToInt32(accelerometroAsseY.Text);
+                int z = Convert.ToInt32(accelerometroAsseZ.Text);
+
+                // Each value is cast to short and written as two bytes, so the payload is eight bytes
+                // in the order general, X, Y, Z. This matches the order the read handler expects.
+                byte[] generaleVal = ModBusUtility.GetBytesFromInt((short)generale);
+                byte[] xVal = ModBusUtility.GetBytesFromInt((short)x);
+                byte[] yVal = ModBusUtility.GetBytesFromInt((short)y);
+                byte[] zVal = ModBusUtility.GetBytesFromInt((short)z);
+
+
+                dataToWritList.Add(generaleVal[0]);
+                dataToWritList.Add(generaleVal[1]);
+                dataToWritList.Add(xVal[0]);
+                dataToWritList.Add(xVal[1]);
+                dataToWritList.Add(yVal[0]);
+                dataToWritList.Add(yVal[1]);
+                dataToWritList.Add(zVal[0]);
+                dataToWritList.Add(zVal[1]);
+
+                byte[] dataToWriting = dataToWritList.ToArray();
+
+
+                loading.IsVisible = true;
+                bottoneInvia.IsEnabled = false;
+
                 if (App.connectionType == Constants.ConnectionType.WIFI_CONN || App.BleConnected)
                 {
                     await Task.Delay(50);
