@@ -43,7 +43,7 @@ namespace Zennelix.Views.BlackBoxPages {
             }), NumberOfTapsRequired = 1 });
         }
 
-        private async void getAsyncBlackBox() {
+        private async void getAsyncBlackBox(bool retry = true) {
             loading.IsVisible = true;
             // The send button follows the loading indicator, so nothing can be written while
             // values are still being read.
@@ -99,19 +99,24 @@ namespace Zennelix.Views.BlackBoxPages {
                     showMessage(LOC_Localizations.getLabel("NetworkConnectionChanged"));
                     loading.IsVisible = false;
                     bottoneInvia.IsEnabled = !loading.IsVisible;
+                } else if (retry) {
+                    // On Wi-Fi a failure restarts the whole read once. The loading indicator stays
+                    // up and the send button stays disabled until that pass ends.
+                    getAsyncBlackBox(false);
                 } else {
-                    // On Wi-Fi any failure restarts the whole read. The loading indicator stays up
-                    // and the send button stays disabled until a pass completes.
-                    getAsyncBlackBox();
+                    // A second failure clears the loading indicator and shows the failure; sending
+                    // stays disabled, as the values were not read.
+                    showMessage(LOC_Localizations.getLabel("WifiConnectionNoMoreAvailable"));
+                    loading.IsVisible = false;
                 }
             }
         }
 
         public string returnString(string testo) {
-            // Removes every character that is not a letter, digit, underscore or dot, including
-            // the zero padding of fixed-width fields. For example, "ab-c" followed by zero bytes
-            // becomes "abc".
-            return Regex.Replace(testo, @"[^a-zA-Z0-9_.]+", "");
+            // Removes every character that is not a printable ASCII character other than the space,
+            // including the zero padding of fixed-width fields. For example, "ab-c @d" followed by
+            // zero bytes becomes "ab-c@d".
+            return Regex.Replace(testo, @"[^\x21-\x7E]+", "");
         }
 
         void ModificaButton_Clicked(object sender, EventArgs e) {
@@ -159,10 +164,10 @@ namespace Zennelix.Views.BlackBoxPages {
         async void BottoneInvia_Clicked(object sender, System.EventArgs e) {
 
             // The widths 40/20/20 match the field sizes of the read layout. A label still showing
-            // "-" is sent as that text.
-            List<byte> dataToWritingAPNURL = XamarinModBus.ModBusUtility.GetBytesAsciiFromString(urlAPNLabel.Text, 40);
-            List<byte> dataToWritingAPNUSER = XamarinModBus.ModBusUtility.GetBytesAsciiFromString(usernameAPNLabel.Text, 20);
-            List<byte> dataToWritingAPNPASSWORD = XamarinModBus.ModBusUtility.GetBytesAsciiFromString(passwordAPNLabel.Text, 20);
+            // the "-" placeholder of an empty field is sent empty.
+            List<byte> dataToWritingAPNURL = XamarinModBus.ModBusUtility.GetBytesAsciiFromString(urlAPNLabel.Text == "-" ? string.Empty : urlAPNLabel.Text, 40);
+            List<byte> dataToWritingAPNUSER = XamarinModBus.ModBusUtility.GetBytesAsciiFromString(usernameAPNLabel.Text == "-" ? string.Empty : usernameAPNLabel.Text, 20);
+            List<byte> dataToWritingAPNPASSWORD = XamarinModBus.ModBusUtility.GetBytesAsciiFromString(passwordAPNLabel.Text == "-" ? string.Empty : passwordAPNLabel.Text, 20);
 
             loading.IsVisible = true;
             bottoneInvia.IsEnabled = !loading.IsVisible;

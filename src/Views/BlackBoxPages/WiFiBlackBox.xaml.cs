@@ -48,7 +48,7 @@ namespace Zennelix.Views.BlackBoxPages
         }
 
 
-        private async void getAsyncBlackBox()
+        private async void getAsyncBlackBox(bool retry = true)
         {
 
 
@@ -60,8 +60,9 @@ namespace Zennelix.Views.BlackBoxPages
 
                 if (App.connectionType == Constants.ConnectionType.WIFI_CONN)
                 {
-                    // Only letters, digits, underscore and dot are kept from the device reply, so
-                    // "ab-c 12" becomes "abc12". If nothing is left, the read is tried once more.
+                    // Only printable ASCII characters other than the space are kept from the device
+                    // reply, so "ab-c 12" becomes "ab-c12". If nothing is left, the read is tried
+                    // once more.
                     DataFile.Instance.BlackBoxWIFIPASSWORD = returnString(await App.modbus.sendCommandReadAsciiToString(BufferData.passwordWIFI));
                     if (String.IsNullOrEmpty(DataFile.Instance.BlackBoxWIFIPASSWORD))
                     {
@@ -90,12 +91,19 @@ namespace Zennelix.Views.BlackBoxPages
                     loading.IsVisible = false;
                     bottoneInvia.IsEnabled = !loading.IsVisible;
                 }
+                else if (retry)
+                {
+                    // While the Wi-Fi connection is still active, a failed read is retried once by
+                    // starting the whole read again. The loading icon stays visible and sending
+                    // stays disabled until that read ends.
+                    getAsyncBlackBox(false);
+                }
                 else
                 {
-                    // While the Wi-Fi connection is still active, a failed read is retried by
-                    // starting the whole read again. The loading icon stays visible and sending
-                    // stays disabled until a read succeeds.
-                    getAsyncBlackBox();
+                    // A second failure clears the loading icon and shows the failure; sending stays
+                    // disabled, as no password was read.
+                    showMessage(LOC_Localizations.getLabel("WifiConnectionNoMoreAvailable"));
+                    loading.IsVisible = false;
                 }
 
 
@@ -104,12 +112,12 @@ namespace Zennelix.Views.BlackBoxPages
 
         }
         /// <summary>
-        /// Strips every run of characters outside [a-zA-Z0-9_.], so an empty result means the reply
-        /// held none of them.
+        /// Strips every run of characters outside printable ASCII without the space (0x21-0x7E), so
+        /// an empty result means the reply held none of them.
         /// </summary>
         private string returnString(string testo)
         {
-            return System.Text.RegularExpressions.Regex.Replace(testo, @"[^a-zA-Z0-9_.]+", "");
+            return System.Text.RegularExpressions.Regex.Replace(testo, @"[^\x21-\x7E]+", "");
         }
 
         private void ChiudiButton_Clicked(object sender, EventArgs e)
