@@ -203,12 +203,19 @@ namespace Zennelix.ViewModels
 
         protected async Task getKey()
         {
-            // If either read throws, Loading is not reset here and the exception stays inside the
-            // inner task.
+            // If either read throws, the failure is shown and Loading is reset all the same, so the
+            // commands stay usable.
             Loading = true;
 
-            KeyRFID = await App.modbus.sendCommandReadInt32(BufferData.keyRFID);
-            BlackBoxStatoRFID = await App.modbus.sendCommandReadInt16(BufferData.statoRFID);
+            try
+            {
+                KeyRFID = await App.modbus.sendCommandReadInt32(BufferData.keyRFID);
+                BlackBoxStatoRFID = await App.modbus.sendCommandReadInt16(BufferData.statoRFID);
+            }
+            catch
+            {
+                Device.BeginInvokeOnMainThread(async () => await App.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("connectionErrorPleaseRetry"), LOC_Localizations.getLabel("Ok")));
+            }
 
             Loading = false;
         }
@@ -239,22 +246,20 @@ namespace Zennelix.ViewModels
             {
                 try
                 {
-                    // Failures of the enable write are swallowed, while the disable branch below
-                    // rethrows.
+                    // A failure of either write is shown on the main thread, and Loading is reset
+                    // below.
                     await App.modbus.sendCommandWriteInt16(BufferData.statoRFIDEnableWrite);
                     Loading = false;
                 }
-                catch { }
+                catch { Device.BeginInvokeOnMainThread(async () => await App.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("connectionErrorPleaseRetry"), LOC_Localizations.getLabel("Ok"))); }
             }
             else
             {
-                // A failure here escapes an async void method and is raised on the synchronization
-                // context, leaving Loading true.
                 try
                 {
                     await App.modbus.sendCommandWriteInt16(BufferData.statoRFIDDiseableWrite);
                 }
-                catch (Exception e) { throw e; }
+                catch { Device.BeginInvokeOnMainThread(async () => await App.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("connectionErrorPleaseRetry"), LOC_Localizations.getLabel("Ok"))); }
             }
             Loading = false;
         }
@@ -363,8 +368,8 @@ namespace Zennelix.ViewModels
                 try
                 {
                     // This runs on a thread-pool thread, so Loading and BlackBoxStatoConnessione
-                    // raise PropertyChanged off the UI thread. A failed read is ignored and leaves
-                    // Loading true.
+                    // raise PropertyChanged off the UI thread. A failed read is ignored, and
+                    // Loading is reset so the commands stay usable.
                     Loading = true;
                     //ogni 5 secondi
 
@@ -373,7 +378,7 @@ namespace Zennelix.ViewModels
                     BlackBoxStatoConnessione = tempStatoCon;
                     Loading = false;
                 }
-                catch (Exception) { }
+                catch (Exception) { Loading = false; }
             }
         }
 
@@ -415,7 +420,8 @@ namespace Zennelix.ViewModels
                 try
                 {
                     // disconnect() here also stops the timer. After the write, polling restarts 2
-                    // s later and repeats every 5 s, whether the write succeeded or not.
+                    // s later and repeats every 5 s, whether the write succeeded or not; a failed
+                    // write is shown.
                     disconnect();
                     try
                     {
@@ -425,6 +431,7 @@ namespace Zennelix.ViewModels
                     }
                     catch
                     {
+                        Device.BeginInvokeOnMainThread(async () => await App.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("connectionErrorPleaseRetry"), LOC_Localizations.getLabel("Ok")));
                         timer.Change(2000, 5000);
                     }
                 }
@@ -444,6 +451,7 @@ namespace Zennelix.ViewModels
                     }
                     catch
                     {
+                        Device.BeginInvokeOnMainThread(async () => await App.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("connectionErrorPleaseRetry"), LOC_Localizations.getLabel("Ok")));
                         timer.Change(2000, 5000);
                     }
                 }
