@@ -61,8 +61,8 @@ namespace Zennelix.ViewModels
             lite = isLite;
             BBoxMatricola = matricola;
             // Loads only the networks whose site id matches the machine's site, read from the
-            // local database at construction time.
-            ListWfc = App.database.Table<WFC_WiFiCantiere>().Where(x => x.WFC_CAN_Id == Machine.MCC_CAN_Id).ToList();            
+            // local database at construction time; a board of no known machine has none.
+            ListWfc = Machine == null ? new List<WFC_WiFiCantiere>() : App.database.Table<WFC_WiFiCantiere>().Where(x => x.WFC_CAN_Id == Machine.MCC_CAN_Id).ToList();            
             // The command is disabled while Loading is true, and ExecuteSetWifiCmd checks Loading
             // again, so two write sequences cannot overlap.
             SetWifiNetwork = new Command(() => ExecuteSetWifiCmd(), () => !Loading);
@@ -111,8 +111,9 @@ namespace Zennelix.ViewModels
                     var dataPass = ModBusUtility.GetBytesAsciiFromString(listWfc[i].WFC_Password, 21);
                     data.AddRange(dataPass);
 
-                    // Index 0 writes to SSID1 with no delay. Indexes 1 to 4 wait 3 s and then
-                    // write to SSID2 to SSID5.
+                    // Each index waits 3 s: index 0 writes to SSID1, indexes 1 to 4 to SSID2 to
+                    // SSID5. The board has no sixth slot: index 5 is not written and ends the
+                    // sequence with the error alert.
                     byte[] addr = BufferData.SetWifiSSID1;
 
                     switch (i)
@@ -133,14 +134,13 @@ namespace Zennelix.ViewModels
                             await Task.Delay(3000);
                             addr = BufferData.SetWifiSSID5;
                             break;
-                        // Index 5 and above also wait 3 s and write to the SSID1 address again.
                         default:
                             await Task.Delay(3000);
-                            addr = BufferData.SetWifiSSID1;
+                            addr = i == 0 ? BufferData.SetWifiSSID1 : null;
                             break;
                     }
 
-                    short? result = await App.modbus.sendCommandWriteASCIIString(addr, data.ToArray());
+                    short? result = addr == null ? null : await App.modbus.sendCommandWriteASCIIString(addr, data.ToArray());
                     // A null result stops the whole sequence. Networks already written stay on the
                     // box, and no success message is shown.
                     if (result == null)
