@@ -18,6 +18,7 @@ namespace Zennelix.Tests
     public sealed class BlackBoxTests : IDisposable
     {
         const string Boards = "ZENNELIX_BLE_BOARDS";
+        const string ConnectionError = "ALERT Warning: Connection error, please try again. [Ok] (open)", WifiGone = "ALERT Warning: The Wi-Fi connection is no longer available. [OK] (open)";
 
         public BlackBoxTests() => Environment.SetEnvironmentVariable(Boards, "BLE 123456;Ble light 123456;Ble lite 123456;BLE 999999");
 
@@ -103,6 +104,22 @@ namespace Zennelix.Tests
             Assert.True(Until(rig, () => rig.Board.Registers[BlackBoxBoard.StatoRFID] == 0));
             Assert.DoesNotContain("CRASH", rig.Do("tap backBtn", "wait 1"));
             Assert.Contains("\n[BluetoothPage]", rig.Screen());
+            // The board stops answering: the switch's write, then a lite menu's startup reads, end in an alert and leave the menu usable.
+            rig.Board.SetWords(BlackBoxBoard.StatoRFID, 1);
+            OpenBoard(rig, 1, false);
+            Assert.True(Until(rig, () => rig.Screen().Contains("Switch on #switchRFID") && !rig.Screen().Contains("#loadingIcon")));
+            rig.Board.Stop();
+            rig.Run("toggle RFIDSwitch");
+            Assert.True(Until(rig, () => rig.Screen().Contains(ConnectionError)));
+            rig.Run("answer Ok");
+            Assert.DoesNotContain("#loadingIcon", rig.Screen());
+            rig.Board.Start(rig.BoardPort);
+            rig.Run("tap backBtn");
+            rig.Board.Stop();
+            rig.Run("row ListView:0 1");
+            Assert.True(Until(rig, () => rig.Screen().Contains(ConnectionError)));
+            rig.Run("answer Ok");
+            Assert.DoesNotContain("#loadingIcon", rig.Screen());
         }
 
         [Fact]
@@ -137,6 +154,9 @@ namespace Zennelix.Tests
             Assert.Contains("Label \"Seat switch\" | Image greenLight.png", page);
             Assert.Contains("Label \"Brake switch\" | Image redLight.png", page);
             Assert.Contains("Label \"Recovery tank full\" | Image redLight.png", page);
+            // A one-byte field above 127 reads as a negative value.
+            rig.Board.SetWords(BlackBoxBoard.Telemetria + 6, 200 << 8);
+            Assert.True(Until(rig, () => rig.Screen().Contains("Label \"Pedal position\" | Label \"-56 %\"")));
             // The board is read no more for 2 s; returns how many reads it had.
             int Idle()
             {
@@ -160,6 +180,12 @@ namespace Zennelix.Tests
             Idle();
             rig.Login("tech", "Tech1234!");
             OpenBoard(rig, 0);
+            // A board whose serial matches no machine: the page opens and says there are no data.
+            rig.Run("tap backBtn");
+            rig.Board.SetWords(BlackBoxBoard.NumeroMatricola, 8, 0x7A23);
+            OpenBoard(rig, 0, false);
+            Assert.True(Until(rig, () => rig.Run("tap telemetryBtn").Contains("PAGE TelemetriaBlackBox")));
+            Assert.True(Until(rig, () => rig.Screen().Contains("ALERT Warning: No data available. [OK] (open)")));
         }
 
         [Fact]
@@ -176,6 +202,12 @@ namespace Zennelix.Tests
             Assert.Equal("ZNX-Milano-1", Encoding.ASCII.GetString(slot1, 0, 41).TrimEnd('\0'));
             Assert.Equal("milano2025", Encoding.ASCII.GetString(slot1, 41, 21).TrimEnd('\0'));
             Assert.Equal("ZNX-Milano-2", rig.Board.ReadAscii(BlackBoxBoard.WifiSSID1 + BlackBoxBoard.WifiSSIDStep, 41));
+            // A board whose serial matches no machine has no site networks.
+            rig.Do("answer OK", "tap backBtn", "tap backBtn");
+            rig.Board.SetWords(BlackBoxBoard.NumeroMatricola, 8, 0x7A23);
+            OpenBoard(rig, 0, false);
+            Assert.True(Until(rig, () => rig.Run("tap wifiNetworkBtn").Contains("PAGE WifiNetworkBlackBox")));
+            Assert.Contains("Label \"No network available.\"", rig.Screen());
         }
 
         [Fact]
@@ -183,12 +215,23 @@ namespace Zennelix.Tests
         {
             using var rig = OfflineTechnician();
             OpenBoard(rig, 0);
+            // The board stops answering: after one more read the page clears its spinner and shows the failure.
+            rig.Board.Stop();
+            Assert.True(Until(rig, () => rig.Run("tap wifiBtn").Contains("PAGE WiFiBlackBox")));
+            Assert.True(Until(rig, () => rig.Screen().Contains(WifiGone)));
+            Assert.DoesNotContain("#loadingIcon", rig.Screen());
+            rig.Board.Start(rig.BoardPort);
+            rig.Do("answer OK", "tap backBtn");
             Assert.True(Until(rig, () => rig.Run("tap wifiBtn").Contains("PAGE WiFiBlackBox")));
             Assert.True(Until(rig, () => rig.Screen().Contains("Label \"board1234\" #passwordWIFI")));
             rig.Do("tap wifiGrid", "type editField newpass123", "tap modifyBtn");
             Assert.Contains("ALERT Warning: Password saved on the board.", rig.Run("tap saveBtn"));
             rig.Run("answer OK");
             Assert.True(Until(rig, () => rig.Board.ReadAscii(BlackBoxBoard.PasswordWIFI, 10) == "newpass123"));
+            rig.Board.SetAscii(BlackBoxBoard.PasswordWIFI, "new-p@ss12", 10);
+            rig.Run("tap backBtn");
+            Assert.True(Until(rig, () => rig.Run("tap wifiBtn").Contains("PAGE WiFiBlackBox")));
+            Assert.True(Until(rig, () => rig.Screen().Contains("Label \"new-p@ss12\" #passwordWIFI")));
         }
 
         [Fact]
@@ -208,6 +251,17 @@ namespace Zennelix.Tests
             Assert.True(Until(rig, () => rig.Board.ReadAscii(BlackBoxBoard.APN_USER, 20) == "newuser"));
             Assert.Equal("apn.test.net", rig.Board.ReadAscii(BlackBoxBoard.APN_URL, 40));
             Assert.Equal("apnpass99", rig.Board.ReadAscii(BlackBoxBoard.APN_PWD, 20));
+            // A user with a hyphen and an at-sign shows and is sent back as it is; an empty password shows "-" and is sent empty.
+            rig.Board.SetAscii(BlackBoxBoard.APN_USER, "web-user@op", 20);
+            rig.Board.SetAscii(BlackBoxBoard.APN_PWD, "", 20);
+            rig.Run("tap backBtn");
+            Assert.True(Until(rig, () => rig.Run("tap simBtn").Contains("PAGE SimBlackBox")));
+            Assert.True(Until(rig, () => rig.Screen().Contains("Label \"web-user@op\" #usernameAPNLabel")));
+            Assert.Contains("Label \"-\" #passwordAPNLabel", rig.Screen());
+            rig.Do("tap apnGRID", "type editField apn2.test.net", "tap modifyBtn", "tap bottoneInvia");
+            Assert.True(Until(rig, () => rig.Board.ReadAscii(BlackBoxBoard.APN_URL, 40) == "apn2.test.net" && !rig.Screen().Contains("#loadingIcon")));
+            Assert.Equal("web-user@op", rig.Board.ReadAscii(BlackBoxBoard.APN_USER, 20));
+            Assert.Equal("", rig.Board.ReadAscii(BlackBoxBoard.APN_PWD, 20));
         }
 
         [Fact]
@@ -270,6 +324,16 @@ namespace Zennelix.Tests
         {
             using var rig = OfflineTechnician();
             OpenBoard(rig, 0);
+            // The board stops answering: the menu's failed poll of the connection state leaves it usable, and after one more
+            // read the accelerometer page clears its spinner and shows the failure.
+            rig.Board.Stop();
+            Assert.True(Until(rig, () => rig.Screen().Contains("#loadingIcon")));
+            Assert.True(Until(rig, () => !rig.Screen().Contains("#loadingIcon")));
+            Assert.True(Until(rig, () => rig.Run("tap accelerometerBtn").Contains("PAGE AccelerometroBlackBox")));
+            Assert.True(Until(rig, () => rig.Screen().Contains(WifiGone)));
+            Assert.DoesNotContain("#loadingIcon", rig.Screen());
+            rig.Board.Start(rig.BoardPort);
+            rig.Do("answer OK", "tap backBtn");
             Assert.True(Until(rig, () => rig.Run("tap wifiBtn").Contains("PAGE WiFiBlackBox")));
             Assert.True(Until(rig, () => rig.Screen().Contains("Label \"board1234\" #passwordWIFI")));
             foreach (var (password, shown) in new[] { ("seven77", "board1234"), ("eleven12345", "board1234"), ("eight888", "eight888"), ("tenchars10", "tenchars10") })
