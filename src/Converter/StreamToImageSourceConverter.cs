@@ -38,7 +38,7 @@ namespace Zennelix.Converter
                             return 600;
                         }
                     }
-                    ImageSource.FromFile(model.CMA_CMI.CMI_ImageBase64);
+                    return ImageSource.FromStream(() => new MemoryStream(ImageFotoBase64));
                 }
                 else
                 {

@@ -70,47 +70,55 @@ namespace Zennelix.ViewModels
         {
             if (this.Loading)
             {               
-                if (App.GoogleAPIEnable)
+                try
                 {
-                    if (this.Geoloc)
+                    if (App.GoogleAPIEnable)
                     {
-                        GoogleAPIRevGeo res = await API.GetLocationsGoogleAPIMethod(lat, lon);
-                        if (res.results.Count == 0)
+                        if (this.Geoloc)
                         {
-                            // If the exact point gives no result, the lookup is retried with
-                            // coordinates rounded to 3 decimals, for example 45.46427 becomes
-                            // 45.464.
-                            res = await API.GetLocationsGoogleAPIMethod(Math.Round(lat, 3), Math.Round(lon, 3));
-                        }
-                        if (res.results.Count > 0)
-                        {
-                            // The first non-empty place name wins, tried in this order: locality,
-                            // postal_town, level 3 area, level 2 area.
-                            Position = getPositionFromApiResult(res.results, "locality"); //così mi prendo la città eventuale
+                            GoogleAPIRevGeo res = await API.GetLocationsGoogleAPIMethod(lat, lon);
+                            if (res.results.Count == 0)
+                            {
+                                // If the exact point gives no result, the lookup is retried with
+                                // coordinates rounded to 3 decimals, for example 45.46427 becomes
+                                // 45.464.
+                                res = await API.GetLocationsGoogleAPIMethod(Math.Round(lat, 3), Math.Round(lon, 3));
+                            }
+                            if (res.results.Count > 0)
+                            {
+                                // The first non-empty place name wins, tried in this order: locality,
+                                // postal_town, level 3 area, level 2 area.
+                                Position = getPositionFromApiResult(res.results, "locality"); //così mi prendo la città eventuale
                             
-                            if (string.IsNullOrEmpty(Position))
-                            {
-                                Position = getPositionFromApiResult(res.results, "postal_town"); //così mi prendo la città eventuale
-                            }
+                                if (string.IsNullOrEmpty(Position))
+                                {
+                                    Position = getPositionFromApiResult(res.results, "postal_town"); //così mi prendo la città eventuale
+                                }
 
-                            if (string.IsNullOrEmpty(Position))
-                            {
-                                Position = getPositionFromApiResult(res.results, "administrative_area_level_3"); //così mi prendo la città eventuale
-                            }
+                                if (string.IsNullOrEmpty(Position))
+                                {
+                                    Position = getPositionFromApiResult(res.results, "administrative_area_level_3"); //così mi prendo la città eventuale
+                                }
 
-                            if (string.IsNullOrEmpty(Position))
-                            {
-                                Position = getPositionFromApiResult(res.results, "administrative_area_level_2");
-                            }
+                                if (string.IsNullOrEmpty(Position))
+                                {
+                                    Position = getPositionFromApiResult(res.results, "administrative_area_level_2");
+                                }
 
-                            if (string.IsNullOrEmpty(Position))
-                            {
-                                // As a last try, takes the level 2 area name from a result whose
-                                // type is postal_code.
-                                Position = getPositionFromApiResult(res.results, "postal_code", "administrative_area_level_2");
+                                if (string.IsNullOrEmpty(Position))
+                                {
+                                    // As a last try, takes the level 2 area name from a result whose
+                                    // type is postal_code.
+                                    Position = getPositionFromApiResult(res.results, "postal_code", "administrative_area_level_2");
+                                }
                             }
                         }
                     }
+                }
+                catch
+                {
+                    // A failed lookup (network error, missing or malformed claim) leaves the
+                    // position empty; Loading is still cleared below.
                 }
                 this.Loading = false;
             }

@@ -126,16 +126,19 @@ namespace Zennelix.Views
         void Pin_Clicked(object sender, EventArgs e)
         {
             Pin pin = sender as Pin;
+            // The maps app gets the pin's coordinates as "lat,lon", with dots as decimal
+            // separators whatever the culture, as on the machine map.
+            string location = (pin.Position.Latitude.ToString()).Replace(',', '.') + ','
+                + (pin.Position.Longitude.ToString()).Replace(',', '.');
             // On any platform other than iOS or Android, tapping does nothing.
             switch (Device.RuntimePlatform)
             {
                 case Device.iOS:
-                    Launcher.OpenAsync(new Uri(string.Format("http://maps.apple.com/?q={0}", WebUtility.UrlEncode(pin.Label))));
+                    Launcher.OpenAsync(new Uri(string.Format("http://maps.apple.com/?q={0}", WebUtility.UrlEncode(location))));
                     break;
                 case Device.Android:
-                    // With geo:0,0, Android searches the q text instead of opening at a fixed
-                    // point.
-                    Launcher.OpenAsync(new Uri(string.Format("geo:0,0?q={0}", WebUtility.UrlEncode(pin.Label))));
+                    // With geo:0,0, Android places the marker at the point given by the q text.
+                    Launcher.OpenAsync(new Uri(string.Format("geo:0,0?q={0}", WebUtility.UrlEncode(location))));
                     break;
             }
         }

@@ -139,8 +139,8 @@ namespace Zennelix.Tests
             Assert.Contains("OPEN geo:0,0?q=45.488%2C9.2046", rig.Run("tap Go to Sweeper B2"));
             rig.Do("back", "tap workSpaceCmd", "tap Button:0");
             Assert.Contains("Pin \"Go to Bologna Hospital\" LAT: 44.499 - LON: 11.356", rig.Screen());
-            // The site pin hands its label to the maps app as the place to search (geo:0,0?q=).
-            Assert.Contains("OPEN geo:0,0?q=Go+to+Bologna+Hospital", rig.Run("tap Go to Bologna Hospital"));
+            // The site pin, as the machine pin, hands its coordinates to the maps app.
+            Assert.Contains("OPEN geo:0,0?q=44.499%2C11.356", rig.Run("tap Go to Bologna Hospital"));
         }
 
         [Fact]
