@@ -97,8 +97,8 @@ namespace Zennelix.ViewModels
                 {
                     listMaps = await API.Instance.getLastIntMaps(tmpMachine.MCC_Id, 400, 400);
                     OnPropertyChanged(nameof(ListaMaps));
-                    Loading = false;
                 }
+                Loading = false;
             }
             catch(NullReferenceException ex)
             {
@@ -108,6 +108,7 @@ namespace Zennelix.ViewModels
             catch (Exception ex)
             {
                 await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), "Error.:" + ex.Message, LOC_Localizations.getLabel("OK")); ;
+                Loading = false;
             }
         }
     }

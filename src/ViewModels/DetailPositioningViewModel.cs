@@ -20,7 +20,7 @@ namespace Zennelix.ViewModels
 
 
         public bool zoom;
-        private Timer timer;
+        public Timer timer;
         private bool loading;
         private bool loadingIcon;
         private MDL_Modelli model;
@@ -180,11 +180,12 @@ namespace Zennelix.ViewModels
                 Loading = true;
                 this.machine = tmpMachine;
                 this.model = modello;
-                // A due time of 0 fires the first refresh at once, then every 10000 ms on a
-                // thread-pool thread; the timer is kept in a field and not stopped here.
+                // A due time of 0 fires the first refresh at once, then every 10000 ms, each run on
+                // the main thread, as it raises bound properties and alerts; the timer is kept in a
+                // field and disposed by the page when it is left.
                 timer = new Timer((x) =>
                 {
-                    this.refreshPosition();
+                    Device.BeginInvokeOnMainThread(() => this.refreshPosition());
 
 
                 }, "Running", 0, 10000);
@@ -223,6 +224,14 @@ namespace Zennelix.ViewModels
                     var listMaps = await API.Instance.getWorkspaceMaps((int)machine.MCC_CAN_Id);
 
                     var l = await API.Instance.getBeaconMaps(new List<int>() { machine.MCC_Id });
+
+                    // A failed read (the API gives null) leaves the last position shown; the next
+                    // tick tries again.
+                    if (listMaps == null || l == null)
+                    {
+                        Loading = false;
+                        return;
+                    }
 
                     // Only the first beacon returned is used; with none, Map keeps its previous
                     // value.

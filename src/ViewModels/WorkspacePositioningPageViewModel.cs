@@ -110,19 +110,19 @@ namespace Zennelix.ViewModels
         public List<BeaconMapClass> listBeaCurrent = new List<BeaconMapClass>();
         public List<BeaconMapClass> listBea = new List<BeaconMapClass>();
         List<CMA_CantiereMappe> listMaps = new List<CMA_CantiereMappe>();
-        Timer timer1;
+        public Timer timer1;
         public WorkspacePositioningPageViewModel(CAN_Cantiere workspace)
         {
             Workspace = workspace;
-            ZoomCommand = new Command(() => ExecuteZoomCmd(), () => !Loading);
+            ZoomCommand = new Command(() => ExecuteZoomCmd(), () => !Loading && listMaps?.Count > 0);
             MapChange = new Command(() => ExecuteMapChangeCmd(), () => !Loading);
             getCoordinates(workspace);
            
-            // The timer first fires after 10 s and then every 10 s, running refreshPins on a
-            // thread-pool thread.
+            // The timer first fires after 10 s and then every 10 s, handing refreshPins to the main
+            // thread, as it raises bound properties. The page stops it while it is not shown.
             timer1 = new Timer(x =>
             {
-                refreshPins();
+                Device.BeginInvokeOnMainThread(() => refreshPins());
             }, "Running", 10000, 10000);
         }
 
@@ -132,7 +132,13 @@ namespace Zennelix.ViewModels
         /// </summary>
         private async void refreshPins()
         {
-            listBea = await API.Instance.getBeaconMaps(listMcc);
+            // A failed read keeps the beacons of the last one.
+            listBea = await API.Instance.getBeaconMaps(listMcc) ?? listBea;
+
+            // With no map (none on the site, or the first load failed or still running) or no
+            // beacons read yet, there is nothing to draw; the next tick tries again.
+            if (listMaps == null || listMaps.Count == 0 || listBea == null)
+                return;
 
             // Each map's beacon list is rebuilt by matching BEA_CMA_Id against the map's
             // CMA_CMI_Id.
@@ -245,6 +251,7 @@ namespace Zennelix.ViewModels
             catch (Exception ex)
             {
                 await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), "Error.:" + ex.Message, LOC_Localizations.getLabel("OK"));
+                Loading = false;
             }
         }
     }

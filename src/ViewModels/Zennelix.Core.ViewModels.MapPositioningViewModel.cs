@@ -13,7 +13,7 @@ namespace Zennelix.ViewModels
 {
     public class MapPositioningViewModel : GenericViewModel
     {
-        System.Threading.Timer timer;
+        public System.Threading.Timer timer;
 
         bool loading;
         public bool Loading
@@ -136,6 +136,9 @@ namespace Zennelix.ViewModels
         private async void refreshPins()
         {
             var listAllBea = await API.Instance.getBeaconMaps(listMcc);
+            // A failed read (the API gives null) leaves the pins shown; the next tick tries again.
+            if (listAllBea == null)
+                return;
             map.BEA_Beacon = new List<BEA_Beacon>();
             // Only beacons whose BEA_CMA_Id matches this map's CMA_CMI_Id are kept.
             map.BEA_Beacon = listAllBea.Where(x => x.Bea.BEA_CMA_Id == map.CMA_CMI_Id).Select(x => x.Bea).ToList();

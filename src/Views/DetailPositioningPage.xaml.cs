@@ -26,6 +26,10 @@ namespace Zennelix.Views
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            // Nothing opens above this page, so it is left for good: the position is no longer
+            // read and no more markers are drawn.
+            vm.timer.Dispose();
+            MessagingCenter.Unsubscribe<DetailPositioningViewModel>(this, "AddPins");
 
             GC.Collect();
         }
@@ -68,6 +72,7 @@ namespace Zennelix.Views
                             if (res > view.Width - 150)
                             {
                                 align = TooltipAlign.Right;
+                                TooltipEffect.SetAlign(img, align);
                             }
                             // The marker image is drawn 10 units left of the recorded point and 37
                             // units above it. The scroll offsets below subtract the same amounts.

@@ -43,6 +43,11 @@ namespace Zennelix.Views
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            // Nothing opens above this page, so it is left for good: the pins are no longer read
+            // and its messages no longer handled.
+            vm.timer.Dispose();
+            MessagingCenter.Unsubscribe<MapPositioningViewModel>(this, "AddPins");
+            MessagingCenter.Unsubscribe<MapPositioningViewModel>(this, "Move");
             GC.Collect();
         }
 
@@ -122,7 +127,8 @@ namespace Zennelix.Views
 
                                 if (lato1 > view.Width - 150)
                                 {
-                                    align = TooltipAlign.Center;
+                                    align = TooltipAlign.Right;
+                                    TooltipEffect.SetAlign(img, align);
                                 }
 
                                 return lato1 - 10;
@@ -163,8 +169,8 @@ namespace Zennelix.Views
                         }
 
                         TooltipEffect.SetPosition(img, position);
-                        // The align value is read here once per marker, while the layout callbacks
-                        // that assign it run later, during layout.
+                        // The align value is read here once per marker, before layout; a marker near
+                        // the right edge is set to Right by its layout callback, which runs later.
                         TooltipEffect.SetAlign(img, align);
                         TooltipEffect.SetBackgroundColor(img, Color.White);
                         TooltipEffect.SetTextColor(img, Color.Black);

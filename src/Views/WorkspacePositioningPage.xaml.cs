@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using Xamarin.Forms;
 using Zennelix.ViewModels;
 using Zennelix.Models;
@@ -18,16 +19,25 @@ namespace Zennelix.Views
 
             this.BindingContext = new WorkspacePositioningPageViewModel(workspace);
 
-            // The view model sends this message when pins must be redrawn for the current map.
+            // This page's view model sends this message when pins must be redrawn for the current map.
             MessagingCenter.Subscribe<WorkspacePositioningPageViewModel>(this, "AddPinsWorkspace", (sender) =>
             {
                 AddPins(sender);
-            });
+            }, (WorkspacePositioningPageViewModel)BindingContext);
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Shown again, e.g. back from the full-size map: the pins are refreshed every 10 s again.
+            ((WorkspacePositioningPageViewModel)BindingContext).timer1.Change(10000, 10000);
         }
 
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            // Covered by the full-size map, which reads its own pins, or left: the refresh stops.
+            ((WorkspacePositioningPageViewModel)BindingContext).timer1.Change(Timeout.Infinite, Timeout.Infinite);
             GC.Collect();
         }
 

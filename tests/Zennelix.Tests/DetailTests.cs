@@ -104,6 +104,13 @@ namespace Zennelix.Tests
             Assert.True(ReadsBeaconsAgain(rig), "the position was not refreshed");
             rig.Run("tap zoomBtn");
             Assert.Equal(1, Count(rig.Screen(), "Image mapMarker0.png tooltip=\"Main hall: Scrubber A1\""));
+            // Left, the page reads no more; opened with the server away, it neither fails nor keeps spinning.
+            rig.Run("tap backBtn");
+            Assert.False(ReadsBeaconsAgain(rig), "the position was still read after leaving");
+            rig.StopServer();
+            var away = rig.Do("tap positioningDetailBtn", "screen");
+            Assert.DoesNotContain("CRASH", away);
+            Assert.DoesNotContain("ActivityIndicator running", away);
         }
 
         [Fact]
@@ -130,6 +137,9 @@ namespace Zennelix.Tests
             seed["machineData"]["123457"]["lastBeacon"] = 2;
             seed["machineData"]["123458"]["lastBeacon"] = 1;
             seed["MCC_RGL_Machines"].AsArray().First(m => (int)m["MCC_Id"] == 3)["MCC_CAN_Id"] = 1;
+            // The ground floor is an SVG map, and Torino Warehouse has beacon positioning but no map yet.
+            seed["CMA_CantiereMappe"][0]["CMA_MimeType"] = "image/svg+xml";
+            seed["CAN_Cantiere"].AsArray().First(c => (int)c["CAN_ID"] == 2)["CAN_BeaconPositioning"] = true;
             var seedFile = Path.GetTempFileName();
             File.WriteAllText(seedFile, seed.ToJsonString());
             using var rig = new Rig(seed: seedFile);
@@ -146,8 +156,23 @@ namespace Zennelix.Tests
             var map = rig.Screen();
             Assert.True(Count(rig.ServerLog, BeaconReads) > polls, "the full-size map did not refresh");
             Assert.Contains("Label \"Ground floor\" #mapName", map);
+            Assert.Contains("Image (picture) #photoWorkspace", map);
             Assert.Contains("tooltip=\"Entrance: 2301003\"", map);
             Assert.Contains("tooltip=\"Main hall: Scrubber A1, Sweeper B2\"\n  Label \"2\"", map);
+            // Back on the site map its refresh goes on; once both pages are left, no more reads.
+            rig.Run("back");
+            Assert.True(ReadsBeaconsAgain(rig), "the site map was not refreshed again");
+            rig.Run("back");
+            Assert.False(ReadsBeaconsAgain(rig), "the site map was still read after leaving");
+            // A site without maps: after the error the page stops loading, offers no zoom and keeps running.
+            rig.Run("tap ImageButton:3");
+            rig.Run("answer OK");
+            var empty = rig.Screen();
+            Assert.Contains("Label \"Torino Warehouse\" #workspaceName", empty);
+            Assert.DoesNotContain("ActivityIndicator running", empty);
+            Assert.Contains("ImageButton pointer.png (disabled) #zoomBtn", empty);
+            Assert.True(ReadsBeaconsAgain(rig), "the site without maps was not refreshed");
+            Assert.Contains("[WorkspacePositioningPage]", rig.Screen());
             File.Delete(seedFile);
         }
     }
