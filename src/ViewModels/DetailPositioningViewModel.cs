@@ -182,7 +182,7 @@ namespace Zennelix.ViewModels
                 this.model = modello;
                 // A due time of 0 fires the first refresh at once, then every 10000 ms, each run on
                 // the main thread, as it raises bound properties and alerts; the timer is kept in a
-                // field and disposed by the page when it is left.
+                // field and stopped by the page while it is not shown.
                 timer = new Timer((x) =>
                 {
                     Device.BeginInvokeOnMainThread(() => this.refreshPosition());

@@ -14,22 +14,29 @@ namespace Zennelix.Views
     public partial class DetailPositioningPage : GenericPage
     {
         DetailPositioningViewModel vm;
+        bool left;
         public DetailPositioningPage(MCC_RGL_Machines machine, MDL_Modelli modello)
         {
             InitializeComponent();
             vm = new DetailPositioningViewModel(machine, modello);
             BindingContext = vm;
-            // Every "AddPins" message from the view model redraws the marker.
-            MessagingCenter.Subscribe<DetailPositioningViewModel>(this, "AddPins", (s) => AddMaps(s));
+            // Every "AddPins" message from this page's view model redraws the marker.
+            MessagingCenter.Subscribe<DetailPositioningViewModel>(this, "AddPins", (s) => AddMaps(s), vm);
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Shown again (e.g. after the app slept): the position is read again, every 10 s.
+            if (left) vm.timer.Change(0, 10000);
         }
 
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            // Nothing opens above this page, so it is left for good: the position is no longer
-            // read and no more markers are drawn.
-            vm.timer.Dispose();
-            MessagingCenter.Unsubscribe<DetailPositioningViewModel>(this, "AddPins");
+            // Not shown: the position is no longer read.
+            left = true;
+            vm.timer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
 
             GC.Collect();
         }

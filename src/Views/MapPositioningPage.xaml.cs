@@ -14,6 +14,7 @@ namespace Zennelix.Views
     {
         private MapPositioningViewModel vm;
         private int i;
+        private bool left;
 
         public MapPositioningPage(CAN_Cantiere workspace, CMA_CantiereMappe map, List<BeaconMapClass> listBeaCurrent)
         {
@@ -25,16 +26,23 @@ namespace Zennelix.Views
             MessagingCenter.Subscribe<MapPositioningViewModel>(this, "AddPins", (sender) =>
             {
                 AddMaps(sender);
-            });
+            }, vm);
 
             MessagingCenter.Subscribe<MapPositioningViewModel>(this, "Move", (sender) =>
             {
                 Move();
-            });
+            }, vm);
 
             // The view model sends "AddPins" only when the beacons differ from the ones it was
             // given, so the markers shown on the previous page are drawn here once at the start.
             AddMaps(vm);
+        }
+
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            // Shown again (e.g. after the app slept): the pins are read again, every 10 s.
+            if (left) vm.timer.Change(200, 10000);
         }
 
         /// <summary>
@@ -43,11 +51,9 @@ namespace Zennelix.Views
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
-            // Nothing opens above this page, so it is left for good: the pins are no longer read
-            // and its messages no longer handled.
-            vm.timer.Dispose();
-            MessagingCenter.Unsubscribe<MapPositioningViewModel>(this, "AddPins");
-            MessagingCenter.Unsubscribe<MapPositioningViewModel>(this, "Move");
+            // Not shown: the pins are no longer read.
+            left = true;
+            vm.timer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
             GC.Collect();
         }
 
