@@ -214,7 +214,7 @@ namespace Zennelix.ViewModels
             }
             catch
             {
-                Device.BeginInvokeOnMainThread(async () => await App.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("connectionErrorPleaseRetry"), LOC_Localizations.getLabel("Ok")));
+                showConnectionError();
             }
 
             Loading = false;
@@ -251,7 +251,7 @@ namespace Zennelix.ViewModels
                     await App.modbus.sendCommandWriteInt16(BufferData.statoRFIDEnableWrite);
                     Loading = false;
                 }
-                catch { Device.BeginInvokeOnMainThread(async () => await App.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("connectionErrorPleaseRetry"), LOC_Localizations.getLabel("Ok"))); }
+                catch { showConnectionError(); }
             }
             else
             {
@@ -259,9 +259,17 @@ namespace Zennelix.ViewModels
                 {
                     await App.modbus.sendCommandWriteInt16(BufferData.statoRFIDDiseableWrite);
                 }
-                catch { Device.BeginInvokeOnMainThread(async () => await App.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("connectionErrorPleaseRetry"), LOC_Localizations.getLabel("Ok"))); }
+                catch { showConnectionError(); }
             }
             Loading = false;
+        }
+
+        /// <summary>
+        /// A failed board read or write, shown on the main thread without waiting for the answer.
+        /// </summary>
+        protected void showConnectionError()
+        {
+            Device.BeginInvokeOnMainThread(async () => await App.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("connectionErrorPleaseRetry"), LOC_Localizations.getLabel("Ok")));
         }
 
         protected override async void ExecuteLogoutCmd()
@@ -431,7 +439,7 @@ namespace Zennelix.ViewModels
                     }
                     catch
                     {
-                        Device.BeginInvokeOnMainThread(async () => await App.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("connectionErrorPleaseRetry"), LOC_Localizations.getLabel("Ok")));
+                        showConnectionError();
                         timer.Change(2000, 5000);
                     }
                 }
@@ -451,7 +459,7 @@ namespace Zennelix.ViewModels
                     }
                     catch
                     {
-                        Device.BeginInvokeOnMainThread(async () => await App.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("connectionErrorPleaseRetry"), LOC_Localizations.getLabel("Ok")));
+                        showConnectionError();
                         timer.Change(2000, 5000);
                     }
                 }
