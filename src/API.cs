@@ -1041,7 +1041,6 @@ namespace Zennelix
         {
             try
             {
-                var now = DateTime.UtcNow;
                 var content = new StringContent(JsonConvert.SerializeObject(user), Encoding.UTF8, "application/json");
                 var response = await client.PutAsync("/api/users/update", content);
 
@@ -1150,8 +1149,7 @@ namespace Zennelix
                 if (response.IsSuccessStatusCode)
                 {
                     var contentResponse = response.Content.ReadAsStringAsync().Result;
-                    var h = JsonConvert.DeserializeObject<List<Tuple<int, string>>>(contentResponse);
-                    return h;
+                    return JsonConvert.DeserializeObject<List<Tuple<int, string>>>(contentResponse);
                 }
                 return null;
             }
@@ -1190,8 +1188,6 @@ namespace Zennelix
         {
             try
             {
-                var now = DateTime.UtcNow;
-                
                 var arg = new changePwd(oldPwd, newPwd) ;
                 var content = new StringContent(JsonConvert.SerializeObject(arg), Encoding.UTF8, "application/json");
                 var response = await client.PutAsync("/api/users/changePwd", content);
@@ -1233,7 +1229,6 @@ namespace Zennelix
         {
             try
             {
-                var now = DateTime.UtcNow;
                 var content = new StringContent(JsonConvert.SerializeObject(user), Encoding.UTF8, "application/json");
                 // The bool goes into the path through ToString, so contract true with culture "it"
                 // requests "/api/users/contract=True/it".

@@ -227,9 +227,8 @@ namespace Zennelix
 						List<RII_RIM_Image> contractImeageInterv = database.Table<RII_RIM_Image>().Where(x => x.RII_RIM_Id_Local == rim.RIM_Local).ToList();
 
 						foreach(RII_RIM_Image img in contractImeageInterv){
-							RII_RIM_Image tmp = img;
 							val = await API.Instance.PostMainteinancePhoto(img, rim.RIM_Id.Value);
-							tmp.RIA_Id = val;
+							img.RIA_Id = val;
 							database.Update(img);
 						}
 					}

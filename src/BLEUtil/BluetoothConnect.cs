@@ -93,8 +93,6 @@ namespace Zennelix.BLEUtil
 
         private void Adapter_ScanTimeoutElapsed(object sender, EventArgs e)
         {
-            int result = DeviceListDiscovered.Count();
-
             // Removes at most one entry with an empty name.
             DeviceDiscovered deviceEmpty = DeviceListDiscovered.Where(x => x.NameDevice == null || x.NameDevice == string.Empty).FirstOrDefault();
             if (deviceEmpty != null)
@@ -255,8 +253,6 @@ namespace Zennelix.BLEUtil
 
         public async Task<byte[]> ToRead()
         {
-            var init = DateTime.Now;
-
             byte[] result;
             if (characteristic[indiceCharacteristRead] != null && characteristic[indiceCharacteristRead].CanRead)
             {
@@ -267,8 +263,6 @@ namespace Zennelix.BLEUtil
                 // A characteristic that can't be read gives an empty array, not null.
                 result = new byte[] { };
             }
-
-            var elapsed = DateTime.Now.Subtract(init);
             return result;
         }
 
@@ -280,7 +274,6 @@ namespace Zennelix.BLEUtil
         /// </summary>
         public Guid IfDeviceConnected()
         {
-            var conDevice = adapter.ConnectedDevices;
             Guid guidConnectedDevice = new Guid();
             if (DeviceListDiscovered.Count > 0)
             {

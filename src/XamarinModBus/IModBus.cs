@@ -148,13 +148,12 @@ namespace Zennelix.XamarinModBus
             var crc = ModBusUtility.CalculateCrc(list.ToArray());            
             list.Add(crc[0]);
             list.Add(crc[1]);
-            var senderData2 = list.ToArray();
 
             byte[] fromBoardSerial = null;
 
             try
             {
-                fromBoardSerial = await sendReceiveMulti(senderData2, 8);
+                fromBoardSerial = await sendReceiveMulti(list.ToArray(), 8);
             }
             catch
             {
