@@ -17,7 +17,6 @@ namespace Zennelix.XamarinModBus
         BLEBoardType boardType;
         bool connected;
         readonly SemaphoreSlim exchange = new SemaphoreSlim(1, 1);
-        const int defTimeoutInt = 450;
 
         /// <summary>
         /// No device yet: a placeholder until a board is picked from the scan.
@@ -67,7 +66,7 @@ namespace Zennelix.XamarinModBus
         /// <summary>
         /// Up to three attempts, waiting timeout, 2x and 3x for the reply, as WifiModBus does.
         /// </summary>
-        protected override async Task<byte[]> sendReceiveMulti(byte[] sender, int lengthResp, int timeout = defTimeoutInt)
+        protected override async Task<byte[]> sendReceiveMulti(byte[] sender, int lengthResp, int timeout = defTimeout)
         {
             byte[] fromBoardSerial = null;
 
@@ -86,7 +85,7 @@ namespace Zennelix.XamarinModBus
             return fromBoardSerial;
         }
 
-        protected override async Task<byte[]> sendReceive(byte[] sender, int lengthResp, int timeout = defTimeoutInt, bool reconn = false)
+        protected override async Task<byte[]> sendReceive(byte[] sender, int lengthResp, int timeout = defTimeout, bool reconn = false)
         {
             // The pages share this link, so an exchange waits for the running one to end within
             // its own timeout; past it the caller gets null (reconn) or an exception.

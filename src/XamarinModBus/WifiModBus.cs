@@ -18,7 +18,6 @@ namespace Zennelix.XamarinModBus
         string ip;
         int port;
         public bool conn;
-        const int defTimeoutInt = 450;
         /// <summary>
         /// These count replies that did not match the request, one counter for each retry wait (1x,
         /// 2x and 3x the default timeout).
@@ -103,7 +102,7 @@ namespace Zennelix.XamarinModBus
         /// 3x. With the default that is 450, 900 and 1350 ms, matching the cases counted in
         /// sendReceive.
         /// </summary>
-        protected override async Task<byte[]> sendReceiveMulti(byte[] sender, int lengthResp, int timeout = defTimeoutInt)
+        protected override async Task<byte[]> sendReceiveMulti(byte[] sender, int lengthResp, int timeout = defTimeout)
         {
             byte[] fromBoardSerial = null;
 
@@ -143,7 +142,7 @@ namespace Zennelix.XamarinModBus
             return fromBoardSerial;
         }
 
-        protected override async Task<byte[]> sendReceive(byte[] sender, int lengthResp, int timeout = defTimeoutInt, bool reconn = false)
+        protected override async Task<byte[]> sendReceive(byte[] sender, int lengthResp, int timeout = defTimeout, bool reconn = false)
         {
             // The buffer has a fixed size, so if the read returns fewer bytes the rest stays zero
             // and the header check below will usually fail.
@@ -246,13 +245,13 @@ namespace Zennelix.XamarinModBus
                     {
                         switch (timeout)
                         {
-                            case 450:
+                            case defTimeout:
                                 cont[0] += 1;
                                 break;
-                            case 900:
+                            case defTimeout * 2:
                                 cont[1] += 1;
                                 break;
-                            case 1350:
+                            case defTimeout * 3:
                                 cont[2] += 1;
                                 break;
                         }
