@@ -824,7 +824,7 @@ namespace Zennelix
 
         public async Task<RGP_RegistrazioneParametri> GetMachineRegParameters(int numeroSerieMs)
         {
-            RGP_RegistrazioneParametri listParams = null;
+            RGP_RegistrazioneParametri parameters = null;
             // This differs from GetMachineRegParameters2 only in the "/1" path segment and the
             // result type.
             var response = await client.GetAsync($"/api/machineRegParameters/1?serialNumberMs=" + numeroSerieMs);
@@ -832,22 +832,22 @@ namespace Zennelix
             if (response.IsSuccessStatusCode)
             {
                 string contentResponse = response.Content.ReadAsStringAsync().Result;
-                listParams = JsonConvert.DeserializeObject<RGP_RegistrazioneParametri>(contentResponse);
+                parameters = JsonConvert.DeserializeObject<RGP_RegistrazioneParametri>(contentResponse);
             }
-            return listParams;
+            return parameters;
         }
 
         public async Task<RGP_RegistrazioneParametri2> GetMachineRegParameters2(int numeroSerieMs)
         {
-            RGP_RegistrazioneParametri2 listParams = null;
+            RGP_RegistrazioneParametri2 parameters = null;
             var response = await client.GetAsync($"/api/machineRegParameters/2?serialNumberMs=" + numeroSerieMs);
 
             if (response.IsSuccessStatusCode)
             {
                 string contentResponse = response.Content.ReadAsStringAsync().Result;
-                listParams = JsonConvert.DeserializeObject<RGP_RegistrazioneParametri2>(contentResponse);
+                parameters = JsonConvert.DeserializeObject<RGP_RegistrazioneParametri2>(contentResponse);
             }
-            return listParams;
+            return parameters;
         }
 
         /// <summary>
@@ -1367,8 +1367,8 @@ namespace Zennelix
             if (response.IsSuccessStatusCode)
             {
                 string contentResponse = response.Content.ReadAsStringAsync().Result;
-                var meter = JsonConvert.DeserializeObject<double>(contentResponse);
-                return meter;
+                var kw = JsonConvert.DeserializeObject<double>(contentResponse);
+                return kw;
             }
             return 0;
         }
@@ -1383,8 +1383,8 @@ namespace Zennelix
             if (response.IsSuccessStatusCode)
             {
                 string contentResponse = response.Content.ReadAsStringAsync().Result;
-                var person = JsonConvert.DeserializeObject<Dictionary<int, double>>(contentResponse);
-                return person;
+                var surfaces = JsonConvert.DeserializeObject<Dictionary<int, double>>(contentResponse);
+                return surfaces;
             }
             return null;
         }
@@ -1395,8 +1395,8 @@ namespace Zennelix
             if (response.IsSuccessStatusCode)
             {
                 string contentResponse = response.Content.ReadAsStringAsync().Result;
-                var person = JsonConvert.DeserializeObject<Dictionary<int, double>>(contentResponse);
-                return person;
+                var surfaces = JsonConvert.DeserializeObject<Dictionary<int, double>>(contentResponse);
+                return surfaces;
             }
             return null;
         }

@@ -18,7 +18,7 @@ namespace Zennelix
     public class APIMock : IAPI
     {
 
-        public async Task<bool> ChangePwd(string odlPwd, string newPwd)
+        public async Task<bool> ChangePwd(string oldPwd, string newPwd)
         {
             return true;
         }

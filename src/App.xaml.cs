@@ -224,9 +224,9 @@ namespace Zennelix
 
 						// Photos are linked by the local id, because they are stored before any
 						// server id exists.
-						List<RII_RIM_Image> contractImeageInterv = database.Table<RII_RIM_Image>().Where(x => x.RII_RIM_Id_Local == rim.RIM_Local).ToList();
+						List<RII_RIM_Image> images = database.Table<RII_RIM_Image>().Where(x => x.RII_RIM_Id_Local == rim.RIM_Local).ToList();
 
-						foreach(RII_RIM_Image img in contractImeageInterv){
+						foreach(RII_RIM_Image img in images){
 							val = await API.Instance.PostMainteinancePhoto(img, rim.RIM_Id.Value);
 							img.RIA_Id = val;
 							database.Update(img);

@@ -62,11 +62,11 @@ namespace Zennelix.BLEUtil
         {
             // Walks every discovered device on each event, so entries are filtered by name rather
             // than assumed new.
-            using (IEnumerator<IDevice> item = ((IAdapter)sender).DiscoveredDevices.GetEnumerator())
+            using (IEnumerator<IDevice> enumerator = ((IAdapter)sender).DiscoveredDevices.GetEnumerator())
             {
-                while (item.MoveNext())
+                while (enumerator.MoveNext())
                 {
-                    IDevice deviceResult = item.Current;
+                    IDevice deviceResult = enumerator.Current;
                     if (deviceResult.Name != null)
                     {
                         DeviceDiscovered deviceDiscover = new DeviceDiscovered(deviceResult.Id, deviceResult.Name);
@@ -199,9 +199,9 @@ namespace Zennelix.BLEUtil
         {
             // Bytes are appended in arrival order, so a reply split across notifications is
             // rebuilt in response.
-            foreach (byte intt in e.Characteristic.Value)
+            foreach (byte b in e.Characteristic.Value)
             {
-                response.Add(intt);
+                response.Add(b);
             }
         }
 
@@ -211,7 +211,7 @@ namespace Zennelix.BLEUtil
         /// </summary>
         public async Task<bool> ToWrite(byte[] byteToWrite, BLEBoardType bLEBoardType)
         {
-            bool response = false;
+            bool written = false;
             if (characteristic[indiceCharacteristWrite].CanWrite)
             {
                 try
@@ -223,12 +223,12 @@ namespace Zennelix.BLEUtil
                         int startIdx = 0;
                         while (startIdx < byteToWrite.Length)
                         {
-                            byte[] result = new byte[Math.Min(20, byteToWrite.Length - startIdx)];
-                            Array.Copy(byteToWrite, startIdx, result, 0, Math.Min(20, byteToWrite.Length - startIdx));
-                            int res = await characteristic[indiceCharacteristWrite].WriteAsync(result);
+                            byte[] chunk = new byte[Math.Min(20, byteToWrite.Length - startIdx)];
+                            Array.Copy(byteToWrite, startIdx, chunk, 0, Math.Min(20, byteToWrite.Length - startIdx));
+                            int res = await characteristic[indiceCharacteristWrite].WriteAsync(chunk);
                             // Each chunk overwrites this, so the return reflects the last chunk
                             // sent.
-                            response = res == 0;
+                            written = res == 0;
                             startIdx += 20;
                             await Task.Delay(300);
                         }
@@ -236,7 +236,7 @@ namespace Zennelix.BLEUtil
                     else
                     {
                         var res = await characteristic[indiceCharacteristWrite].WriteAsync(byteToWrite);
-                        response = res == 0;
+                        written = res == 0;
                     }
                 }
                 catch (Exception e)
@@ -248,7 +248,7 @@ namespace Zennelix.BLEUtil
             {
                 return false;
             }
-            return response;
+            return written;
         }
 
         public async Task<byte[]> ToRead()

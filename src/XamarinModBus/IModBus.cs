@@ -179,9 +179,9 @@ namespace Zennelix.XamarinModBus
         {
             try
             {
-                byte[] b = ModBusUtility.CalculateCrc(ModBusUtility.prepareBytesForCheckSum(fromBoardSerial));
+                byte[] crc = ModBusUtility.CalculateCrc(ModBusUtility.prepareBytesForCheckSum(fromBoardSerial));
 
-                if (b[0] == fromBoardSerial[fromBoardSerial.Length - 2] && b[1] == fromBoardSerial[fromBoardSerial.Length - 1])
+                if (crc[0] == fromBoardSerial[fromBoardSerial.Length - 2] && crc[1] == fromBoardSerial[fromBoardSerial.Length - 1])
                 {
                     List<byte> data = new List<byte>();
                     for (int i = 0; i < fromBoardSerial.Length; i++)
