@@ -399,7 +399,7 @@ namespace Zennelix
                             modbus = new WifiModBus(IP, PORT);
                             if (modbus.checkConnection(true))
                                 connectionType = Constants.ConnectionType.WIFI_CONN;
-                            else //C'Ã¨ Wifi ma non Ã¨ il nostro o non Ã¨ collegato
+                            else //C'è Wifi ma non è il nostro o non è collegato
                                 connectionType = Constants.ConnectionType.NONE;
                         }
 
@@ -443,12 +443,12 @@ namespace Zennelix
                     // A null modbus throws here and ends in NONE.
                     try
                     {
-                        //C'Ã¨ Wifi e risulta giusto
+                        //C'è Wifi e risulta giusto
                         if (IP == modbus.getRemoteAddress())
                         {
                             connectionType = Constants.ConnectionType.WIFI_CONN;
                         }
-                        else //C'Ã¨ Wifi ma non Ã¨ il nostro o non Ã¨ collegato
+                        else //C'è Wifi ma non è il nostro o non è collegato
                             connectionType = Constants.ConnectionType.NONE;
                     }
                     catch
