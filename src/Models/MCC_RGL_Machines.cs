@@ -88,7 +88,7 @@ namespace Zennelix.Models
                 }
                 else
                 {
-                    return 0;
+                    return MDL_Modelli.MacroType.WASHER_DRYER;
                 }
             }
         }
@@ -112,9 +112,9 @@ namespace Zennelix.Models
         /// <summary>
         /// A machine without a model counts as washer-dryer, since GetMacroType returns 0 then.
         /// </summary>
-        public bool IsWasherDryer => GetMacroType == 0;
-        public bool IsSpazzatrice => GetMacroType == 1;
-        public bool IsCombined => GetMacroType == 2;
+        public bool IsWasherDryer => GetMacroType == MDL_Modelli.MacroType.WASHER_DRYER;
+        public bool IsSpazzatrice => GetMacroType == MDL_Modelli.MacroType.BRUSHER;
+        public bool IsCombined => GetMacroType == MDL_Modelli.MacroType.COMBINED;
         /// <summary>
         /// True if the model is a sanitizer or the machine has the disinfector kit; any lookup
         /// error yields false.

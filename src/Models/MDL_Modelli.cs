@@ -83,12 +83,12 @@ namespace Zennelix.Models
                     return MDL_Brusher.Value;
                 }
                 else
-                    return 0;
+                    return MacroType.WASHER_DRYER;
             }
           }
-        public bool IsWasherDryer => GetMacroType == 0;
-        public bool IsSpazzatrice => GetMacroType == 1;
-        public bool IsCombined => GetMacroType == 2;
+        public bool IsWasherDryer => GetMacroType == MacroType.WASHER_DRYER;
+        public bool IsSpazzatrice => GetMacroType == MacroType.BRUSHER;
+        public bool IsCombined => GetMacroType == MacroType.COMBINED;
 
 
     }
