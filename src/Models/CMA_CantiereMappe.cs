@@ -54,8 +54,7 @@ namespace Zennelix.Models
                 if(CMA_CMI != null)
                 {
                     byte[] imageBytes = Convert.FromBase64String(CMA_CMI.CMI_ImageBase64);
-                    int width = DependencyService.Get<IImageManager>().GetDimensionsFrom(imageBytes).Width;
-                    return width;
+                    return DependencyService.Get<IImageManager>().GetDimensionsFrom(imageBytes).Width;
                 }
                 return 0;
             }
@@ -72,8 +71,7 @@ namespace Zennelix.Models
                 if (CMA_CMI != null)
                 {
                     byte[] imageBytes = Convert.FromBase64String(CMA_CMI.CMI_ImageBase64);
-                    int height = DependencyService.Get<IImageManager>().GetDimensionsFrom(imageBytes).Height;
-                    return height;
+                    return DependencyService.Get<IImageManager>().GetDimensionsFrom(imageBytes).Height;
                 }
                 return 0;
             }
