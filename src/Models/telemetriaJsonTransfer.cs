@@ -17,10 +17,10 @@ namespace Zennelix.Models
         //passando la lista delle configurazioni flag e l'array di numeri del byte in arrivo ritorno un dizionario <chiave, valore:bool>
         public static IDictionary<string, bool> getListTelemetriaModel(List<TLF_TelemetriaFlag> listFlag, byte[] listByte)
         {
-            IDictionary<string, bool> tmp = new Dictionary<string, bool>();
+            IDictionary<string, bool> flagStates = new Dictionary<string, bool>();
             foreach (var flag in listFlag)
             {
-                bool result1 = false;
+                bool isSet = false;
                 // Parsed as base 16, so "0A" becomes 10 and a text that is not hex throws
                 // FormatException.
                 byte byteToCheckByte = Convert.ToByte(flag.TLF_Byte_To_Check, 16);
@@ -31,38 +31,38 @@ namespace Zennelix.Models
                     case "F1":
                         // Example: a byte of 0x12 with a mask of 0x02 gives 0x02, so true; with a
                         // mask of 0x04 it gives 0, so false.
-                        result1 = Convert.ToBoolean(listByte[0] & byteToCheckByte);
+                        isSet = Convert.ToBoolean(listByte[0] & byteToCheckByte);
                         break;
                     case "F2":
-                        result1 = Convert.ToBoolean(listByte[1] & byteToCheckByte);
+                        isSet = Convert.ToBoolean(listByte[1] & byteToCheckByte);
                         break;
                     case "F3":
-                        result1 = Convert.ToBoolean(listByte[2] & byteToCheckByte);
+                        isSet = Convert.ToBoolean(listByte[2] & byteToCheckByte);
                         break;
                     case "F4":
-                        result1 = Convert.ToBoolean(listByte[3] & byteToCheckByte);
+                        isSet = Convert.ToBoolean(listByte[3] & byteToCheckByte);
                         break;
                     case "F5":
-                        result1 = Convert.ToBoolean(listByte[4] & byteToCheckByte);
+                        isSet = Convert.ToBoolean(listByte[4] & byteToCheckByte);
                         break;
                     case "F6":
-                        result1 = Convert.ToBoolean(listByte[5] & byteToCheckByte);
+                        isSet = Convert.ToBoolean(listByte[5] & byteToCheckByte);
                         break;
                     case "F7":
-                        result1 = Convert.ToBoolean(listByte[6] & byteToCheckByte);
+                        isSet = Convert.ToBoolean(listByte[6] & byteToCheckByte);
                         break;
                 }
                 // When two flags share an app key, the one that comes later wins instead of
                 // throwing on a duplicate key.
-                if (tmp.ContainsKey(flag.TLF_App_Key))
+                if (flagStates.ContainsKey(flag.TLF_App_Key))
                 {
-                    tmp[flag.TLF_App_Key] = result1;
+                    flagStates[flag.TLF_App_Key] = isSet;
                 }else
                 {
-                    tmp.Add(flag.TLF_App_Key, result1);
+                    flagStates.Add(flag.TLF_App_Key, isSet);
                 }
             }
-            return tmp;
+            return flagStates;
         }
     }
 }
