@@ -122,7 +122,7 @@ namespace Zennelix.ViewModels
                                                
                             // Full boards take the serial number from the board and parse the
                             // number from the device name after its first 4 characters.
-                            await Application.Current.MainPage.Navigation.PushModalAsync(new MenuBlackBox((int)numeroMatricola.Value,int.Parse(dev.NameDevice.Substring(4))));
+                            await Application.Current.MainPage.Navigation.PushModalAsync(new MenuBlackBox(numeroMatricola.Value,int.Parse(dev.NameDevice.Substring(4))));
                             // The list is cleared once the menu opens, so a device seen earlier is
                             // not picked again.
                             DeviceList = new ObservableCollection<DeviceDiscovered>();
@@ -167,7 +167,7 @@ namespace Zennelix.ViewModels
 
                             if (numeroMatricola.HasValue)
                             {
-                                await Application.Current.MainPage.Navigation.PushModalAsync(new DebugBlackBox((int)numeroMatricola.Value));
+                                await Application.Current.MainPage.Navigation.PushModalAsync(new DebugBlackBox(numeroMatricola.Value));
                                 DeviceList = new ObservableCollection<DeviceDiscovered>();
                             }
                             else

@@ -48,7 +48,7 @@ namespace Zennelix.ViewModels
             IdParametroString = tmp.PMC_Parametro;
             Precisione = tmp.PMC_Precisione;
             UnitaDiMisuraParametro = tmp.PMC_UM;
-            IFNotEditShowVisible = (int)tmp.PMC_IfNotEditShowValue;
+            IFNotEditShowVisible = tmp.PMC_IfNotEditShowValue;
             IndexForSavingData = tmp.PMC_Id;
             PCM_UM = tmp.PMC_UM;
             PMC_PMD_Id = tmp.PMC_PMD_Id;
@@ -97,7 +97,7 @@ namespace Zennelix.ViewModels
                 ParamVM.AlsoLeft = Precisione == 10;
                 // Inclusive range, e.g. Min 5 and Max 8 give 5, 6, 7, 8; if Min is greater than
                 // Max the list is empty.
-                for (int i = Min; (float)i <= Max; i++)
+                for (int i = Min; i <= Max; i++)
                 {
                     tmp.Add(new CustomCell(i));
                 }
