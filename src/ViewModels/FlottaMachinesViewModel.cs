@@ -437,7 +437,7 @@ namespace Zennelix.ViewModels
             if (DataFile.Instance.settings.unitaDiMisura)
                 Kilogrammi = $"{System.Math.Round(valueT, 1).ToString()} Kg";
             else
-                Kilogrammi = $"{System.Math.Round(valueT * 2.20462, 1).ToString()} lb";
+                Kilogrammi = $"{System.Math.Round(valueT * Constants.EnumUnitaDiMisura.Libbre, 1).ToString()} lb";
         }
 
         /// <summary>
@@ -485,7 +485,7 @@ namespace Zennelix.ViewModels
 
             double superficie;
             if (double.TryParse(machine.superficieTotale, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out superficie))
-                Metriquadri = DataFile.Instance.settings.unitaDiMisura ? System.Math.Round(superficie, 1) + " m²" : System.Math.Round(superficie * 10.7639, 1) + " ft²";
+                Metriquadri = DataFile.Instance.settings.unitaDiMisura ? System.Math.Round(superficie, 1) + " m²" : System.Math.Round(superficie * Constants.EnumUnitaDiMisura.SqFeet, 1) + " ft²";
             IsLoadingVisible = false;
 
             try

@@ -54,9 +54,9 @@ namespace Zennelix.ViewModels
         {
             get
             {
-                // Location and command are offered only in the commercial build with typeApp 0, to
+                // Location and command are offered only in the commercial build with typeApp Zennelix, to
                 // advanced-app users, and only when the language setting is Italian.
-                return App.IsCommercial && (int)App.typeApp == 0 && DataFile.Instance.userLogged.AUS_AdvanceApp && DataFile.Instance.settings.Language == "it";
+                return App.IsCommercial && App.typeApp == Constants.AppType.Zennelix && DataFile.Instance.userLogged.AUS_AdvanceApp && DataFile.Instance.settings.Language == "it";
             }
         }
 
