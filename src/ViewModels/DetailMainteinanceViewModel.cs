@@ -149,7 +149,7 @@ namespace Zennelix.ViewModels
 
             if (status == PermissionStatus.Granted)
             {
-                var storiageInitialized = await Plugin.Media.CrossMedia.Current.Initialize();
+                await Plugin.Media.CrossMedia.Current.Initialize();
                 if (!Plugin.Media.CrossMedia.Current.IsPickPhotoSupported)
                 {
                     await Application.Current.MainPage.DisplayAlert(LOC_Localizations.getLabel("attenzioneString"), LOC_Localizations.getLabel("PermissionDenied"), LOC_Localizations.getLabel("OK"));

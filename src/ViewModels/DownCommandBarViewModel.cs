@@ -38,7 +38,6 @@ namespace Zennelix.ViewModels
         public ICommand CantieriCommand { protected set; get; }
         protected void ExecuteCantieriCmd()
         {
-            var modalStack = Application.Current.MainPage.Navigation.ModalStack;
             if (Application.Current.MainPage.GetType() != typeof(CantieriPage))
             {
                 DataFile.Instance.selTaps = Constants.TapsSelected.CANTIERI;
@@ -52,8 +51,6 @@ namespace Zennelix.ViewModels
         public ICommand FlottaCommand { protected set; get; }
         protected void ExecuteFlottaCmd()
         {
-            var modalStack = Application.Current.MainPage.Navigation.ModalStack;
-
             // The selected tab is set even when the fleet page is already shown, unlike the other
             // two commands.
             DataFile.Instance.selTaps = Constants.TapsSelected.FLOTTA;

@@ -448,11 +448,9 @@ namespace Zennelix.ViewModels
         {
             try
             {
-                caricaBatterieView result = new caricaBatterieView();
-
                 // Convert.ToInt32 throws on a non-numeric serial, such as the "-" default, and the
                 // catch below then leaves Co2Equivalente unchanged.
-                result = await API.Instance.GetBatteryRecharges(Convert.ToInt32(NumeroSerieMS));
+                caricaBatterieView result = await API.Instance.GetBatteryRecharges(Convert.ToInt32(NumeroSerieMS));
 
                 double Energia = 0;
                 for (int i = 0; i < result.batteriaGrid.Count(); i++)

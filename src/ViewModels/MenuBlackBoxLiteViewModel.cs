@@ -382,8 +382,7 @@ namespace Zennelix.ViewModels
                     //ogni 5 secondi
 
                     //StatoConnessione
-                    short tempStatoCon = await App.modbus.sendCommandReadInt16(BufferData.StatoConnessione);
-                    BlackBoxStatoConnessione = tempStatoCon;
+                    BlackBoxStatoConnessione = await App.modbus.sendCommandReadInt16(BufferData.StatoConnessione);
                     Loading = false;
                 }
                 catch (Exception) { Loading = false; }

@@ -252,8 +252,7 @@ namespace Zennelix.ViewModels {
         private async Task<bool> refreshTel() {
             try {
                 Loading = true;
-                var tel = new telemetriaJsonTransfer();
-                tel = await API.Instance.GetTelemetry(System.Convert.ToInt32(this.numeroSerieMS));
+                var tel = await API.Instance.GetTelemetry(System.Convert.ToInt32(this.numeroSerieMS));
                 if (tel != null)
                 {
                     // An empty reply triggers a start request and one refetch, whose result is
