@@ -318,7 +318,7 @@ namespace Zennelix.ViewModels
                     {
                     }
                 }
-                catch (Exception ex) { _ = ex; }
+                catch (Exception) { }
                 // One successful frame brings the timeout one step back toward the minimum.
                 if (timeout > timeoutMin)
                     timeout -= timeoutMin;
@@ -355,9 +355,8 @@ namespace Zennelix.ViewModels
                         stopTelemetry();
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    _ = ex;
                     // Outside Wi-Fi, any exception stops polling; on Wi-Fi the loop keeps
                     // retrying.
                     if (App.connectionType != Constants.ConnectionType.WIFI_CONN)
