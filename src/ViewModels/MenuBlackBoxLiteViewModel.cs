@@ -20,7 +20,7 @@ namespace Zennelix.ViewModels
     /// </summary>
     public class MenuBlackBoxLiteViewModel : BBoxViewModel
     {
-        protected Task simCardTask;
+        protected Task keyTask;
         protected int? nameDevice;
 
         #region RFID VARIABLE
@@ -142,9 +142,9 @@ namespace Zennelix.ViewModels
             BBoxMatricola = matricola;
 
             Loading = true;
-            // StartNew with an async method yields a Task<Task>. simCardTask completes when getKey
+            // StartNew with an async method yields a Task<Task>. keyTask completes when getKey
             // reaches its first await, not when the reads finish.
-            simCardTask = Task.Factory.StartNew(() => getKey());
+            keyTask = Task.Factory.StartNew(() => getKey());
 
             #region COMMANDS
             AccelerometroCommand = new Command(
