@@ -223,11 +223,11 @@ namespace Zennelix.ViewModels
                     // BEA_CMA_Id.
                     var listMaps = await API.Instance.getWorkspaceMaps((int)machine.MCC_CAN_Id);
 
-                    var l = await API.Instance.getBeaconMaps(new List<int>() { machine.MCC_Id });
+                    var beacons = await API.Instance.getBeaconMaps(new List<int>() { machine.MCC_Id });
 
                     // A failed read (the API gives null) leaves the last position shown; the next
                     // tick tries again.
-                    if (listMaps == null || l == null)
+                    if (listMaps == null || beacons == null)
                     {
                         Loading = false;
                         return;
@@ -235,7 +235,7 @@ namespace Zennelix.ViewModels
 
                     // Only the first beacon returned is used; with none, Map keeps its previous
                     // value.
-                    bea = l.FirstOrDefault();
+                    bea = beacons.FirstOrDefault();
 
                     if (bea != null)
                     {

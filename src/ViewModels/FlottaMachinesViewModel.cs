@@ -551,8 +551,8 @@ namespace Zennelix.ViewModels
         {
             // The direct cast throws InvalidCastException when the item is not a
             // FlottaViewModelTechCell.
-            FlottaViewModelTech.FlottaViewModelTechCell m = (FlottaViewModelTech.FlottaViewModelTechCell) item;
-            switch (m.position)
+            FlottaViewModelTech.FlottaViewModelTechCell cell = (FlottaViewModelTech.FlottaViewModelTechCell) item;
+            switch (cell.position)
             {
                 case 0:
                     return this.CommandTemplate;

@@ -38,21 +38,21 @@ namespace Zennelix.ViewModels
         public SetParametriPageViewModel ParamVM { get; set; }
         public Color ColorEnable { get; set; }
         public Color ColorDisable { get; set; }
-        public ParameterCell(PMC_ParametriMacchina tmp, Color colorEnable,Color colorDisable, SetParametriPageViewModel paramVM) {
+        public ParameterCell(PMC_ParametriMacchina parametro, Color colorEnable,Color colorDisable, SetParametriPageViewModel paramVM) {
             ParamVM = paramVM;
             ColorEnable = colorEnable;
             ColorDisable = colorDisable;
-            Max = tmp.PMC_Max;
-            Min = tmp.PMC_Min;
-            DescrizioneParametro = tmp.PMC_Descrizione;
-            IdParametroString = tmp.PMC_Parametro;
-            Precisione = tmp.PMC_Precisione;
-            UnitaDiMisuraParametro = tmp.PMC_UM;
-            IFNotEditShowVisible = tmp.PMC_IfNotEditShowValue;
-            IndexForSavingData = tmp.PMC_Id;
-            PCM_UM = tmp.PMC_UM;
-            PMC_PMD_Id = tmp.PMC_PMD_Id;
-            EditLevel = tmp.PMC_EditLevel;
+            Max = parametro.PMC_Max;
+            Min = parametro.PMC_Min;
+            DescrizioneParametro = parametro.PMC_Descrizione;
+            IdParametroString = parametro.PMC_Parametro;
+            Precisione = parametro.PMC_Precisione;
+            UnitaDiMisuraParametro = parametro.PMC_UM;
+            IFNotEditShowVisible = parametro.PMC_IfNotEditShowValue;
+            IndexForSavingData = parametro.PMC_Id;
+            PCM_UM = parametro.PMC_UM;
+            PMC_PMD_Id = parametro.PMC_PMD_Id;
+            EditLevel = parametro.PMC_EditLevel;
 
             EditParamsCommand = new Command(
                execute: () =>

@@ -195,7 +195,7 @@ namespace Zennelix.ViewModels
         /// <summary>
         /// Decodes one telemetry frame into the two carousel pages; a null frame changes nothing.
         /// </summary>
-        private void updateUITel(byte[] telemetria, System.Threading.CancellationToken cts)
+        private void updateUITel(byte[] telemetria, System.Threading.CancellationToken ct)
         {
             if (telemetria != null) {
                 Date = DateTime.Now;
@@ -364,12 +364,12 @@ namespace Zennelix.ViewModels
                         await App.Current.MainPage.DisplayAlert($"{LOC_Localizations.getLabel("attenzioneString")}", $"{LOC_Localizations.getLabel("NetworkConnectionChanged")}", $"{LOC_Localizations.getLabel("Ok")}");
                         stopTelemetry();
                     }
-                    ObservableCollection<CustomCellTelemetry> l = new ObservableCollection<CustomCellTelemetry>();
+                    ObservableCollection<CustomCellTelemetry> carousel = new ObservableCollection<CustomCellTelemetry>();
                     CustomCellTelemetry emptyCell = new CustomCellTelemetry("dati", $"{LOC_Localizations.getLabel("NoDataAvailable")}", new ObservableCollection<TelemetriaGenericViewModel>());
                     // The same empty cell fills both pages, so the carousel keeps its two-page
                     // shape.
-                    l.Add(emptyCell); l.Add(emptyCell);
-                    MyCarousel = l;
+                    carousel.Add(emptyCell); carousel.Add(emptyCell);
+                    MyCarousel = carousel;
                 }
                 finally
                 {

@@ -278,8 +278,8 @@ namespace Zennelix.ViewModels {
                     // colour until the next refresh.
                     cellList = new CustomCellTelemetry("dati", LOC_Localizations.getLabel("No"), infoList);
 
-                    ObservableCollection<CustomCellTelemetry> l = new ObservableCollection<CustomCellTelemetry>();
-                    l.Add(cellList);
+                    ObservableCollection<CustomCellTelemetry> carousel = new ObservableCollection<CustomCellTelemetry>();
+                    carousel.Add(cellList);
                     var listaSemaforo = tel.listaSemafori;
 
                     infoList = new ObservableCollection<TelemetriaGenericViewModel>();
@@ -289,8 +289,8 @@ namespace Zennelix.ViewModels {
                         infoList.Add(lampSem);
                     }
                     cellList = new CustomCellTelemetry("semafori", LOC_Localizations.getLabel("No"), infoList);
-                    l.Add(cellList);
-                    MyCarousel = l;
+                    carousel.Add(cellList);
+                    MyCarousel = carousel;
                 }
                 else
                 {

@@ -110,7 +110,7 @@ namespace Zennelix.ViewModels
         public List<BeaconMapClass> listBeaCurrent = new List<BeaconMapClass>();
         public List<BeaconMapClass> listBea = new List<BeaconMapClass>();
         List<CMA_CantiereMappe> listMaps = new List<CMA_CantiereMappe>();
-        public Timer timer1;
+        public Timer timer;
         public WorkspacePositioningPageViewModel(CAN_Cantiere workspace)
         {
             Workspace = workspace;
@@ -120,7 +120,7 @@ namespace Zennelix.ViewModels
            
             // The timer first fires after 10 s and then every 10 s, handing refreshPins to the main
             // thread, as it raises bound properties. The page stops it while it is not shown.
-            timer1 = new Timer(x =>
+            timer = new Timer(x =>
             {
                 Device.BeginInvokeOnMainThread(() => refreshPins());
             }, "Running", 10000, 10000);

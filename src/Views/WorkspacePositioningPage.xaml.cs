@@ -30,14 +30,14 @@ namespace Zennelix.Views
         {
             base.OnAppearing();
             // Shown again, e.g. back from the full-size map: the pins are refreshed every 10 s again.
-            ((WorkspacePositioningPageViewModel)BindingContext).timer1.Change(10000, 10000);
+            ((WorkspacePositioningPageViewModel)BindingContext).timer.Change(10000, 10000);
         }
 
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
             // Covered by the full-size map, which reads its own pins, or left: the refresh stops.
-            ((WorkspacePositioningPageViewModel)BindingContext).timer1.Change(Timeout.Infinite, Timeout.Infinite);
+            ((WorkspacePositioningPageViewModel)BindingContext).timer.Change(Timeout.Infinite, Timeout.Infinite);
             GC.Collect();
         }
 
