@@ -437,7 +437,7 @@ namespace Zennelix.ViewModels
             if (DataFile.Instance.settings.unitaDiMisura)
                 Kilogrammi = $"{System.Math.Round(valueT, 1).ToString()} Kg";
             else
-                Kilogrammi = $"{System.Math.Round(valueT * 2.20462, 1).ToString()} lb";
+                Kilogrammi = $"{System.Math.Round(valueT * Constants.EnumUnitaDiMisura.Libbre, 1).ToString()} lb";
         }
 
         /// <summary>
@@ -448,11 +448,9 @@ namespace Zennelix.ViewModels
         {
             try
             {
-                caricaBatterieView result = new caricaBatterieView();
-
                 // Convert.ToInt32 throws on a non-numeric serial, such as the "-" default, and the
                 // catch below then leaves Co2Equivalente unchanged.
-                result = await API.Instance.GetBatteryRecharges(Convert.ToInt32(NumeroSerieMS));
+                caricaBatterieView result = await API.Instance.GetBatteryRecharges(Convert.ToInt32(NumeroSerieMS));
 
                 double Energia = 0;
                 for (int i = 0; i < result.batteriaGrid.Count(); i++)
@@ -485,7 +483,7 @@ namespace Zennelix.ViewModels
 
             double superficie;
             if (double.TryParse(machine.superficieTotale, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out superficie))
-                Metriquadri = DataFile.Instance.settings.unitaDiMisura ? System.Math.Round(superficie, 1) + " m²" : System.Math.Round(superficie * 10.7639, 1) + " ft²";
+                Metriquadri = DataFile.Instance.settings.unitaDiMisura ? System.Math.Round(superficie, 1) + " m²" : System.Math.Round(superficie * Constants.EnumUnitaDiMisura.SqFeet, 1) + " ft²";
             IsLoadingVisible = false;
 
             try
@@ -553,8 +551,8 @@ namespace Zennelix.ViewModels
         {
             // The direct cast throws InvalidCastException when the item is not a
             // FlottaViewModelTechCell.
-            FlottaViewModelTech.FlottaViewModelTechCell m = (FlottaViewModelTech.FlottaViewModelTechCell) item;
-            switch (m.position)
+            FlottaViewModelTech.FlottaViewModelTechCell cell = (FlottaViewModelTech.FlottaViewModelTechCell) item;
+            switch (cell.position)
             {
                 case 0:
                     return this.CommandTemplate;

@@ -252,8 +252,7 @@ namespace Zennelix.ViewModels {
         private async Task<bool> refreshTel() {
             try {
                 Loading = true;
-                var tel = new telemetriaJsonTransfer();
-                tel = await API.Instance.GetTelemetry(System.Convert.ToInt32(this.numeroSerieMS));
+                var tel = await API.Instance.GetTelemetry(System.Convert.ToInt32(this.numeroSerieMS));
                 if (tel != null)
                 {
                     // An empty reply triggers a start request and one refetch, whose result is
@@ -279,8 +278,8 @@ namespace Zennelix.ViewModels {
                     // colour until the next refresh.
                     cellList = new CustomCellTelemetry("dati", LOC_Localizations.getLabel("No"), infoList);
 
-                    ObservableCollection<CustomCellTelemetry> l = new ObservableCollection<CustomCellTelemetry>();
-                    l.Add(cellList);
+                    ObservableCollection<CustomCellTelemetry> carousel = new ObservableCollection<CustomCellTelemetry>();
+                    carousel.Add(cellList);
                     var listaSemaforo = tel.listaSemafori;
 
                     infoList = new ObservableCollection<TelemetriaGenericViewModel>();
@@ -290,8 +289,8 @@ namespace Zennelix.ViewModels {
                         infoList.Add(lampSem);
                     }
                     cellList = new CustomCellTelemetry("semafori", LOC_Localizations.getLabel("No"), infoList);
-                    l.Add(cellList);
-                    MyCarousel = l;
+                    carousel.Add(cellList);
+                    MyCarousel = carousel;
                 }
                 else
                 {
