@@ -3,7 +3,7 @@ using Xamarin.Forms.Internals;
 
 namespace Zennelix.Views {
     public partial class DetailPage {
-        private sealed partial class fe {
+        private sealed partial class CardTemplate {
             internal object[] parentValues;
 
             internal DetailPage root;

@@ -36,8 +36,8 @@ public partial class DetailPage : GenericPage
         SerialNumberZennelix = serialNumberZennelix;
         InitializeComponent();
 
-        // The cards that SetData builds are drawn by the template loader fe.
-        var cardLoader = new fe { root = this };
+        // The cards that SetData builds are drawn by the template loader CardTemplate.
+        var cardLoader = new CardTemplate { root = this };
         carouselView.ItemTemplate = new DataTemplate(cardLoader.LoadDataTemplate);
         cardLoader.parentValues = new object[] { carouselView.ItemTemplate, carouselView, this };
 
