@@ -107,7 +107,7 @@ namespace Zennelix.Views
 
             // The icon shows only when the site has beacon positioning. The claim check below can
             // hide it but never show it.
-            positioningImage.IsVisible = ((bool)(tmpMacchina.CAN_Cantiere != null ? tmpMacchina.CAN_Cantiere.CAN_BeaconPositioning : false));
+            positioningImage.IsVisible = tmpMacchina.CAN_Cantiere != null ? tmpMacchina.CAN_Cantiere.CAN_BeaconPositioning : false;
             //positioning imagge visibilità
             var isShowCardPositioning = bool.Parse(DataFile.Instance.listClaims.Where(x => x.type == "ShowCardPositioning").FirstOrDefault().value);
             if (!isShowCardPositioning)

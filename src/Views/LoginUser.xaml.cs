@@ -457,8 +457,7 @@ namespace Zennelix.Views
 										possoFareLogin = true;
 									}
 									API.Instance.setBearerAuthToken(s);
-									var u = await API.Instance.GetUser();
-									user = u;
+									user = await API.Instance.GetUser();
 									var p = new PlatformInfo()
 									{
 										appArn = App.appConfig.applicationGCMArn,
@@ -498,8 +497,7 @@ namespace Zennelix.Views
 								{
 									try
 									{
-										var u = await API.Instance.GetUser();
-										user = u;
+										user = await API.Instance.GetUser();
 										DataFile.Instance.listClaims = await API.Instance.GetClaims();
 										if ((user.HasTechRole && App.IsCommercial) || (user.HasCommercialRole && !App.IsCommercial))
 										{
