@@ -35,7 +35,7 @@ namespace Zennelix.Views
 
 
         private void ListView_ItemTapped(object sender, ItemTappedEventArgs e)
-        { CantiereViewModel lw = (CantiereViewModel)e.Item;
+        { CantiereViewModel selected = (CantiereViewModel)e.Item;
             // ToList copies the stack first, since removing pages while enumerating the live
             // navigation stack would change the collection during the loop.
             foreach (Page page in Navigation.NavigationStack.ToList())
@@ -46,9 +46,9 @@ namespace Zennelix.Views
             // page reads it.
             DataFile.Instance.selTaps = Constants.TapsSelected.FLOTTA;
             if (App.IsCommercial)
-                Application.Current.MainPage = new FlottaPage(lw.Cantiere);
+                Application.Current.MainPage = new FlottaPage(selected.Cantiere);
             else
-                Application.Current.MainPage = new Zennelix.Views.BravaTecPages.FlottaPageTech(lw.Cantiere);
+                Application.Current.MainPage = new Zennelix.Views.BravaTecPages.FlottaPageTech(selected.Cantiere);
 
         }
 

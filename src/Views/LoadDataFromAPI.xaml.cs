@@ -192,9 +192,9 @@ namespace Zennelix.Views
 
                     if (App.IsCommercial == false)
                     {
-                        var vm = getTelemetryFlag();
+                        var taskTelemetryFlag = getTelemetryFlag();
                         var taskTelemetryData = getTelemetryData();
-                        await vm;
+                        await taskTelemetryFlag;
                         await taskTelemetryData;
                     }
 

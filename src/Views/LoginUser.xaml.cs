@@ -451,20 +451,20 @@ namespace Zennelix.Views
 							{
 								try
 								{
-									var s = await API.Instance.PostLogin(username, password);
-									if (!string.IsNullOrEmpty(s))
+									var bearerToken = await API.Instance.PostLogin(username, password);
+									if (!string.IsNullOrEmpty(bearerToken))
 									{
 										possoFareLogin = true;
 									}
-									API.Instance.setBearerAuthToken(s);
+									API.Instance.setBearerAuthToken(bearerToken);
 									user = await API.Instance.GetUser();
-									var p = new PlatformInfo()
+									var platformInfo = new PlatformInfo()
 									{
 										appArn = App.appConfig.applicationGCMArn,
 										token = App.token,
 										userId = user.AUS_Id
 									};
-									await API.Instance.PostPushNotification(p);
+									await API.Instance.PostPushNotification(platformInfo);
 									DataFile.Instance.listClaims = await API.Instance.GetClaims();
 									if (user.HasTechRole && App.IsCommercial)
 									{

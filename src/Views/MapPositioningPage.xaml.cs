@@ -13,7 +13,7 @@ namespace Zennelix.Views
     public partial class MapPositioningPage : GenericPage
     {
         private MapPositioningViewModel vm;
-        private int i;
+        private int markerIndex;
         private bool left;
 
         public MapPositioningPage(CAN_Cantiere workspace, CMA_CantiereMappe map, List<BeaconMapClass> listBeaCurrent)
@@ -68,8 +68,8 @@ namespace Zennelix.Views
 
             // This ordering must match the one in AddMaps so that the index refers to the same
             // marker that was drawn at that position.
-            var beacon = vm.listBeaCurrent.OrderBy(x => x.Bea.BEA_Perc_X * x.Bea.BEA_Perc_X + x.Bea.BEA_Perc_X * x.Bea.BEA_Perc_Y).ToList()[i % vm.listBeaCurrent.Count];
-            i = (i + 1) % vm.listBeaCurrent.Count;
+            var beacon = vm.listBeaCurrent.OrderBy(x => x.Bea.BEA_Perc_X * x.Bea.BEA_Perc_X + x.Bea.BEA_Perc_X * x.Bea.BEA_Perc_Y).ToList()[markerIndex % vm.listBeaCurrent.Count];
+            markerIndex = (markerIndex + 1) % vm.listBeaCurrent.Count;
 
             double posX = vm.MapWidth * beacon.Bea.BEA_Perc_X / 100;
             double posY = vm.MapHeight * beacon.Bea.BEA_Perc_Y / 100;
@@ -105,7 +105,7 @@ namespace Zennelix.Views
                         relLayout.Children.RemoveAt(relLayout.Children.Count() - 1);
                 });
 
-                i = 0;
+                markerIndex = 0;
 
                 // This runs after the clearing block because both are queued in order on the main
                 // thread.
@@ -185,7 +185,7 @@ namespace Zennelix.Views
 
                         // Only the first marker in sort order triggers the initial scroll; the
                         // counter then records that this has been done.
-                        if (i == 0)
+                        if (markerIndex == 0)
                         {
                             double scrollWidth = scroll.Width;
                             double scrollHeight = scroll.Height;
@@ -194,7 +194,7 @@ namespace Zennelix.Views
                             double scrollPosY = Math.Max(0, Math.Min(posY - 37 - scrollHeight / 2, sender.MapHeight - scrollHeight / 2));
 
                             await scroll.ScrollToAsync(scrollPosX, scrollPosY, true);
-                            i++;
+                            markerIndex++;
                         }
                     }
                 });
