@@ -451,21 +451,20 @@ namespace Zennelix.Views
 							{
 								try
 								{
-									var s = await API.Instance.PostLogin(username, password);
-									if (!string.IsNullOrEmpty(s))
+									var bearerToken = await API.Instance.PostLogin(username, password);
+									if (!string.IsNullOrEmpty(bearerToken))
 									{
 										possoFareLogin = true;
 									}
-									API.Instance.setBearerAuthToken(s);
-									var u = await API.Instance.GetUser();
-									user = u;
-									var p = new PlatformInfo()
+									API.Instance.setBearerAuthToken(bearerToken);
+									user = await API.Instance.GetUser();
+									var platformInfo = new PlatformInfo()
 									{
 										appArn = App.appConfig.applicationGCMArn,
 										token = App.token,
 										userId = user.AUS_Id
 									};
-									await API.Instance.PostPushNotification(p);
+									await API.Instance.PostPushNotification(platformInfo);
 									DataFile.Instance.listClaims = await API.Instance.GetClaims();
 									if (user.HasTechRole && App.IsCommercial)
 									{
@@ -498,8 +497,7 @@ namespace Zennelix.Views
 								{
 									try
 									{
-										var u = await API.Instance.GetUser();
-										user = u;
+										user = await API.Instance.GetUser();
 										DataFile.Instance.listClaims = await API.Instance.GetClaims();
 										if ((user.HasTechRole && App.IsCommercial) || (user.HasCommercialRole && !App.IsCommercial))
 										{
