@@ -1,11 +1,9 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
-#pragma warning disable 1591
-
 namespace Zennelix.Views.BlackBoxPages {
 
-    public partial class SimBlackBox : global::Zennelix.Views.GenericPage {
+    public partial class SimBlackBox : GenericPage {
 
         private Grid griglia;
         private Image loading;
@@ -34,7 +32,7 @@ namespace Zennelix.Views.BlackBoxPages {
         private Editor customEntry;
 
         private void InitializeComponent() {
-            var langConverter = new global::Zennelix.Converter.LanguageConverter();
+            var langConverter = new Converter.LanguageConverter();
             Resources = new ResourceDictionary();
             Resources.Add("langConverter", langConverter);
             SetBinding(VisualElement.BackgroundColorProperty, new Binding("ColorBackground"));
@@ -331,5 +329,3 @@ namespace Zennelix.Views.BlackBoxPages {
         }
     }
 }
-
-#pragma warning restore 1591
