@@ -142,15 +142,15 @@ namespace Zennelix.Views.BlackBoxPages
                 try
                 {
      
-                    byte[] response = await App.modbus.sendCommandReadWord(BufferData.SensibilitaGeneraleAccelerometroTuttiEQuattro, 450, true); ;
+                    byte[] response = await App.modbus.sendCommandReadWord(BufferData.SensibilitaGeneraleAccelerometroTuttiEQuattro, 450, true);
 
                     // Each value is the sum of two response bytes, not a 16-bit big- or
                     // little-endian combine, so for bytes 0x01,0x02 a is 3. Reading the four
                     // values assumes the response has at least eight bytes.
-                    int a = Convert.ToInt32((response[0] + response[1]));
-                    int b = Convert.ToInt32((response[2] + response[3]));
-                    int c = Convert.ToInt32((response[4] + response[5]));
-                    int d = Convert.ToInt32((response[6] + response[7]));
+                    int a = response[0] + response[1];
+                    int b = response[2] + response[3];
+                    int c = response[4] + response[5];
+                    int d = response[6] + response[7];
 
                     accelerometroGenerale.Text = a.ToString();
                     accelerometroAsseX.Text = b.ToString();

@@ -68,7 +68,7 @@ namespace Zennelix.Views.BlackBoxPages
                     {
                         DataFile.Instance.BlackBoxWIFIPASSWORD = returnString(await App.modbus.sendCommandReadAsciiToString(BufferData.passwordWIFI));
                     }
-                    passwordWIFI.Text = DataFile.Instance.BlackBoxWIFIPASSWORD.ToString();
+                    passwordWIFI.Text = DataFile.Instance.BlackBoxWIFIPASSWORD;
                     loading.IsVisible = false;
                     bottoneInvia.IsEnabled = !loading.IsVisible;
                 }
