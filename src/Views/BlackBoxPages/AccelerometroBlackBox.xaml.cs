@@ -145,17 +145,17 @@ namespace Zennelix.Views.BlackBoxPages
                     byte[] response = await App.modbus.sendCommandReadWord(BufferData.SensibilitaGeneraleAccelerometroTuttiEQuattro, 450, true);
 
                     // Each value is the sum of two response bytes, not a 16-bit big- or
-                    // little-endian combine, so for bytes 0x01,0x02 a is 3. Reading the four
+                    // little-endian combine, so for bytes 0x01,0x02 generale is 3. Reading the four
                     // values assumes the response has at least eight bytes.
-                    int a = response[0] + response[1];
-                    int b = response[2] + response[3];
-                    int c = response[4] + response[5];
-                    int d = response[6] + response[7];
+                    int generale = response[0] + response[1];
+                    int x = response[2] + response[3];
+                    int y = response[4] + response[5];
+                    int z = response[6] + response[7];
 
-                    accelerometroGenerale.Text = a.ToString();
-                    accelerometroAsseX.Text = b.ToString();
-                    accelerometroAsseY.Text = c.ToString();
-                    accelerometroAsseZ.Text = d.ToString();
+                    accelerometroGenerale.Text = generale.ToString();
+                    accelerometroAsseX.Text = x.ToString();
+                    accelerometroAsseY.Text = y.ToString();
+                    accelerometroAsseZ.Text = z.ToString();
 
                     loading.IsVisible = false;
                     bottoneInvia.IsEnabled = true;
@@ -237,13 +237,13 @@ namespace Zennelix.Views.BlackBoxPages
                 {
                     await Task.Delay(50);
 
-                    List<byte> blist = new List<byte>();
+                    List<byte> frame = new List<byte>();
                     // The write frame is the fixed command prefix followed by the eight value
                     // bytes.
-                    blist.AddRange(BufferData.SetSensibilitaAccelerometro);
-                    blist.AddRange(dataToWriting);
+                    frame.AddRange(BufferData.SetSensibilitaAccelerometro);
+                    frame.AddRange(dataToWriting);
 
-                    await App.modbus.sendCommandWriteInt16(blist.ToArray());
+                    await App.modbus.sendCommandWriteInt16(frame.ToArray());
 
 
                 }

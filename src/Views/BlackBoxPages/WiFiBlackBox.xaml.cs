@@ -150,11 +150,11 @@ namespace Zennelix.Views.BlackBoxPages
             /*
              *preparo la passWord per scriverla sui registri conunque
              */
-            string oldPassword = passwordWIFI.Text;
+            string password = passwordWIFI.Text;
 
             // 10 is the register length passed to the helper, which matches the upper bound
             // checked in ModificaButton_Clicked.
-            List<byte> dataToWriting = ModBusUtility.GetBytesAsciiFromString(oldPassword, 10);
+            List<byte> dataToWriting = ModBusUtility.GetBytesAsciiFromString(password, 10);
             
             loading.IsVisible = true;
             bottoneInvia.IsEnabled = !loading.IsVisible;
