@@ -151,7 +151,7 @@ namespace Zennelix.Views.BravaTecPages
                 ricaricheTotNumber.Text = objCaricaBatterie.ricaricheTotali.ToString();
                 // This label sits next to the ricaricheComplete caption, so it shows the
                 // complete-recharge count.
-                ricaricheParzNumber.Text = objCaricaBatterie.ricaricheComplete.ToString();
+                ricaricheCompleteNumber.Text = objCaricaBatterie.ricaricheComplete.ToString();
 
 
 
