@@ -273,9 +273,9 @@ namespace Zennelix.Views
                 }
                 else
                 {
-                    averageSurface = Math.Round(surface / numIntTot * 10.7639, 2);
+                    averageSurface = Math.Round(surface / numIntTot * Constants.EnumUnitaDiMisura.SqFeet, 2);
 
-                    tmpaa.Valore = Math.Round(surface * 10.7639) + " ft²";
+                    tmpaa.Valore = Math.Round(surface * Constants.EnumUnitaDiMisura.SqFeet) + " ft²";
                     tmpaa.Header.Valore = (double.IsInfinity(averageSurface) || double.IsNaN(averageSurface)) ? "-" : averageSurface.ToString() + " ft²";
 
 
@@ -301,7 +301,7 @@ namespace Zennelix.Views
                         }
                         else
                         {
-                            tmpCell.Valore = (double.IsInfinity(this.userSurface[idUser]) || double.IsNaN(this.userSurface[idUser])) ? "-" : Math.Round(this.userSurface[idUser] * 10.7639, 2) + " ft²";
+                            tmpCell.Valore = (double.IsInfinity(this.userSurface[idUser]) || double.IsNaN(this.userSurface[idUser])) ? "-" : Math.Round(this.userSurface[idUser] * Constants.EnumUnitaDiMisura.SqFeet, 2) + " ft²";
                         }
 
                         if (double.IsNaN(tmpCell.Percentuale))
@@ -342,7 +342,7 @@ namespace Zennelix.Views
                     }
                     else
                     {
-                        tmpCell.Valore = (double.IsInfinity(this.userSurface[idUser]) || double.IsNaN(this.userSurface[idUser])) ? "-" : Math.Round(this.userSurface[idUser] * 10.7639, 2) + " ft²";
+                        tmpCell.Valore = (double.IsInfinity(this.userSurface[idUser]) || double.IsNaN(this.userSurface[idUser])) ? "-" : Math.Round(this.userSurface[idUser] * Constants.EnumUnitaDiMisura.SqFeet, 2) + " ft²";
                     }
 
                     if (double.IsNaN(tmpCell.Percentuale))
@@ -388,11 +388,11 @@ namespace Zennelix.Views
                 }
                 else
                 {
-                    averageSurface = Math.Round(surface / numIntTot * 10.7639, 2);
+                    averageSurface = Math.Round(surface / numIntTot * Constants.EnumUnitaDiMisura.SqFeet, 2);
                     // Imperial total keeps one decimal here, while the commercial card rounds to
                     // whole units.
-                    tmpa.Valore = Math.Round(surface * 10.7639, 1) + " ft²";
-                    tmpa.Valore1 = (double.IsInfinity(averageSurface) || double.IsNaN(averageSurface)) ? "-" : Math.Round(surface / numIntTot * 10.7639, 2) + " ft²";
+                    tmpa.Valore = Math.Round(surface * Constants.EnumUnitaDiMisura.SqFeet, 1) + " ft²";
+                    tmpa.Valore1 = (double.IsInfinity(averageSurface) || double.IsNaN(averageSurface)) ? "-" : Math.Round(surface / numIntTot * Constants.EnumUnitaDiMisura.SqFeet, 2) + " ft²";
 
                 }
                 tmpa.StackLayout = false;
@@ -438,8 +438,8 @@ namespace Zennelix.Views
                     }
                     else
                     {
-                        averageSurface = Math.Round(surfaceDisinfected / numIntTot * 10.7639, 2);
-                        tmpaa.Valore = Math.Round(surfaceDisinfected * 10.7639) + " ft²"; ;
+                        averageSurface = Math.Round(surfaceDisinfected / numIntTot * Constants.EnumUnitaDiMisura.SqFeet, 2);
+                        tmpaa.Valore = Math.Round(surfaceDisinfected * Constants.EnumUnitaDiMisura.SqFeet) + " ft²"; ;
                         tmpaa.Header.Valore = (double.IsInfinity(averageSurface) || double.IsNaN(averageSurface)) ? "-" : averageSurface.ToString() + " ft²";
 
                     }
@@ -463,7 +463,7 @@ namespace Zennelix.Views
                             }
                             else
                             {
-                                tmpCell.Valore = (double.IsInfinity(this.userSurfaceDisinfection[idUser]) || double.IsNaN(this.userSurfaceDisinfection[idUser])) ? "-" : Math.Round(this.userSurfaceDisinfection[idUser] * 10.7639, 2) + " ft²";
+                                tmpCell.Valore = (double.IsInfinity(this.userSurfaceDisinfection[idUser]) || double.IsNaN(this.userSurfaceDisinfection[idUser])) ? "-" : Math.Round(this.userSurfaceDisinfection[idUser] * Constants.EnumUnitaDiMisura.SqFeet, 2) + " ft²";
                             }
                             if (double.IsNaN(tmpCell.Percentuale))
                             {
@@ -500,7 +500,7 @@ namespace Zennelix.Views
                         }
                         else
                         {
-                            tmpCell.Valore = (double.IsInfinity(this.userSurfaceDisinfection[idUser]) || double.IsNaN(this.userSurfaceDisinfection[idUser])) ? "-" : Math.Round(this.userSurfaceDisinfection[idUser] * 10.7639, 2) + " ft²";
+                            tmpCell.Valore = (double.IsInfinity(this.userSurfaceDisinfection[idUser]) || double.IsNaN(this.userSurfaceDisinfection[idUser])) ? "-" : Math.Round(this.userSurfaceDisinfection[idUser] * Constants.EnumUnitaDiMisura.SqFeet, 2) + " ft²";
                         }
                         if (double.IsNaN(tmpCell.Percentuale))
                         {
@@ -540,8 +540,8 @@ namespace Zennelix.Views
                     }
                     else
                     {
-                        averageSurface = Math.Round(surfaceDisinfected / numIntTot * 10.7639, 2);
-                        tmpb.Valore = Math.Round(surfaceDisinfected * 10.7639, 1) + " ft²";
+                        averageSurface = Math.Round(surfaceDisinfected / numIntTot * Constants.EnumUnitaDiMisura.SqFeet, 2);
+                        tmpb.Valore = Math.Round(surfaceDisinfected * Constants.EnumUnitaDiMisura.SqFeet, 1) + " ft²";
                         tmpb.Valore1 = (double.IsInfinity(averageSurface) || double.IsNaN(averageSurface)) ? "-" : averageSurface.ToString() + " ft²";
                     }
                     tmpb.StackLayout = false;
@@ -604,9 +604,9 @@ namespace Zennelix.Views
                     {
                         Immagine = "coDue.png",
                         Testo1 = LOC_Localizations.getLabel("codueStimata"),
-                        Valore1 = (double.IsInfinity(co2Stimata) || double.IsNaN(co2Stimata)) ? "-" : (DataFile.Instance.settings.unitaDiMisura ? Math.Round(co2Stimata / 1000, 2) + " Kg" : Math.Round(co2Stimata / 1000 * 2.20462, 2) + " lb"),
+                        Valore1 = (double.IsInfinity(co2Stimata) || double.IsNaN(co2Stimata)) ? "-" : (DataFile.Instance.settings.unitaDiMisura ? Math.Round(co2Stimata / 1000, 2) + " Kg" : Math.Round(co2Stimata / 1000 * Constants.EnumUnitaDiMisura.Libbre, 2) + " lb"),
                         Testo2 = LOC_Localizations.getLabel("codueProdotta"),
-                        Valore2 = (double.IsInfinity(co2Prodotta) || double.IsNaN(co2Prodotta)) ? "-" : (DataFile.Instance.settings.unitaDiMisura ? Math.Round(co2Prodotta / 1000, 2) + " Kg" : Math.Round(co2Prodotta / 1000 * 2.20462, 2) + " lb"),
+                        Valore2 = (double.IsInfinity(co2Prodotta) || double.IsNaN(co2Prodotta)) ? "-" : (DataFile.Instance.settings.unitaDiMisura ? Math.Round(co2Prodotta / 1000, 2) + " Kg" : Math.Round(co2Prodotta / 1000 * Constants.EnumUnitaDiMisura.Libbre, 2) + " lb"),
                         Descrizione = LOC_Localizations.getLabel("co2risparmiata"),
                     };
                     if (tmpPercentauleCO2 != string.Empty)

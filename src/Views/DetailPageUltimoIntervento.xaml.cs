@@ -215,7 +215,7 @@ namespace Zennelix.Views
                     else
                     {
                         // Square metres to square feet: 100 m² gives 1076 ft² after rounding.
-                        customCellArea.Valore = ultimoIntervento != null && ultimoIntervento.dateStart != DateTime.MinValue ? Math.Round(superficieLavata * 10.7639) + " ft²" : "-";
+                        customCellArea.Valore = ultimoIntervento != null && ultimoIntervento.dateStart != DateTime.MinValue ? Math.Round(superficieLavata * Constants.EnumUnitaDiMisura.SqFeet) + " ft²" : "-";
                     }
 
                     myCarousel.Add(customCellArea);
@@ -264,7 +264,7 @@ namespace Zennelix.Views
                         // Grams become kilograms (/1000), then pounds (*2.20462). With
                         // CoefficienteCO2 400 and consumoSuperficie 3: 1200 g, then 1.2 kg, then
                         // 2.646 lb.
-                        customCellCO.Valore = double.IsNaN(consumoSuperficie) || double.IsInfinity(consumoSuperficie) ? "-" : Math.Round((tmpMacchina.CoefficienteCO2 * consumoSuperficie) / 1000 * 2.20462, 3) + " lb";
+                        customCellCO.Valore = double.IsNaN(consumoSuperficie) || double.IsInfinity(consumoSuperficie) ? "-" : Math.Round((tmpMacchina.CoefficienteCO2 * consumoSuperficie) / 1000 * Constants.EnumUnitaDiMisura.Libbre, 3) + " lb";
                     }
                     // When shown, the CO2 card is always the last in the list.
                     customCellCO.IsNotLast = false;
