@@ -166,7 +166,6 @@ namespace Zennelix.BLEUtil
                         if (characteristic[indiceCharacteristUpdate].CanUpdate && characteristic[indiceCharacteristRead].CanRead && characteristic[indiceCharacteristWrite].CanWrite)
                         {
                             // true is returned only when every required capability is present.
-                            connectedDevice = deviceX;
                             connected = true;
                         }
                     }
@@ -174,7 +173,6 @@ namespace Zennelix.BLEUtil
                     {
                         if (characteristic[indiceCharacteristRead].CanRead && characteristic[indiceCharacteristWrite].CanWrite)
                         {
-                            connectedDevice = deviceX;
                             connected = true;
                         }
                     }

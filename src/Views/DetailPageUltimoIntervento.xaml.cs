@@ -225,6 +225,9 @@ namespace Zennelix.Views
             //start parco batterie
             var isShowCardParcoBatterie = bool.Parse(DataFile.Instance.listClaims.Where(x => x.type == "ShowCardParcoBatterie").FirstOrDefault().value);
 
+            // The CO2 card follows the key card only in commercial builds with its claim.
+            var isShowCardCO2 = App.IsCommercial && bool.Parse(DataFile.Instance.listClaims.Where(x => x.type == "ShowCardCO2").FirstOrDefault().value);
+
             //start chiavi
             var isShowCardChiavi = bool.Parse(DataFile.Instance.listClaims.Where(x => x.type == "ShowCardChiavi").FirstOrDefault().value);
             if (isShowCardChiavi)
@@ -232,9 +235,8 @@ namespace Zennelix.Views
                 var customCellChiavi = new CustomCell();
                 customCellChiavi.Immagine = "man.png";
                 customCellChiavi.DimensioneImmagine = (width >= 600 ? 205 : 115);
-                // The CO2 card follows only in commercial builds with its claim, else the key card
-                // is the last one.
-                customCellChiavi.IsNotLast = App.IsCommercial && bool.Parse(DataFile.Instance.listClaims.Where(x => x.type == "ShowCardCO2").FirstOrDefault().value);
+                // Without the CO2 card the key card is the last one.
+                customCellChiavi.IsNotLast = isShowCardCO2;
                 customCellChiavi.Valore = ultimoIntervento != null && ultimoIntervento.dateStart != DateTime.MinValue ? ultimoIntervento.cardReader.ToString() : "-";
                 
                 myCarousel.Add(customCellChiavi);
@@ -246,7 +248,6 @@ namespace Zennelix.Views
                 // superficieLavata 500 and surface 2000 it gives 3. A zero surface yields NaN or
                 // Infinity, which the CO2 branches below turn into "-".
                 double consumoSuperficie = kWTotali * superficieLavata / surface;
-                var isShowCardCO2 = bool.Parse(DataFile.Instance.listClaims.Where(x => x.type == "ShowCardCO2").FirstOrDefault().value);
                 if (isShowCardCO2) 
                 {
                     var customCellCO = new CustomCell();
